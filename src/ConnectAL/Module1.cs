@@ -1,0 +1,1028 @@
+using System;
+using System.Windows.Forms;
+
+namespace ConnectAL
+{
+using std;
+using FrameVector = std.ns;
+using FrameVectorValue = std.nw;
+using FrameVectorIterator = std.nt;
+using FrameVectorConstIterator = std.nr;
+using FrameAllocator = std.nu;
+using TreeMap = std.pg;
+using Tree = std.ph;
+using TreeIterator = std.pi;
+using TreeConstIterator = std.pd;
+using TreeNode = std.pm._Node;
+using TreeValue = std.pn;
+using TreeNodeAllocator = std.pq;
+using TreeValueAllocator = std.pj;
+using TreeIteratorBase = std.pr;
+
+internal partial class Module1
+{
+	internal static unsafe uint bcf(CPSLSICPStream* p, byte* pBuf, uint dwBufSize)
+	{
+		XMitSession* ptXMitSession;
+		
+		// The buffer is read as a session header with 16- and 8-bit fields, each widened into the
+		// 32-bit stream fields.
+		ptXMitSession = (XMitSession*)(pBuf);
+		p -> w32XMitSrcID = (uint)(ptXMitSession ->w16XMitSrcID);
+		p -> w32XMitPayLoadTypeCode = (uint)(ptXMitSession ->w16XMitPayLoadTypeCode);
+		p -> w32XMitQnPriority = (uint)(ptXMitSession ->w8XMitQnPriority);
+		p -> w32XMitTxnOption = (uint)(ptXMitSession ->w16XMitOption);
+		bcj(p);
+		// The return value is a fixed count of 20 consumed, whatever dwBufSize says; dwBufSize is
+		// never checked against it.
+		return 20;
+	}
+	
+	internal static unsafe void bch(CPSLSICPFrame* p, int nID, CPSLSICPStream* pParent)
+	{
+		p -> nFrameID = nID;
+		p -> pParent = pParent;
+	}
+	
+	internal static unsafe int bcp(CPSLSICPFrame* p, uint* pdwStart, uint* pdwDuration)
+	{
+		if (( pdwStart != null ))
+		{
+			*pdwStart = (uint)(p -> nTimestamp);
+		}
+		if (( pdwDuration != null ))
+		{
+			*pdwDuration = (uint)(p -> nOriginalTicksDuration);
+		}
+		return 0;
+	}
+	
+	internal static unsafe uint bcq(CPSLSICPFrame* p)
+	{
+		return (uint)(p -> nDataType);
+	}
+	
+	internal static unsafe bool bcr(CPSLSICPFrame* p)
+	{
+		// Any data type except 16 counts as true here.
+		return ( p -> nDataType != 16 );
+	}
+	
+	internal static unsafe int bcu(CPSLSICPFrame* p, int dx, int dy, int nDepth, int nPitch, int nBPP,
+										tagBITMAPINFO* pInfo, int* pnColorTabSize, void* pPayloadBuf, uint* pdwSize)
+	{
+		int nCTS;
+		int dwSize;
+		
+		{
+			if (( pnColorTabSize == null || pdwSize == null ))
+			{
+				return -2147467259;
+			}
+			// Payload size is the row pitch times the height. For example, a pitch of 1280 and 480
+			// rows gives 614400 bytes. The width and bits-per-pixel arguments do not change the
+			// result.
+			dwSize = nPitch * dy;
+			// Only 15- and 16-bit depths get a 12-byte colour table; every other depth reports 0.
+			if (( nDepth == 15 || nDepth == 16 ))
+			{
+				nCTS = 12;
+			}
+			else
+			{
+				nCTS = 0;
+			}
+			// This is a size query. A null info pointer asks for the colour table size, a null
+			// payload asks for the payload size, and the call returns 1 without copying anything.
+			if (( pInfo == null || pPayloadBuf == null ))
+			{
+				if (( pInfo == null ))
+				{
+					*pnColorTabSize = nCTS;
+				}
+				if (( pPayloadBuf == null ))
+				{
+					*pdwSize = (uint)dwSize;
+				}
+				return 1;
+			}
+			else if (( *pnColorTabSize < nCTS || (int)*pdwSize < dwSize ))
+			{
+				return -2147467259;
+			}
+			else
+			{
+				*pnColorTabSize = nCTS;
+				*pdwSize = (uint)dwSize;
+				return 0;
+			}
+		}
+	}
+	
+	internal static unsafe FrameVectorIterator* bcy(FrameVector* p, FrameVectorIterator* result)
+	{
+		bdf(result, *(CPSLSICPFrame***)(p), (_Container_base0*)p);
+		return result;
+	}
+	
+	internal static unsafe FrameVectorIterator* bcz(FrameVector* p, FrameVectorIterator* result)
+	{
+		bdf(result, *(CPSLSICPFrame***)((nint)p + 4), (_Container_base0*)p);
+		return result;
+	}
+	
+	internal static unsafe uint bda(FrameVector* p)
+	{
+		// Element count is the byte span from begin (offset 0) to end (offset 4) divided by 4, one
+		// 32-bit pointer per slot; 3 stored pointers give a span of 12 bytes and a count of 3.
+		return (uint)((uint)(*(int*)((nint)p + 4) - *(int*)(p)) >> 2);
+	}
+	
+	internal static unsafe CPSLSICPFrame** bdb(FrameVector* p, uint _Pos)
+	{
+		// Only this accessor checks the position. An index at or past the element count goes to
+		// the range-error path; bdc below does no check.
+		if (( bda(p) <= _Pos ))
+		{
+			bdo(p);
+		}
+		return (CPSLSICPFrame**)(*(int*)(p) + ( _Pos * 4 ));
+	}
+	
+	internal static unsafe CPSLSICPFrame** bdc(FrameVector* p, uint _Pos)
+	{
+		return (CPSLSICPFrame**)(*(int*)(p) + ( _Pos * 4 ));
+	}
+	
+	internal static unsafe void bdd(FrameVector* p, CPSLSICPFrame** _Val)
+	{
+		// The value to append may live inside this vector's own storage. Its slot index is saved
+		// first because growing the storage can move the elements and leave the raw pointer
+		// invalid.
+		if (( bdl(p, beg(_Val)) ))
+		{
+			// The index is taken before the buffer can be reallocated and is turned back into an
+			// address in the new buffer further down.
+			uint offInMap = (uint)((uint)((nint)beg(_Val) - *(int*)(p)) >> 2);
+			// The vector is full when the used end equals the storage end. One more slot must then
+			// be reserved before writing at the used end.
+			if (( *(int*)((nint)p + 4) == *(int*)((nint)p + 8) ))
+			{
+				bdm(p, 1);
+			}
+			bdp(p, *(CPSLSICPFrame***)((nint)p + 4), *(CPSLSICPFrame***)((nint)p + 4));
+			beh((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)((nint)p + 4), (CPSLSICPFrame**)(*(int*)(p) + ( offInMap * 4 )));
+			*(int*)((nint)p + 4) = *(int*)((nint)p + 4) + 4;
+		}
+		else
+		{
+			if (( *(int*)((nint)p + 4) == *(int*)((nint)p + 8) ))
+			{
+				bdm(p, 1);
+			}
+			bdp(p, *(CPSLSICPFrame***)((nint)p + 4), *(CPSLSICPFrame***)((nint)p + 4));
+			bei((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)((nint)p + 4), _Val);
+			*(int*)((nint)p + 4) = *(int*)((nint)p + 4) + 4;
+		}
+	}
+	
+	internal static unsafe FrameVectorIterator* bdf(FrameVectorIterator* p)
+	{
+		bdt((FrameVectorConstIterator*)p);
+		return p;
+	}
+	
+	internal static unsafe CPSLSICPFrame** bdg(FrameVectorIterator* p)
+	{
+		return bdu((FrameVectorConstIterator*)p);
+	}
+	
+	internal static unsafe bool bdi(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
+	{
+		return !bdv(p, _Right);
+	}
+	
+	internal static unsafe void bdk(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last)
+	{
+		bek(_First, _Last, (FrameAllocator*)((nint)p + 12));
+	}
+	
+	internal static unsafe bool bdl(FrameVector* p, CPSLSICPFrame** _Ptr)
+	{
+		// The pointer counts as inside the vector when it lies in the half-open range from begin
+		// to used end. The end pointer itself is outside.
+		return ( (uint)(_Ptr) < (uint)(*(int*)((nint)p + 4)) ) && ( (uint)(*(int*)(p)) <= (uint)(_Ptr) );
+	}
+	
+	internal static unsafe void bdm(FrameVector* p, uint _Count)
+	{
+		uint _Newsize = bda(p);
+		// Written this way so that count plus current size cannot overflow. A request that would
+		// pass the maximum size goes to the length-error path.
+		if (( bdy(p) - _Count < _Newsize ))
+		{
+			bea(p);
+		}
+		else
+		{
+			_Newsize = _Newsize + _Count;
+			if (( bdx(p) < _Newsize ))
+			{
+				bdw(p, bdz(p, _Newsize));
+			}
+		}
+	}
+	
+	internal static unsafe void bdn(FrameVector* p)
+	{
+		// A vector that never allocated keeps a null begin pointer, so there is nothing to destroy
+		// or free. All three pointers are still reset so the vector reads as empty.
+		if (( *(int*)(p) != 0 ))
+		{
+			bmq((_Container_base0*)p);
+			bdk(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4));
+			beb((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)(p), (uint)(*(int*)((nint)p + 8) - *(int*)(p) >> 2));
+		}
+		*(int*)(p) = 0;
+		*(int*)((nint)p + 4) = 0;
+		*(int*)((nint)p + 8) = 0;
+	}
+	
+	internal static unsafe void bdp(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last)
+	{
+	}
+	
+	internal static unsafe FrameVectorValue* bdq(FrameVectorValue* p, FrameAllocator* _Al)
+	{
+		bds((FrameAllocator*)((nint)p + 12), _Al);
+		*(int*)(p) = 0;
+		*(int*)((nint)p + 4) = 0;
+		*(int*)((nint)p + 8) = 0;
+		return p;
+	}
+	
+	internal static unsafe void bdr(FrameVectorValue* p)
+	{
+	}
+	
+	internal static unsafe FrameAllocator* bds(FrameAllocator* p)
+	{
+		return p;
+	}
+	
+	internal static unsafe FrameAllocator* bds(FrameAllocator* p, FrameAllocator* _Right)
+	{
+		return p;
+	}
+	
+	internal static unsafe FrameVectorIterator* bdf(FrameVectorIterator* p, CPSLSICPFrame** _Parg, _Container_base0* _Pvector)
+	{
+		bdt((FrameVectorConstIterator*)p, _Parg, _Pvector);
+		return p;
+	}
+	
+	internal static unsafe FrameVectorIterator* bdh(FrameVectorIterator* p)
+	{
+		bec((FrameVectorConstIterator*)p);
+		return p;
+	}
+	
+	internal static unsafe FrameVectorConstIterator* bdt(FrameVectorConstIterator* p)
+	{
+		*(int*)(p) = 0;
+		return p;
+	}
+	
+	internal static unsafe CPSLSICPFrame** bdu(FrameVectorConstIterator* p)
+	{
+		return *(CPSLSICPFrame***)(p);
+	}
+	
+	internal static unsafe bool bdv(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
+	{
+		bed(p, _Right);
+		return ( *(int*)(p) == *(int*)(_Right) );
+	}
+	
+	internal static unsafe uint bdx(FrameVector* p)
+	{
+		// Capacity uses the storage end at offset 8 instead of the used end at offset 4, so it is
+		// never below the element count.
+		return (uint)((uint)(*(int*)((nint)p + 8) - *(int*)(p)) >> 2);
+	}
+	
+	internal static unsafe uint bdy(FrameVector* p)
+	{
+		return bef((FrameAllocator*)((nint)p + 12));
+	}
+	
+	internal static unsafe uint bdz(FrameVector* p, uint _Count)
+	{
+		uint _Grow = bdx(p);
+		// Growth is by half of the current capacity; a capacity of 8 becomes 12. When that step
+		// would pass the maximum size, the grown value is dropped and the requested count is used
+		// instead.
+		if (( bdy(p) - ( _Grow / 2 ) < _Grow ))
+		{
+			_Grow = (uint)(0);
+		}
+		else
+		{
+			_Grow = (uint)(_Grow + ( _Grow / 2 ));
+		}
+		// A request larger than the grown capacity wins, so a capacity of 0 asked for 1 becomes 1
+		// rather than staying 0.
+		if (( _Grow < _Count ))
+		{
+			_Grow = (uint)(_Count);
+		}
+		return _Grow;
+	}
+	
+	internal static unsafe void beb(FrameAllocator* p, CPSLSICPFrame** _Ptr, uint _Count)
+	{
+		delete(_Ptr);
+	}
+	
+	internal static unsafe FrameVectorConstIterator* bdt(FrameVectorConstIterator* p, CPSLSICPFrame** _Parg, _Container_base0* _Pvector)
+	{
+		*(CPSLSICPFrame***)(p) = _Parg;
+		aht((_Iterator_base0*)p, _Pvector);
+		return p;
+	}
+	
+	internal static unsafe FrameVectorConstIterator* bec(FrameVectorConstIterator* p)
+	{
+		*(int*)(p) = *(int*)(p) + 4;
+		return p;
+	}
+	
+	internal static unsafe void bed(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
+	{
+	}
+	
+	internal static unsafe CPSLSICPFrame** bee(FrameAllocator* p, uint _Count)
+	{
+		return bem(_Count, null);
+	}
+	
+	internal static unsafe uint bef(FrameAllocator* p)
+	{
+		// The maximum element count is the 32-bit address space divided by the 4-byte pointer
+		// size, which gives 0x3FFFFFFF.
+		uint _Count = 1073741823;
+		return (uint)(( 0 < _Count ) ? _Count : 1);
+	}
+	
+	internal static unsafe CPSLSICPFrame** beg(CPSLSICPFrame** _Val)
+	{
+		return _Val;
+	}
+	
+	internal static unsafe void beh(FrameAllocator* _Alval, CPSLSICPFrame** _Pdest, CPSLSICPFrame** _Src)
+	{
+		bep(_Alval, _Pdest, beo(_Src));
+	}
+	
+	internal static unsafe void bei(FrameAllocator* _Alval, CPSLSICPFrame** _Pdest, CPSLSICPFrame** _Src)
+	{
+		ben(_Alval, _Pdest, beq(_Src));
+	}
+	
+	internal static unsafe CPSLSICPFrame** bej(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest)
+	{
+		return bej(_First, _Last, _Dest, ber(_First, _Dest));
+	}
+	
+	internal static unsafe void bek(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, FrameAllocator* _Al)
+	{
+		bek(_First, _Last, _Al, ber(_First, _Last));
+	}
+	
+	internal static unsafe CPSLSICPFrame** bel(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Ptr)
+	{
+		return bes(_First, _Last, _Ptr, (FrameAllocator*)((nint)p + 12));
+	}
+	
+	internal static unsafe void ben(FrameAllocator* p, CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
+	{
+		bet(_Ptr, _Val);
+	}
+	
+	internal static unsafe CPSLSICPFrame** beo(CPSLSICPFrame** _Arg)
+	{
+		return _Arg;
+	}
+	
+	internal static unsafe CPSLSICPFrame** beq(CPSLSICPFrame** _Arg)
+	{
+		return _Arg;
+	}
+	
+	internal static unsafe _Scalar_ptr_iterator_tag ber(CPSLSICPFrame** _First, CPSLSICPFrame** _Dest)
+	{
+		_Scalar_ptr_iterator_tag tag = default(_Scalar_ptr_iterator_tag);
+		
+		return tag;
+	}
+	
+	internal static unsafe CPSLSICPFrame** bej(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest,
+										 _Scalar_ptr_iterator_tag _Tag)
+	{
+		// The copy is a raw memmove of pointer-sized slots, which allows overlapping source and
+		// destination ranges. The returned pointer is one slot past the last one written.
+		int _Count = (int)((nint)_Last - (nint)_First >> 2);
+		memmove(_Dest, _First, (uint)(_Count * 4));
+		return (CPSLSICPFrame**)((nint)_Dest + ( _Count * 4 )) ;
+	}
+	
+	internal static unsafe void bek(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, FrameAllocator* _Al,
+										 _Scalar_ptr_iterator_tag _Tag)
+	{
+	}
+	
+	internal static unsafe CPSLSICPFrame** bes(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest, FrameAllocator* _Al)
+	{
+		return bev(_First, _Last, _Dest, _Al, beu(_First), ber(_First, _Dest));
+	}
+	
+	internal static unsafe CPSLSICPFrame** beu(CPSLSICPFrame** _Ptr)
+	{
+		return (CPSLSICPFrame**)(0);
+	}
+	
+	internal static unsafe CPSLSICPFrame** bev(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest,
+										 FrameAllocator* _Al, CPSLSICPFrame** _ValType, _Scalar_ptr_iterator_tag _Tag)
+	{
+		uint _Count = (uint)((nint)_Last - (nint)_First >> 2);
+		return (CPSLSICPFrame**)((CPSLSICPFrame**)( (sbyte*)( memmove(_Dest, _First, _Count * 4) ) + ( _Count * 4 )) ) ;
+	}
+	
+	internal static ushort bez(uint w32DeviceId)
+	{
+		return SYSTEM_DeviceReset(w32DeviceId);
+	}
+	
+	internal static ushort bfa(uint w32DeviceId, uint w32ClassId, ushort w16Event, ushort w16Param, uint w32Param)
+	{
+		return SYSTEM_PostEvent(w32DeviceId, w32ClassId, w16Event, w16Param, w32Param);
+	}
+	
+	internal static unsafe ushort bfb(uint w32DeviceId, uint* rw32FGAppId)
+	{
+		return SYSTEM_GetForegroundAppId(w32DeviceId, rw32FGAppId);
+	}
+	
+	internal static unsafe ushort bfc(uint w32DeviceId, uint w32AppId, ushort w16Flags, sbyte* cpArgs)
+	{
+		return SYSTEM_StartApp(w32DeviceId, w32AppId, w16Flags, cpArgs);
+	}
+	
+	internal static unsafe ushort bfd(uint w32DeviceId, uint w32AppId, uint* rw32StoppedAppId)
+	{
+		return SYSTEM_StopApp(w32DeviceId, w32AppId, rw32StoppedAppId);
+	}
+	
+	internal static unsafe ushort bfe(uint w32DeviceId, uint* rw32SuspendedAppId)
+	{
+		return SYSTEM_SuspendApp(w32DeviceId, rw32SuspendedAppId);
+	}
+	
+	internal static ushort bff(uint w32DeviceId)
+	{
+		return SYSTEM_ResumeApp(w32DeviceId);
+	}
+	
+	internal static unsafe ushort bfg(uint w32DeviceId, uint w32Clsid, uint w32AppItem, uint* rwAppInfo)
+	{
+		return SYSTEM_GetAppRunningInfo(w32DeviceId, w32Clsid, w32AppItem, rwAppInfo);
+	}
+	
+
+	internal static ushort bfi(uint w32DeviceId, uint w32ProgramHandle, uint w32ExitCode)
+	{
+		return CSSYSTEM_ExitProgram(w32DeviceId, w32ProgramHandle, w32ExitCode);
+	}
+	
+	internal static unsafe int bfm(CShellBTILManager* p, uint clsID, sbyte* cpszArgs, uint dwFlags)
+	{
+		// With no device id set the call is skipped and 0 is returned, the same value as success.
+		// Sibling methods below follow the same pattern.
+		int dwResult = (int)(0);
+		if (( p -> m_u32DevId != 0 ))
+		{
+			dwResult = (int)(bfc(p -> m_u32DevId, clsID, (ushort)(dwFlags), cpszArgs));
+		}
+		return dwResult;
+	}
+	
+	internal static unsafe int bfo(CShellBTILManager* p, uint clsID, bool* bStatus)
+	{
+		return 211877918;
+	}
+	
+	internal static unsafe int bfq(CShellBTILManager* p)
+	{
+		int dwResult = (int)(0);
+		if (( p -> m_u32DevId != 0 ))
+		{
+			dwResult = (int)(bff(p -> m_u32DevId));
+		}
+		return dwResult;
+	}
+	
+	internal static unsafe int bfs(CShellBTILManager* p, uint dwCSProgramHandle)
+	{
+		int dwResult = (int)(0);
+		uint dwExitCode = (uint)(0);
+		if (( p -> m_u32DevId != 0 ))
+		{
+			dwResult = (int)(bfi(p -> m_u32DevId, dwCSProgramHandle, dwExitCode));
+		}
+		return dwResult;
+	}
+	
+	internal static unsafe int bft(CShellBTILManager* p, uint dwCSProgramHandle, bool* bStatus)
+	{
+		return 211877918;
+	}
+	
+	internal static unsafe int bfv(CShellBTILManager* p, uint clsID, ConnectAL_RunningAppInfo* runningAppInfo)
+	{
+		int dwResult = (int)(0);
+		if (( p -> m_u32DevId != 0 ))
+		{
+			// Info items 1 to 7 fill the seven consecutive 4-byte fields of the 28-byte
+			// running-app record in order.
+			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(1), (uint*)(runningAppInfo)));
+			if (( dwResult != 0 ))
+			{
+				// If any item fails, the whole record is zeroed so the caller never sees a partly
+				// filled one, and the failing code is returned.
+				memset(runningAppInfo, 0, 28);
+				return dwResult;
+			}
+			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(2), (uint*)((nint)runningAppInfo + 4)));
+			if (( dwResult != 0 ))
+			{
+				memset(runningAppInfo, 0, 28);
+				return dwResult;
+			}
+			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(3), (uint*)((nint)runningAppInfo + 8)));
+			if (( dwResult != 0 ))
+			{
+				memset(runningAppInfo, 0, 28);
+				return dwResult;
+			}
+			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(4), (uint*)((nint)runningAppInfo + 12)));
+			if (( dwResult != 0 ))
+			{
+				memset(runningAppInfo, 0, 28);
+				return dwResult;
+			}
+			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(5), (uint*)((nint)runningAppInfo + 16)));
+			if (( dwResult != 0 ))
+			{
+				memset(runningAppInfo, 0, 28);
+				return dwResult;
+			}
+			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(6), (uint*)((nint)runningAppInfo + 20)));
+			if (( dwResult != 0 ))
+			{
+				memset(runningAppInfo, 0, 28);
+				return dwResult;
+			}
+			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(7), (uint*)((nint)runningAppInfo + 24)));
+			if (( dwResult != 0 ))
+			{
+				memset(runningAppInfo, 0, 28);
+				return dwResult;
+			}
+		}
+		return 0;
+	}
+	
+	internal static unsafe int bfw(CShellBTILManager* p, uint clsID, ushort w16Event, ushort w16Param, uint w32Param)
+	{
+		int dwResult = (int)(0);
+		if (( p -> m_u32DevId != 0 ))
+		{
+			dwResult = (int)(bfa(p -> m_u32DevId, clsID, w16Event, w16Param, w32Param));
+		}
+		return dwResult;
+	}
+	
+	internal static unsafe int bfx(CShellBTILManager* p)
+	{
+		int dwResult = (int)(0);
+		if (( p -> m_u32DevId != 0 ))
+		{
+			dwResult = (int)(bez(p -> m_u32DevId));
+		}
+		return dwResult;
+	}
+	
+	internal static unsafe int bge(CShellGWManager* p, uint* clsID)
+	{
+		return 211877922;
+	}
+	
+	internal static unsafe int bgf(CShellGWManager* p)
+	{
+		return 211877922;
+	}
+	
+	internal static unsafe int bgj(CShellGWManager* p, uint* clsID)
+	{
+		return 211877922;
+	}
+	
+	internal static unsafe int bgk(CShellGWManager* p, uint clsID, ConnectAL_RunningAppInfo* runningAppInfo)
+	{
+		return 211877922;
+	}
+	
+	internal static unsafe int bgl(CShellGWManager* p, uint clsID, ushort w16Event, ushort w16Param, uint w32Param)
+	{
+		return 211877922;
+	}
+	
+
+	internal static int bgn()
+	{
+		return (int)(( BTILVersionCheck(0, 0, 0) == 0 ) ? 1 : 0);
+	}
+	
+	internal static unsafe TXNLAYER_Interface* bgo(TXNLAYER_Interface* p)
+	{
+		*(int*)(p) = 0;
+		return p;
+	}
+	
+	internal static unsafe void bgq(TXNLAYER_Interface* p)
+	{
+		TXNLAYER_Terminate(*(int*)(p));
+		*(int*)(p) = 0;
+	}
+	
+	internal static unsafe void bgr(TXNLAYER_Interface* p)
+	{
+		bgq(p);
+	}
+	
+	internal static unsafe ushort bgu(TXNLAYER_Interface* p, uint w32DestDeviceId, uint w32DestExtnId,
+												ushort w16TxnId, byte* pPayloadPDU, ushort w16PDULength)
+	{
+		return TXNLAYER_CloseStream(*(int*)(p), w32DestDeviceId, w32DestExtnId, w16TxnId, pPayloadPDU, w16PDULength);
+	}
+	
+	internal static unsafe SYSTEMExtension* bgv(SYSTEMExtension* p)
+	{
+		return p;
+	}
+	
+	internal static void bgw()
+	{
+		SYSTEM_Terminate();
+	}
+	
+	internal static unsafe FILEExtension* bgx(FILEExtension* p)
+	{
+		return p;
+	}
+	
+	internal static unsafe uint bgz(CSICPConnector* p)
+	{
+		uint uiRef = (uint)(p -> m_iInterlockedRef + 1);
+		p -> m_iInterlockedRef = (int)(uiRef);
+		return uiRef;
+	}
+	
+	internal static unsafe uint bha(CSICPConnector* p)
+	{
+		CSICPConnector* ps;
+		
+		// The count is decremented without an interlocked operation. Once it reaches zero the
+		// connector destroys and deletes itself, so p must not be used after a zero return.
+		p -> m_iInterlockedRef = p -> m_iInterlockedRef - 1;
+		if (( (uint)(p -> m_iInterlockedRef) > 0 ))
+		{
+			return (uint)(p -> m_iInterlockedRef);
+		}
+		ps = p;
+		{
+			if (( ps != null ))
+			{
+				bhb(ps, 1);
+			}
+			return (uint)(0);
+		}
+	}
+	
+
+	internal static unsafe void* bhb(CSICPConnector* p, uint flags)
+	{
+		bhh(p);
+		if (( ( flags & 1 ) != 0 ))
+		{
+			delete(p);
+		}
+		return (CSICPConnector*)(p);
+	}
+	
+	internal static unsafe int bhc(CSICPConnector* p)
+	{
+		// Start-up stops at the first failing step and returns 0; 1 is returned only when every
+		// step succeeds.
+		if (( bgn() == 0 ))
+		{
+			return 0;
+		}
+		if (( BTIL_Initialize() != 0 ))
+		{
+			return 0;
+		}
+		if (( anq() != 0 ))
+		{
+			return 0;
+		}
+		if (( anr() != 0 ))
+		{
+			return 0;
+		}
+		return 1;
+	}
+	
+	internal static unsafe void bhd(CSICPConnector* p)
+	{
+		// Shutdown runs in the reverse order of the start-up in bhc.
+		ans();
+		bgw();
+		BTIL_Terminate();
+	}
+	
+
+	internal static unsafe void bhg(TreeMap* p)
+	{
+		bil((Tree*)(p));
+	}
+	
+	internal static unsafe void* bhi(TXNLAYER_Interface* p, uint flags)
+	{
+		bgr(p);
+		if (( ( flags & 1 ) != 0 ))
+		{
+			delete(p);
+		}
+		return (TXNLAYER_Interface*)(p);
+	}
+	
+
+	internal static unsafe int bhk(CSICPConnector* p)
+	{
+		if (( p -> m_bCallbackInitialized == 0 ))
+		{
+			return -2147467259;
+		}
+		// The interface is terminated before the request buffer is freed, so no transaction should
+		// still be using that buffer.
+		bgq(p -> m_pInterface);
+		p -> m_bCallbackInitialized = 0;
+		free(p -> m_pRequestBuf);
+		p -> m_pRequestBuf = (void*)(0);
+		return 0;
+	}
+	
+	internal static unsafe int bhl(CSICPConnector* p)
+	{
+		if (( p -> m_bCallbackInitialized == 1 ))
+		{
+			if (( bfc(p -> m_w32SrcDeviceId, 17047461, 0, null) != 0 ))
+			{
+				return 1;
+			}
+			return 0;
+		}
+		return -2147467259;
+	}
+	
+	internal static unsafe int bhm(CSICPConnector* p)
+	{
+		if (( ano(p -> m_w32SrcDeviceId, 17047461, 28673, 0, 0) != 0 ))
+		{
+			return 0;
+		}
+		return 1;
+	}
+	
+	internal static unsafe CBData* bhq(CBData* p, byte* pbCallbackResult, uint* puResponseResult)
+	{
+		p -> pbCallbackResult = pbCallbackResult;
+		p -> puResponseResult = puResponseResult;
+		p -> hEvent = 0;
+		p -> dwRef = 1;
+		// The event is auto-reset and starts unsignalled. The creator holds the first reference,
+		// and the callback releases a second reference.
+		p -> hEvent = CreateEventW(null, 0, 0, null);
+		return p;
+	}
+	
+	internal static unsafe void bhr(CBData* p)
+	{
+		CloseHandle(p -> hEvent);
+	}
+	
+	internal static unsafe int bhs(CBData* p, uint w32TimeoutMilliSec)
+	{
+		// Only a wait result of 0 (the object was signalled) counts as success; a timeout or a
+		// failed wait returns the generic failure code.
+		if (( WaitForSingleObject(p -> hEvent, w32TimeoutMilliSec) == 0 ))
+		{
+			return 0;
+		}
+		return -2147467259;
+	}
+	
+	internal static unsafe uint bht(CBData* p)
+	{
+		uint dwRef = (uint)(p -> dwRef + 1);
+		p -> dwRef = (int)(dwRef);
+		return dwRef;
+	}
+	
+	internal static unsafe uint bhu(CBData* p)
+	{
+		int dwRef = (int)(p -> dwRef - 1);
+		p -> dwRef = (int)(dwRef);
+		CBData* pCBData;
+		
+		// The object closes its event and deletes itself when the last reference is dropped.
+		if (( dwRef == 0 ))
+		{
+			pCBData = p;
+			if (( pCBData != null ))
+			{
+				bhv(pCBData, 1);
+			}
+		}
+		return (uint)(dwRef);
+	}
+	
+	internal static unsafe void* bhv(CBData* p, uint flags)
+	{
+		bhr(p);
+		if (( ( flags & 1 ) != 0 ))
+		{
+			delete(p);
+		}
+		return (CBData*)(p);
+	}
+	
+	internal static unsafe void ReqRespCB(uint w32SrcDeviceId, uint w32SrcExtnId, byte w8Status,
+										ushort w16TxnId, byte* cpPayloadPDU, ushort w16PDULength, void* pUserData)
+	{
+		CBData* pCBData;
+		
+		pCBData = (CBData*)(pUserData);
+		// The result is delivered before the callback drops its reference. Releasing first could
+		// free the data while it is still needed.
+		bhp(pCBData, w8Status, cpPayloadPDU, w16PDULength);
+		bhu(pCBData);
+	}
+	
+	internal static unsafe int bia(CSICPConnector* p, bool bFullUpdate)
+	{
+		ushort w16Flags;
+		
+		w16Flags = (ushort)(bFullUpdate ? 1 : 0);
+		if (( p -> m_bCallbackInitialized != 0 ))
+		{
+			ano(p -> m_w32SrcDeviceId, 17047461, 28672, w16Flags, 0);
+			return 0;
+		}
+		return -2147467259;
+	}
+	
+	internal static unsafe void bib(CSICPConnector* p)
+	{
+		// The wait has no timeout, so this blocks until the capture mutex is free. Each call must
+		// be paired with bic.
+		WaitForSingleObject(p -> m_hScreenCaptureRequestMutex, 4294967295);
+	}
+	
+	internal static unsafe void bic(CSICPConnector* p)
+	{
+		ReleaseMutex(p -> m_hScreenCaptureRequestMutex);
+	}
+	
+	internal static unsafe void bid(uint w32SrcDeviceId, uint w32SrcExtnId, byte w8Status, ushort w16TxnId,
+														ushort w16Seq, byte* pPDU, ushort w16PDULength, void* pUserData)
+	{
+	}
+	
+	internal static unsafe void bie(uint w32SrcDeviceId, uint w32SrcExtnId, byte w8Status, ushort w16TxnId, ushort w16Seq,
+														byte* pPDU, ushort w16PDULength, void* pUserData)
+	{
+		CSICPConnector* p;
+		
+		p = (CSICPConnector*)(pUserData);
+		bif(p, w32SrcDeviceId, w8Status, pPDU, w16PDULength);
+	}
+	
+	internal static unsafe int bii(CSICPConnector* p, uint screenID)
+	{
+		p -> m_screenID = 0;
+		return 0;
+	}
+	
+
+	internal static unsafe TreeIterator* bim(Tree* p, TreeIterator* result)
+	{
+		bip(result, *bis(p), (TreeValue*)(p));
+		return result;
+	}
+	
+	internal static unsafe TreeIterator* bin(Tree* p, TreeIterator* result)
+	{
+		bip(result, *(TreeNode**)((nint)p + 4), (TreeValue*)(p));
+		return result;
+	}
+	
+	internal static unsafe TreeIterator* bip(TreeIterator* p)
+	{
+		biw((TreeConstIterator*)p);
+		return p;
+	}
+	
+	internal static unsafe void bir(Tree* p)
+	{
+		// After all nodes are freed, the root, leftmost and rightmost links point back to the head
+		// node, and the size at offset 8 is set to 0, which marks the tree as empty.
+		bja(p, *(TreeNode**)(bjd(p)));
+		*(int*)bjd(p) = *(int*)((nint)p + 4);
+		*(int*)bis(p) = *(int*)((nint)p + 4);
+		*(int*)bjc(p) = *(int*)((nint)p + 4);
+		*(int*)((nint)p + 8) = 0;
+	}
+	
+	internal static unsafe TreeNode** bis(Tree* p)
+	{
+		return bji(*(TreeNode**)((nint)p + 4));
+	}
+	
+	internal static unsafe void biu(TreeValue* p)
+	{
+		bjo((TreeNodeAllocator*)((nint)p + 12), *(TreeNode**)((nint)p + 4), 1);
+	}
+	
+	internal static unsafe TreeValueAllocator* biv(TreeValueAllocator* p)
+	{
+		return p;
+	}
+	
+	internal static unsafe TreeIterator* bip(TreeIterator* p, TreeNode* _Pnode, TreeValue* _Plist)
+	{
+		biw((TreeConstIterator*)p, _Pnode, _Plist);
+		return p;
+	}
+	
+	internal static unsafe TreeConstIterator* biw(TreeConstIterator* p)
+	{
+		bjp((TreeIteratorBase*)p);
+		return p;
+	}
+	
+	internal static unsafe bool biy(TreeConstIterator* p, TreeConstIterator* _Right)
+	{
+		return ( *(int*)(p) == *(int*)(_Right) );
+	}
+	
+	internal static unsafe bool biz(TreeConstIterator* p, TreeConstIterator* _Right)
+	{
+		return !biy(p, _Right);
+	}
+	
+	internal static unsafe void bja(Tree* p, TreeNode* _Rootnode)
+	{
+		TreeNode* _Pnode;
+		
+		_Pnode = _Rootnode;
+		// Each step frees the left subtree recursively and then walks to the right child
+		// iteratively, which keeps the recursion depth to the tree's left height.
+		for ( ; ; _Rootnode = _Pnode)
+		{
+			if (( *bjh(_Pnode) == 0 ))
+			{
+				bja(p, *(TreeNode**)(bjk(_Pnode)));
+				_Pnode = *(TreeNode**)(bji(_Pnode));
+				bjw((TreeValueAllocator*)((nint)p + 13), bjv(bjl(_Rootnode)));
+				bjo((TreeNodeAllocator*)((nint)p + 12), _Rootnode, 1);
+				continue;
+			}
+			break;
+		}
+	}
+
+
+}
+}

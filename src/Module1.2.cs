@@ -1,0 +1,379 @@
+using System.Linq;
+ 
+using System.IO;
+
+using TargetManagementCore;
+using System.Runtime.InteropServices;
+
+
+unsafe partial class Module1
+{
+    internal static ushort InitializeFileSystem()
+    {
+        ushort ret = FILE_Initialize();
+        return ret;
+    }
+
+    internal static void TerminateFileSystem()
+    {
+        FILE_Terminate();
+    }
+
+    internal static ushort CreateDeviceDir(uint w32DeviceId, sbyte* cszDirPath)
+    {
+        ushort ret = FILE_CreateDir(w32DeviceId, cszDirPath);
+        return ret;
+    }
+
+    internal static ushort RemoveDeviceDir(uint w32DeviceId, sbyte* cszDirPath)
+    {
+        ushort ret = FILE_RemoveDir(w32DeviceId, cszDirPath);
+        return ret;
+    }
+
+    internal static ushort RemoveDeviceFile(uint w32DeviceId, sbyte* cszFilePath)
+    {
+        ushort ret = FILE_RemoveFile(w32DeviceId, cszFilePath);
+        return ret;
+    }
+
+    internal static ushort RenameDeviceDir(uint w32DeviceId, sbyte* cszSrcDirPath, sbyte* cszDestDirPath)
+    {
+        ushort ret = FILE_RenameDir(w32DeviceId, cszSrcDirPath, cszDestDirPath);
+        return ret;
+    }
+
+    internal static ushort RenameDeviceFile(uint w32DeviceId, sbyte* cszSrcFilePath, sbyte* cszDestFilePath)
+    {
+        ushort ret = FILE_RenameFile(w32DeviceId, cszSrcFilePath, cszDestFilePath);
+        return ret;
+    }
+    
+    internal static ushort GetDeviceFileAttribs(uint w32DeviceId, sbyte* cszFilePath, FILE_GetFileAttribsRspStruct_t* rAttribs)
+    {
+        ushort ret = FILE_GetFileAttribs(w32DeviceId, cszFilePath, rAttribs);
+        return ret;
+    }
+
+    internal static ushort GetDeviceFileSize(uint w32DeviceId, sbyte* cszFilePath, uint* rw32FileSize)
+    {
+        ushort ret = FILE_GetFileSize(w32DeviceId, cszFilePath, rw32FileSize);
+        return ret;
+    }
+
+    internal static ushort GetDeviceDirSize(uint w32DeviceId, sbyte* cszDirPath, uint* rw32DirSize)
+    {
+        ushort ret = FILE_GetDirSize(w32DeviceId, cszDirPath, rw32DirSize);
+        return ret;
+    }
+
+    internal static ushort DeviceFileExists(uint w32DeviceId, sbyte* cszFilePath, bool* rbExists)
+    {
+        ushort ret = FILE_FileExists(w32DeviceId, cszFilePath, rbExists);
+        return ret;
+    }
+
+    internal static ushort DeviceDirExists(uint w32DeviceId, sbyte* cszDirPath, bool* rbExists)
+    {
+        ushort ret = FILE_DirExists(w32DeviceId, cszDirPath, rbExists);
+        return ret;
+    }
+
+    internal static ushort DownloadFileToDevice(uint w32DeviceId, sbyte* cszPCFilePath, sbyte* cszDeviceFilePath, [MarshalAs(UnmanagedType.U1)]bool bOverWrite, uint w32StartOffset, uint w32NumBytesToWrite)
+    {
+        ushort ret = FILE_DownloadFile(w32DeviceId, cszPCFilePath, cszDeviceFilePath, bOverWrite, w32StartOffset, w32NumBytesToWrite);
+        return ret;
+    }
+
+    internal static ushort UploadFileFromDevice(uint w32DeviceId, sbyte* pDeviceFilePath, sbyte* pPCFilePath, [MarshalAs(UnmanagedType.U1)]bool bOverWrite, uint w32StartOffset, uint w32NumBytesToRead)
+    {
+        ushort ret = FILE_UploadFile(w32DeviceId, pDeviceFilePath, pPCFilePath, bOverWrite, w32StartOffset, w32NumBytesToRead);
+        return ret;
+    }
+
+    internal static ushort CopyFileOnDevice(uint w32DeviceId, sbyte* cszSrcFilePath, sbyte* cszDestFilePath, [MarshalAs(UnmanagedType.U1)]bool bOverWrite)
+    {
+        ushort ret = FILE_IntraDeviceCopy(w32DeviceId, cszSrcFilePath, cszDestFilePath, bOverWrite);
+        return ret;
+    }
+    
+    internal static int CopyFileToDevice(CFileBTILManager* p, sbyte* cpszSourcePath, sbyte* cpszDestPath, [MarshalAs(UnmanagedType.U1)]bool bOverwrite)
+    {
+        //Multiple ret needed for detailed error values
+        int ret = IsItFile(cpszSourcePath); // from PC to target. So if source is not a file then its an error.
+
+        // Any nonzero result from IsItFile is already an error code and is passed straight to the
+        // caller.
+        if (ret != 0)
+        {
+            return ret;
+        }
+
+        else if (p->baHconnection != 0)
+        {
+            // Offset 0 and length 0 are passed for the start offset and byte count.
+            ret = DownloadFileToDevice((uint)(p->baHconnection), cpszSourcePath, cpszDestPath, bOverwrite, 0, 0);
+
+            // Known download results are mapped to ConnectAL codes; any other value, including 0,
+            // is passed through unchanged.
+            if (ret == 133)
+            {
+                return (int)ConnectAL.ErrorCode.FileIO_DestPathInvalid;
+            }
+            else if (ret == 1 ||
+                        ret == 134 ||
+                        ret == 4)
+            {
+                return (int)ConnectAL.ErrorCode.FileIO_OperationFailed;
+            }
+            else
+            {
+                return ret;
+            }
+        }
+
+        // With no connection (baHconnection == 0) nothing is copied, yet Success is still
+        // returned.
+        return (int)ConnectAL.ErrorCode.Success;
+    }
+    
+    internal static int CopyDirToDevice(CFileBTILManager* p, sbyte* cpszSourcePath, sbyte* cpszDestPath, [MarshalAs(UnmanagedType.U1)]bool bOverwrite)
+    {
+        int ret = 0;
+
+        // check if this is actualy a directory. 
+        //If not its an error.
+        ret = IsItDir(cpszSourcePath);
+        if (ret != 0)
+        {
+            return ret;
+        }
+
+        // An empty destination is rejected before any device call, because the source check above
+        // covers only the source path.
+        if (cpszDestPath == null || (strlen(cpszDestPath) <= 0))
+        {
+            return (int)(ConnectAL.ErrorCode.FileIO_CopyDirFailed);
+        }
+
+        if (p->baHconnection != 0)
+        {
+            ret = aon(p, cpszSourcePath, cpszDestPath, bOverwrite);
+
+            // These download results become FileIO_CopyDirFailed; all other values pass through,
+            // so 0 means success.
+            if (ret == 1
+                || ret == 4
+                || ret == 134)
+            {
+                return (int)(ConnectAL.ErrorCode.FileIO_CopyDirFailed);
+            } 
+
+            else
+            {
+                return ret;
+            }
+
+        }
+        else
+        {
+            // With no connection, Success is returned without copying anything.
+            return (int)ConnectAL.ErrorCode.Success;
+        }
+    }
+    
+    internal static int FileResidesInDevice(CFileBTILManager* p, sbyte* cpszDestFilePath, bool* ret)
+    {
+        int Result;
+        // For a null or empty path, *ret is set to false and the function returns 0. The caller's
+        // bool must still be valid.
+        if (cpszDestFilePath == null || (strlen(cpszDestFilePath) <= 0))
+        {
+            *ret = false;
+            Result = 0;
+        }
+
+        else if (p->baHconnection != 0)
+        {
+            Result = DeviceFileExists((uint)(p->baHconnection), cpszDestFilePath, ret);
+        }
+        else
+        {
+            // With no connection, 0 is returned and *ret is left as the caller set it.
+            Result = 0;
+        }
+        return Result;
+    }
+
+
+    internal static int DirResidesInDevice(CFileBTILManager* p, sbyte* cpszDestDirPath, bool* ret)
+    {
+        int retVal;
+
+        // Same rules as FileResidesInDevice: an empty path gives false with 0, and no connection
+        // leaves *ret unchanged.
+        if (cpszDestDirPath == null || (strlen(cpszDestDirPath) <= 0))
+        {
+            *ret = false;
+            retVal = 0;
+        }
+
+        else if (p->baHconnection != 0)
+        {
+            retVal = DeviceDirExists((uint)(p->baHconnection), cpszDestDirPath, ret);
+        }
+        else
+        {
+            retVal = 0;
+        }
+        return retVal;
+    }
+
+
+    /// <summary>
+    /// Always returns FileIO_OperationNotSupported; *nDirSize is not written.
+    /// </summary>
+    internal static int GetDirSizeInDevice(CFileGWManager* p, sbyte* cpszDesDirtPath, uint* nDirSize)
+    {
+        int retVal = (int)ConnectAL.ErrorCode.FileIO_OperationNotSupported;
+        return retVal;
+    }
+    
+    
+    
+    internal static int IsItDir(sbyte* cpszDestDirPath)
+    {
+        if (cpszDestDirPath == null || (strlen(cpszDestDirPath) <= 0))
+        {
+            return ((int)ConnectAL.ErrorCode.FileIO_SourceDirInvalid);
+        }
+
+        // Win32 FILE_ATTRIBUTE_DIRECTORY. 0xFFFFFFFF is INVALID_FILE_ATTRIBUTES, returned when the
+        // path cannot be read, and it has every bit set, so it must be excluded separately.
+        const int DIR_TYPE = 0x00000010;
+        uint attribs = GetFileAttributesA(cpszDestDirPath);
+        bool Result = ((attribs & DIR_TYPE) > 0 && attribs != 0XFFFFFFFF);
+
+        if(Result!=false){          
+            return (int)ConnectAL.ErrorCode.Success;
+        }
+        else{           
+            return (int)(ConnectAL.ErrorCode.FileIO_SourceDirInvalid);
+        }
+    }
+
+    internal static int IsItFile(sbyte* cpszDestDirPath)
+    {
+        if (cpszDestDirPath == null || (strlen(cpszDestDirPath) <= 0))
+        {
+            return ((int)ConnectAL.ErrorCode.FileIO_SourcePathInvalid);
+        }
+
+    
+        // This is the directory bit; a "file" here is any existing path without that bit.
+        const int FILE_TYPE = 0x00000010;
+
+        uint attribs = GetFileAttributesA(cpszDestDirPath);
+        
+        // A missing path also has the directory bit clear, so the 0xFFFFFFFF test is what rejects
+        // it.
+        bool Result = ((attribs & FILE_TYPE) == 0 && attribs != 0XFFFFFFFF);
+
+        if (Result == true)
+        {
+            return (int)ConnectAL.ErrorCode.Success;
+        }
+        else
+        {
+            return ((int)ConnectAL.ErrorCode.FileIO_SourcePathInvalid);
+        }
+    }
+    
+    internal static int GetFileCount(sbyte* cpszPath)
+    {
+        // A null or empty path returns Success, which the caller also receives as a count.
+        if (cpszPath == null || (strlen(cpszPath) <= 0))
+        {
+            return ((int)ConnectAL.ErrorCode.Success);
+        }
+        string sPath = new string(cpszPath);
+        // Counts only the top-level files in the directory; subfolders are not counted.
+        // Directory.GetFiles throws if the path does not exist.
+        int count = Directory.GetFiles(sPath).Length;
+
+        return count;
+    }
+
+    internal static void ReleaseLogMap(std.jx* p)
+    {
+        ard((std.jy*)p);
+    }
+
+
+
+    internal static uint LogThreadProc(void* po)
+    {
+        CLogConnection* p = (CLogConnection*)(po);
+        // The thread stores its own id in the connection so that other code can reach it.
+        p->dwThreadID = GetCurrentThreadId();
+
+        while (true)
+        {
+            // 0xFFFFFFFF is INFINITE, so the thread blocks until hEvent is signalled. A return of
+            // 0 means WAIT_OBJECT_0; any other result loops and waits again.
+            if (0 == WaitForSingleObject(p->hEvent, 0xFFFFFFFF))
+            {
+                // hEventOutStream is held reset while the buffers are drained and set again
+                // afterwards, which tells waiters the output is complete.
+                ResetEvent(p->hEventOutStream);
+
+                //length will be inconsisent if 0 as that will not print the data. 
+                for (uint i = p->dwBufferCount; i <= p->dwBufferLen; i++)
+                {
+                    aqr(p, (int)i);
+                }
+                SetEvent(p->hEventOutStream);
+                // hEvent is reset only after draining, so a signal that arrives during the drain
+                // is cleared without a new pass.
+                ResetEvent(p->hEvent);
+            }
+        }
+    }
+
+    internal static void CloseLogConnection(CLogConnection* p)
+    {
+        // Clears both arrays up to nBufferLen before the lengths are zeroed, because the loop
+        // bound comes from nBufferLen.
+        for (int i = 0; i < p->nBufferLen; ++i)
+        {
+            p->aLogDataArray[i] = 0;
+            p->aLogDataArray1[i] = 0;
+        }
+        p->nBufferLen = 0;
+        p->dwBufferLen = 0;
+        p->dwBufferCount = 0;
+
+        // Messages are posted to both worker threads before the event handles are closed.
+        PostThreadMessageW(p->dwThreadId1, 18, 0, 0);
+        PostThreadMessageW(p->dwThreadId2, 18, 0, 0);
+        CloseHandle(p->hEvent);
+        CloseHandle(p->hEventOutStream);
+    }
+
+    internal static void ReleaseLogData(CLogData* p)
+    {
+        if (p->aDataBuf != 0)
+            delete(p->aDataBuf);
+        p->aDataBuf = 0;
+    }
+
+    internal static void* DeleteLogData(CLogData* p, uint ba)
+    {
+        ReleaseLogData(p);
+        // Bit 0 of ba decides whether the object itself is freed; the buffer is always released,
+        // and p is returned either way.
+        if ((ba & 1) > 0)
+            delete(p);
+        return p;
+    }
+}

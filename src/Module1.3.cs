@@ -1,0 +1,465 @@
+unsafe partial class Module1
+{
+    // Map (red-black tree) of connection ids to log connections
+
+    internal static std.jz* MapBegin(std.jy* p, std.jz* result)
+    {
+        // The head's left link holds the leftmost node, so begin is the smallest key.
+        InitMapIterator(result, *MapLeftmost(p), (std.ki*)p);
+        return result;
+    }
+
+    internal static std.jz* MapEnd(std.jy* p, std.jz* result)
+    {
+        // The head node serves as the end marker.
+        InitMapIterator(result, p->_Myhead, (std.ki*)p);
+        return result;
+    }
+
+    internal static std.jz* InitMapIterator(std.jz* p)
+    {
+        InitMapConstIterator((std.jv*)p);
+        return p;
+    }
+
+    internal static std.jz* InitMapIterator(std.jz* p, std.kh._Node* _Pnode, std.ki* _Plist)
+    {
+        InitMapConstIterator((std.jv*)p, _Pnode, _Plist);
+        return p;
+    }
+
+    internal static void MapTidy(std.jy* p)
+    {
+        // Frees every node first, then points root, leftmost and rightmost back at the head, which
+        // is the empty-map state.
+        MapErase(p, *MapRoot(p));
+        *MapRoot(p) = p->_Myhead;
+        *MapLeftmost(p) = p->_Myhead;
+        *MapRightmost(p) = p->_Myhead;
+        p->_Mysize = 0;
+    }
+
+    internal static std.jz* MapLowerBound(std.jy* p, std.jz* result, uint* _Keyval)
+    {
+        InitMapIterator(result, FindLowerBoundNode(p, _Keyval), (std.ki*)p);
+        return result;
+    }
+
+    internal static std.kh._Node** MapLeftmost(std.jy* p)
+    {
+        std.kh._Node** ppResult = NodeLeft(p->_Myhead);
+        return ppResult;
+    }
+
+    internal static std.kh._Node** MapRightmost(std.jy* p)
+    {
+        std.kh._Node** ppResult = NodeRight(p->_Myhead);
+        return ppResult;
+    }
+
+    internal static std.kh._Node** MapRoot(std.jy* p)
+    {
+        std.kh._Node** ppResult = NodeParent(p->_Myhead);
+        return ppResult;
+    }
+
+    internal static void FreeMapHead(std.ki* p)
+    {
+        DeallocateNode(&p->_Alnod, p->_Myhead, 1);
+    }
+
+    internal static void MapErase(std.jy* p, std.kh._Node* _Rootnode)
+    {
+        std.kh._Node* pNode = _Rootnode;
+
+        // Recurses only on right subtrees and walks left subtrees in a loop, so the recursion
+        // depth follows right links.
+        while (*NodeIsNil(pNode) == 0)
+        {
+            MapErase(p, *NodeRight(pNode));
+            // The left child is saved before the node is freed.
+            pNode = *NodeLeft(pNode);
+            atn(&p->_Alval, atm(NodeValue(_Rootnode)));
+            DeallocateNode(&p->_Alnod, _Rootnode, 1);
+            _Rootnode = pNode;
+        }
+    }
+
+    internal static std.kh._Node* FindLowerBoundNode(std.jy* p, uint* _Keyval)
+    {
+        std.kh._Node* pNode = *MapRoot(p);
+        std.kh._Node* pWhereNode = p->_Myhead;
+
+        // Returns the first node whose key is not less than the key; if every key is less, the
+        // head (end) is returned.
+        while (*NodeIsNil(pNode) == 0)
+        {
+            if (ajy((std.af*)p, NodeKey(pNode), _Keyval))
+            {
+                pNode = *NodeRight(pNode);
+            }
+            else
+            {
+                pWhereNode = pNode;
+                pNode = *NodeLeft(pNode);
+            }
+        }
+
+        return pWhereNode;
+    }
+
+    /// <summary>
+    /// Standard red-black left rotation: the right child takes _Wherenode's place and _Wherenode
+    /// becomes its left child. Colors are not changed.
+    /// </summary>
+    internal static void RotateLeft(std.jy* p, std.kh._Node* _Wherenode)
+    {
+        std.kh._Node* pNode = *NodeRight(_Wherenode);
+        *NodeRight(_Wherenode) = *NodeLeft(pNode);
+        if (*NodeIsNil(*NodeLeft(pNode)) == 0)
+        {
+            *NodeParent(*NodeLeft(pNode)) = _Wherenode;
+        }
+        *NodeParent(pNode) = *NodeParent(_Wherenode);
+        // When the rotated node is the root, the head's parent link must be updated too, or the
+        // map would lose its root.
+        if (_Wherenode == *MapRoot(p))
+        {
+            *MapRoot(p) = pNode;
+        }
+        else if (_Wherenode == *NodeLeft(*NodeParent(_Wherenode)))
+        {
+            *NodeLeft(*NodeParent(_Wherenode)) = pNode;
+        }
+        else
+        {
+            *NodeRight(*NodeParent(_Wherenode)) = pNode;
+        }
+        *NodeLeft(pNode) = _Wherenode;
+        *NodeParent(_Wherenode) = pNode;
+    }
+
+    /// <summary>
+    /// Mirror of RotateLeft.
+    /// </summary>
+    internal static void RotateRight(std.jy* p, std.kh._Node* _Wherenode)
+    {
+        std.kh._Node* pNode = *NodeLeft(_Wherenode);
+        *NodeLeft(_Wherenode) = *NodeRight(pNode);
+        if (*NodeIsNil(*NodeRight(pNode)) == 0)
+        {
+            *NodeParent(*NodeRight(pNode)) = _Wherenode;
+        }
+        *NodeParent(pNode) = *NodeParent(_Wherenode);
+        if (_Wherenode == *MapRoot(p))
+        {
+            *MapRoot(p) = pNode;
+        }
+        else if (_Wherenode == *NodeRight(*NodeParent(_Wherenode)))
+        {
+            *NodeRight(*NodeParent(_Wherenode)) = pNode;
+        }
+        else
+        {
+            *NodeLeft(*NodeParent(_Wherenode)) = pNode;
+        }
+        *NodeRight(pNode) = _Wherenode;
+        *NodeParent(_Wherenode) = pNode;
+    }
+
+    // Tree node accessors
+
+    internal static sbyte* NodeColor(std.kh._Node* _Pnode)
+    {
+        // Fixed node layout: left at 0, parent at 4, right at 8, value at 12, color at 20, nil
+        // flag at 21. These offsets assume 4-byte pointers.
+        sbyte* pResult = (sbyte*)((byte*)_Pnode + 20);
+        return pResult;
+    }
+
+    internal static sbyte* NodeIsNil(std.kh._Node* _Pnode)
+    {
+        sbyte* pResult = (sbyte*)((byte*)_Pnode + 21);
+        return pResult;
+    }
+
+    internal static std.kh._Node** NodeLeft(std.kh._Node* _Pnode)
+    {
+        std.kh._Node** ppResult = (std.kh._Node**)_Pnode;
+        return ppResult;
+    }
+
+    internal static std.kh._Node** NodeParent(std.kh._Node* _Pnode)
+    {
+        std.kh._Node** ppResult = (std.kh._Node**)((byte*)_Pnode + 4);
+        return ppResult;
+    }
+
+    internal static std.kh._Node** NodeRight(std.kh._Node* _Pnode)
+    {
+        std.kh._Node** ppResult = (std.kh._Node**)((byte*)_Pnode + 8);
+        return ppResult;
+    }
+
+    internal static std.kk* NodeValue(std.kh._Node* _Pnode)
+    {
+        std.kk* pResult = (std.kk*)((byte*)_Pnode + 12);
+        return pResult;
+    }
+
+    internal static uint* NodeKey(std.kh._Node* _Pnode)
+    {
+        uint* pResult = ato(NodeValue(_Pnode));
+        return pResult;
+    }
+
+    internal static std.kh._Node* NodeMax(std.kh._Node* _Pnode)
+    {
+        // The caller must pass a non-nil node; the walk stops at the last node whose right child
+        // is nil.
+        while (*NodeIsNil(*NodeRight(_Pnode)) == 0)
+        {
+            _Pnode = *NodeRight(_Pnode);
+        }
+
+        std.kh._Node* pResult = _Pnode;
+        return pResult;
+    }
+
+    internal static std.kh._Node* NodeMin(std.kh._Node* _Pnode)
+    {
+        while (*NodeIsNil(*NodeLeft(_Pnode)) == 0)
+        {
+            _Pnode = *NodeLeft(_Pnode);
+        }
+
+        std.kh._Node* pResult = _Pnode;
+        return pResult;
+    }
+
+    internal static void DeallocateNode(std.km* p, std.kh._Node* _Ptr, uint __unnamed001)
+    {
+        delete(_Ptr);
+    }
+
+    internal static std.kh._Node* AllocateNodes(std.km* p, uint _Count)
+    {
+        std.kh._Node* pResult = ats(_Count, null);
+        return pResult;
+    }
+
+    // Tree iterators
+
+    internal static std.kk* MapIteratorValue(std.jz* p)
+    {
+        std.kk* pResult = MapConstIteratorValue((std.jv*)p);
+        return pResult;
+    }
+
+    internal static std.jv* InitMapConstIterator(std.jv* p)
+    {
+        InitNodeIterator((std.kl*)p);
+        return p;
+    }
+
+    internal static std.jv* InitMapConstIterator(std.jv* p, std.kh._Node* _Pnode, std.ki* _Plist)
+    {
+        InitNodeIterator((std.kl*)p, _Pnode, _Plist);
+        return p;
+    }
+
+    internal static std.jv* IncrementMapIterator(std.jv* p)
+    {
+        IncrementNodeIterator((std.kl*)p);
+        return p;
+    }
+
+    internal static bool MapIteratorEquals(std.jv* p, std.jv* _Right)
+    {
+        bool bResult = (p->_Ptr == _Right->_Ptr);
+        return bResult;
+    }
+
+    internal static bool MapIteratorNotEquals(std.jv* p, std.jv* _Right)
+    {
+        bool bResult = !MapIteratorEquals(p, _Right);
+        return bResult;
+    }
+
+    internal static std.kk* MapConstIteratorValue(std.jv* p)
+    {
+        std.kk* pResult = NodeValue(p->_Ptr);
+        return pResult;
+    }
+
+    internal static std.kh._Node* GetIteratorNode(std.kl* p)
+    {
+        std.kh._Node* pResult = p->_Ptr;
+        return pResult;
+    }
+
+    internal static std.kl* InitNodeIterator(std.kl* p)
+    {
+        p->_Ptr = null;
+        return p;
+    }
+
+    internal static std.kl* InitNodeIterator(std.kl* p, std.kh._Node* _Pnode, std.ki* _Plist)
+    {
+        p->_Ptr = _Pnode;
+        aht((std._Iterator_base0*)p, _Plist);
+        return p;
+    }
+
+    internal static std.kl* IncrementNodeIterator(std.kl* p)
+    {
+        std.kh._Node* pNode;
+        // Incrementing the end (nil) node leaves the iterator unchanged.
+        if (*NodeIsNil(p->_Ptr) == 0)
+        {
+            if (*NodeIsNil(*NodeRight(p->_Ptr)) == 0)
+            {
+                p->_Ptr = NodeMin(*NodeRight(p->_Ptr));
+            }
+            else
+            {
+                // Climbs while coming up from a right child; the first ancestor reached from a
+                // left child is the successor, or the head once the largest key is passed.
+                while (*NodeIsNil(pNode = *NodeParent(p->_Ptr)) == 0 && p->_Ptr == *NodeRight(pNode))
+                {
+                    p->_Ptr = pNode;
+                }
+                p->_Ptr = pNode;
+            }
+        }
+        return p;
+    }
+
+    // Tree construction helpers
+
+    internal static std.kh* InitTreeVal(std.kh* p, std.af* _Parg, std.ke* _Al)
+    {
+        InitTreeTraits((std.ko*)p, *_Parg);
+        atr(&p->_Alnod, _Al);
+        InitValueAllocator(&p->_Alval, _Al);
+        return p;
+    }
+
+    internal static std.ko* InitTreeTraits(std.ko* p, std.af _Parg)
+    {
+        return p;
+    }
+
+    internal static std.ke* InitValueAllocator(std.ke* p)
+    {
+        return p;
+    }
+
+    internal static std.ke* InitValueAllocator(std.ke* p, std.ke* _Right)
+    {
+        return p;
+    }
+
+    internal static std.kk* InitLogConnectionPair(std.kk* p, uint* _Val1, CLogConnection** _Val2)
+    {
+        InitPairBase((std.kn*)p, _Val1, atq(_Val2));
+        return p;
+    }
+
+    internal static std.kn* InitPairBase(std.kn* p, uint* _Val1, CLogConnection** _Val2)
+    {
+        p->first = *_Val1;
+        p->second = *atq(_Val2);
+        return p;
+    }
+
+    // Vector of log data pointers
+
+    internal static std.kb* VectorBegin(std.ka* p, std.kb* result)
+    {
+        InitVectorIterator(result, p->_Myfirst, (std._Container_base0*)p);
+        return result;
+    }
+
+    internal static uint VectorSize(std.ka* p)
+    {
+        // Pointer subtraction counts elements, not bytes.
+        uint nResult = (uint)(p->_Mylast - p->_Myfirst);
+        return nResult;
+    }
+
+    internal static CLogData** VectorAt(std.ka* p, uint _Pos)
+    {
+        // An out-of-range index is passed to arz first; the pointer below is still computed from
+        // _Pos.
+        if (VectorSize(p) <= _Pos)
+        {
+            arz(p);
+        }
+        CLogData** pResult = p->_Myfirst + _Pos;
+        return pResult;
+    }
+
+    internal static void VectorDestroyRange(std.ka* p, CLogData** _First, CLogData** _Last)
+    {
+        atp(_First, _Last, &p->_Alval);
+    }
+
+    internal static void VectorTidy(std.ka* p)
+    {
+        if (p->_Myfirst != null)
+        {
+            // Destroys the elements and then frees the storage, sized by capacity (_Myend -
+            // _Myfirst) rather than by count.
+            bmq((std._Container_base0*)p);
+            VectorDestroyRange(p, p->_Myfirst, p->_Mylast);
+            DeallocateLogData(&p->_Alval, p->_Myfirst, (uint)(p->_Myend - p->_Myfirst));
+        }
+        // Nulling all three pointers makes the vector empty again and lets the tidy run twice
+        // without a second free.
+        p->_Myfirst = null;
+        p->_Mylast = null;
+        p->_Myend = null;
+    }
+
+    internal static std.kj* InitVectorVal(std.kj* p, std.kc* _Al)
+    {
+        InitVectorAllocator(&p->_Alval, _Al);
+        p->_Myfirst = null;
+        p->_Mylast = null;
+        p->_Myend = null;
+        return p;
+    }
+
+    internal static void DestroyVectorVal(std.kj* p)
+    {
+    }
+
+    internal static std.kc* InitVectorAllocator(std.kc* p)
+    {
+        return p;
+    }
+
+    internal static std.kc* InitVectorAllocator(std.kc* p, std.kc* _Right)
+    {
+        return p;
+    }
+
+    internal static void DeallocateLogData(std.kc* p, CLogData** _Ptr, uint __unnamed001)
+    {
+        delete(_Ptr);
+    }
+
+    internal static std.kb* InitVectorIterator(std.kb* p, CLogData** _Parg, std._Container_base0* _Pvector)
+    {
+        InitVectorConstIterator((std.jw*)p, _Parg, _Pvector);
+        return p;
+    }
+
+    internal static std.jw* InitVectorConstIterator(std.jw* p, CLogData** _Parg, std._Container_base0* _Pvector)
+    {
+        p->_Ptr = _Parg;
+        aht((std._Iterator_base0*)p, _Pvector);
+        return p;
+    }
+}

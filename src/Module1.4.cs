@@ -1,0 +1,300 @@
+using System.Runtime.InteropServices;
+
+internal partial class Module1
+{
+internal unsafe static std.jz* ConnectionTreeInsertHint(std.jy* self, std.jz* result, std.jv _Where, std.kk* _Val) { att(self, result, _Where, auf((std.ki*)self, ForwardConnectionPair(_Val))); return (result); }
+internal unsafe static CLogData** CopyLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest) { std._Scalar_ptr_iterator_tag category = (LogDataPointerCategory(_First, _Dest)); return (CopyLogData(_First, _Last, _Dest, category)); }
+internal unsafe static std.kk* MoveConnectionPair(std.kk* _Val) { return (_Val); }
+internal unsafe static void DestroyConnectionPair(std.ke* _Alval, std.kk* _Pdest) { AllocatorDestroyConnectionPair(_Alval, _Pdest); }
+internal unsafe static uint* ConnectionPairKey(std.kk* _Val) { return (uint*)(_Val); }
+internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _Last, std.kc* _Al) { std._Scalar_ptr_iterator_tag category = (LogDataPointerCategory(_First, _Last)); DestroyLogDataRange(_First, _Last, _Al, category); }
+internal unsafe static CLogConnection** ForwardConnection(CLogConnection** _Arg) { return (_Arg); }
+internal unsafe static std.km* ConstructConnectionNodeAllocator(std.km* self, std.ke* other) { return (self); }
+internal unsafe static void AllocatorDestroyConnectionPair(std.ke* self, std.kk* _Ptr) { DestroyConnectionPairValue(_Ptr); }
+/// <summary>
+/// The element count lives at offset 8 of the tree object.
+/// </summary>
+internal unsafe static uint ConnectionTreeSize(std.jy* self) { return ((uint)(*(int *)(((byte *)self) + 8))); }
+internal unsafe static std.jv* ConnectionConstIteratorDecrement(std.jv* self) { ConnectionNodeIteratorDecrement((std.kl*)(self)); return (self); }
+internal unsafe static uint ConnectionTreeMaxSize(std.jy* self) { return (ConnectionAllocatorMaxSize((std.ke*)((byte *)self + 13))); }
+internal unsafe static std.jz* ConnectionIteratorDecrement(std.jz* self) { ConnectionConstIteratorDecrement((std.jv*)(self)); return (self); }
+/// <summary>
+/// Steps back in in-order position over the connection tree. The same three cases as
+/// CounterUncheckedIteratorDecrement: a nil node moves to the tree's last node; a node with a left
+/// subtree goes to that subtree's maximum; otherwise it climbs while it is a left child and stops
+/// at the first ancestor it is not the left child of.
+/// </summary>
+internal unsafe static std.kl* ConnectionNodeIteratorDecrement(std.kl* self) { std.kh._Node** node = (std.kh._Node**)self; std.kh._Node* parent; if (*ast(*node) != 0) { *node = *asw(*node); } else if (*ast(*asu(*node)) == 0) { *node = asy(*asu(*node)); } else { while (true) { parent = *asv(*node); if (*ast(parent) != 0 || *node != *asu(parent)) break; *node = parent; } if (*ast(*node) == 0) *node = parent; } return (self); }
+internal unsafe static std.kp* ConstructConnectionInsertResult(std.kp* self, std.jz* _Val1, bool* _Val2) { aud((std.kq*)(self), ForwardConnectionIterator(_Val1), anc(_Val2)); return (self); }
+/// <summary>
+/// 536870911 is uint.MaxValue / 8 rounded down. The ternary never yields 1 here, because the
+/// constant is nonzero.
+/// </summary>
+internal unsafe static uint ConnectionAllocatorMaxSize(std.ke* self) { uint maxCount = 536870911; return (0u < maxCount ? maxCount : 1u); }
+internal unsafe static std.kk* ForwardConnectionPair(std.kk* _Arg) { return (_Arg); }
+internal unsafe static std._Scalar_ptr_iterator_tag LogDataPointerCategory(CLogData** first, CLogData** second) { std._Scalar_ptr_iterator_tag category = new std._Scalar_ptr_iterator_tag(); return (category); }
+/// <summary>
+/// Pointer elements are 4 bytes each, so count * 4 is the byte length. For example, 3 pointers move
+/// 12 bytes. memmove keeps overlapping source and destination ranges correct. The return value is
+/// one past the last written element.
+/// </summary>
+internal unsafe static CLogData** CopyLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest, std._Scalar_ptr_iterator_tag category) { int count = (int)(_Last - _First); memmove((void*)(_Dest), (void*)(_First), (uint)(count * 4)); return (_Dest + count); }
+/// <summary>
+/// Pointer elements need no destruction, so this does nothing and the pointed-to log records are
+/// not freed.
+/// </summary>
+internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _Last, std.kc* _Al, std._Scalar_ptr_iterator_tag category) { }
+internal unsafe static void DestroyConnectionPairValue(std.kk* _Ptr) { }
+internal unsafe static std.kp* ConstructConnectionInsertResultMoved(std.kp* self, std.jz* _Val1, bool* _Val2) { aun((std.kq*)(self), MoveConnectionIterator(_Val1), anh(_Val2)); return (self); }
+internal unsafe static std.jz* ForwardConnectionIterator(std.jz* _Arg) { return (_Arg); }
+internal unsafe static std.kh._Node* BuyConnectionHeadNode(std.ki* self) { std.kh._Node* node; node = (ath((std.km*)((byte *)self + 12), 1u)); *asu(node) = *(std.kh._Node**)((byte *)self + 4); *asv(node) = *(std.kh._Node**)((byte *)self + 4); *asw(node) = *(std.kh._Node**)((byte *)self + 4); *ass(node) = 0; *ast(node) = 0; return (node); }
+internal unsafe static void AllocatorConstructConnectionPair(std.ke* _Alval, std.kk* _Pdest, std.kk* _Src) { auo(_Alval, _Pdest, ForwardConnectionPair(_Src)); }
+internal unsafe static std.jz* MoveConnectionIterator(std.jz* _Arg) { return (_Arg); }
+internal unsafe static std.kk* CopyConnectionPair(std.kk* self, std.kk* _Right) { ConstructConnectionPairBase((std.kn*)(self), anl((uint*)(_Right)), MoveConnection((CLogConnection**)((byte *)_Right + 4))); return (self); }
+internal unsafe static std.kn* ConstructConnectionPairBase(std.kn* self, uint* _Val1, CLogConnection** _Val2) { *(int *)self = *(int *)ann(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardConnection(_Val2); return (self); }
+internal unsafe static CLogConnection** MoveConnection(CLogConnection** _Arg) { return (_Arg); }
+internal unsafe static CLogData* AddressOfLogData(CLogData* self) { return (self); }
+internal unsafe static tm* LocalTimeOf(long* _Time) { tm* time = _localtime64(_Time); return (time); }
+internal unsafe static void DestroyCounterMap(std.lc* self) { avj((std.ld*)(self)); }
+/// <summary>
+/// Appends one pointer. When _Val points into this vector's own storage, its index is taken before
+/// any reserve. Growing can reallocate the block, so the element is then re-read through the index
+/// and never through the old _Val address.
+/// </summary>
+internal unsafe static void LogDataVectorPushBack(std.ka* self, CLogData** _Val) { if (LogDataVectorInside(self, AddressOfLogDataPointer(_Val))) { uint index = (uint)(AddressOfLogDataPointer(_Val) - *(CLogData***)self); if (*(int *)((byte *)self + 4) == *(int *)((byte *)self + 8)) LogDataVectorReserve(self, 1u); LogDataVectorOrphanRange(self, *(CLogData***)((byte *)self + 4), *(CLogData***)((byte *)self + 4)); ConstructLogDataPointer((std.kc*)((byte *)self + 12), *(CLogData***)((byte *)self + 4), *(CLogData***)self + index); *(CLogData***)((byte *)self + 4) += 1; } else { if (*(int *)((byte *)self + 4) == *(int *)((byte *)self + 8)) LogDataVectorReserve(self, 1u); LogDataVectorOrphanRange(self, *(CLogData***)((byte *)self + 4), *(CLogData***)((byte *)self + 4)); ConstructLogDataPointerMoved((std.kc*)((byte *)self + 12), *(CLogData***)((byte *)self + 4), _Val); *(CLogData***)((byte *)self + 4) += 1; } }
+/// <summary>
+/// True only when _Ptr lies in the half-open range from the start up to the current end. A pointer
+/// in the spare capacity past the end counts as outside.
+/// </summary>
+[return: MarshalAs(UnmanagedType.U1)]
+internal unsafe static bool LogDataVectorInside(std.ka* self, CLogData** _Ptr) { int inside = (_Ptr < *(CLogData***)((byte *)self + 4) && *(CLogData***)self <= _Ptr) ? 1 : 0; return (inside != 0); }
+/// <summary>
+/// The size check subtracts from the maximum instead of adding to size, so the test itself cannot
+/// wrap. Capacity changes only when size plus _Count would exceed it.
+/// </summary>
+internal unsafe static void LogDataVectorReserve(std.ka* self, uint _Count) { uint size = ark((std.ka*)(self)); if (LogDataVectorMaxSize(self) - _Count < size) awc(self); else { size += _Count; if (LogDataVectorCapacity(self) < size) avy(self, LogDataVectorGrowTo(self, size)); } }
+internal unsafe static void LogDataVectorOrphanRange(std.ka* self, CLogData** first, CLogData** last) { }
+internal unsafe static std.lh* CounterTreeEnd(std.ld* self, std.lh* result) { ConstructCounterIterator(result, *(std.lj._Node**)((byte *)self + 4), (std.li*)(self)); return (result); }
+internal unsafe static std.lh* CounterTreeLowerBound(std.ld* self, std.lh* result, uint* _Keyval) { ConstructCounterIterator(result, CounterTreeLowerBoundNode(self, _Keyval), (std.li*)(self)); return (result); }
+internal unsafe static void FreeCounterHeadNode(std.li* self) { DeallocateCounterNode((std.lm*)((byte *)self + 12), *(std.lj._Node**)((byte *)self + 4), 1u); }
+internal unsafe static uint* CounterNodeKey(std.lj._Node* _Pnode) { return (CounterPairKey(CounterNodeValue(_Pnode))); }
+internal unsafe static std.le* ConstructCounterAllocator(std.le* self) { return (self); }
+internal unsafe static std.lk* CounterIteratorValue(std.lh* self) { std.lk* value = CounterConstIteratorValue((std.lb*)(self)); return (value); }
+[return: MarshalAs(UnmanagedType.U1)]
+internal unsafe static bool CounterIteratorEquals(std.lb* self, std.lb* _Right) { int equal = *(int *)self == *(int *)_Right ? 1 : 0; return (equal != 0); }
+internal unsafe static std.lj._Node* CounterIteratorNode(std.ll* self) { std.lj._Node* node = *(std.lj._Node**)self; return (node); }
+internal unsafe static std.lk* ConstructCounterPair(std.lk* self, uint* _Val1, uint* _Val2) { ConstructCounterPairBase((std.ln*)(self), _Val1, ForwardCounterValue(_Val2)); return (self); }
+/// <summary>
+/// Capacity is counted in elements: the end-of-storage pointer at offset 8 minus the start pointer.
+/// </summary>
+internal unsafe static uint LogDataVectorCapacity(std.ka* self) { uint capacity = (uint)(*(CLogData***)((byte *)self + 8) - *(CLogData***)self); return (capacity); }
+internal unsafe static uint LogDataVectorMaxSize(std.ka* self) { uint maxCount = LogDataAllocatorMaxSize((std.kc*)((byte *)self + 12)); return (maxCount); }
+/// <summary>
+/// Grows capacity by half, so 10 becomes 15 and 0 stays 0. When adding half would pass the maximum,
+/// the result drops to 0 first. Either way, any value below _Count is raised to _Count, so the
+/// result always covers the request.
+/// </summary>
+internal unsafe static uint LogDataVectorGrowTo(std.ka* self, uint _Count) { uint capacity = LogDataVectorCapacity(self); capacity = LogDataVectorMaxSize(self) - capacity / 2u < capacity ? 0u : capacity + capacity / 2u; if (capacity < _Count) capacity = _Count; return (capacity); }
+internal unsafe static std.lh* CounterTreeBegin(std.ld* self, std.lh* result) { ConstructCounterIterator(result, *CounterTreeLeftmost(self), (std.li*)(self)); return (result); }
+/// <summary>
+/// Lower bound: keeps the last node whose key did not compare before _Keyval while descending. It
+/// returns the head node when every key is smaller, which equals CounterTreeEnd.
+/// </summary>
+internal unsafe static std.lj._Node* CounterTreeLowerBoundNode(std.ld* self, uint* _Keyval) { std.lj._Node* node = *CounterTreeRoot(self); std.lj._Node* bound = *(std.lj._Node**)((byte *)self + 4); while (*CounterNodeIsNil(node) == 0) { if (ajy((std.af*)(self), CounterNodeKey(node), _Keyval)) node = *CounterNodeRight(node); else { bound = node; node = *CounterNodeLeft(node); } } return (bound); }
+internal unsafe static std.lk* CounterNodeValue(std.lj._Node* _Pnode) { std.lk* _Myval = (std.lk*)((byte *)_Pnode + 12); return (_Myval); }
+internal unsafe static std.le* ConstructCounterAllocator(std.le* self, std.le* other) { return (self); }
+/// <summary>
+/// count is not used; exactly one node block is released per call.
+/// </summary>
+internal unsafe static void DeallocateCounterNode(std.lm* self, std.lj._Node* _Ptr, uint count) { delete((void*)_Ptr); }
+internal unsafe static std.lh* ConstructCounterIterator(std.lh* self, std.lj._Node* _Pnode, std.li* _Plist) { ConstructCounterConstIterator((std.lb*)(self), _Pnode, _Plist); return (self); }
+internal unsafe static std.lk* CounterConstIteratorValue(std.lb* self) { std.lk* value = CounterNodeValue(*(std.lj._Node**)self); return (value); }
+internal unsafe static std.ln* ConstructCounterPairBase(std.ln* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)_Val1; *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
+internal unsafe static CLogData** AllocateLogData(std.kc* self, uint _Count) { CLogData** block = axr(_Count, 0); return (block); }
+/// <summary>
+/// 1073741823 is uint.MaxValue / 4, one 4-byte pointer per slot of a 32-bit address range.
+/// </summary>
+internal unsafe static uint LogDataAllocatorMaxSize(std.kc* self) { uint maxCount = 1073741823; return (0u < maxCount ? maxCount : 1u); }
+/// <summary>
+/// After freeing every node, root, leftmost and rightmost all point back at the head node and the
+/// count at offset 8 is zeroed. This is the empty-tree state that begin == end relies on.
+/// </summary>
+internal unsafe static void CounterTreeEraseAll(std.ld* self) { CounterTreeErase(self, *CounterTreeRoot(self)); *CounterTreeRoot(self) = *(std.lj._Node**)((byte *)self + 4); *CounterTreeLeftmost(self) = *(std.lj._Node**)((byte *)self + 4); *CounterTreeRightmost(self) = *(std.lj._Node**)((byte *)self + 4); *(int *)((byte *)self + 8) = 0; }
+internal unsafe static std.lj._Node** CounterTreeLeftmost(std.ld* self) { std.lj._Node** leftmost = CounterNodeLeft(*(std.lj._Node**)((byte *)self + 4)); return (leftmost); }
+internal unsafe static std.lj._Node** CounterTreeRoot(std.ld* self) { std.lj._Node** root = CounterNodeParent(*(std.lj._Node**)((byte *)self + 4)); return (root); }
+internal unsafe static sbyte* CounterNodeColor(std.lj._Node* _Pnode) { sbyte* _Myval = (sbyte*)((byte *)_Pnode + 20); return (_Myval); }
+internal unsafe static sbyte* CounterNodeIsNil(std.lj._Node* _Pnode) { sbyte* _Isnil = (sbyte*)((byte *)_Pnode + 21); return (_Isnil); }
+internal unsafe static std.lj._Node** CounterNodeLeft(std.lj._Node* _Pnode) { std.lj._Node** _Prev = (std.lj._Node**)(_Pnode); return (_Prev); }
+internal unsafe static std.lj._Node** CounterNodeParent(std.lj._Node* _Pnode) { std.lj._Node** _Parent = (std.lj._Node**)((byte *)_Pnode + 4); return (_Parent); }
+internal unsafe static std.lj._Node** CounterNodeRight(std.lj._Node* _Pnode) { std.lj._Node** _Right = (std.lj._Node**)((byte *)_Pnode + 8); return (_Right); }
+internal unsafe static std.lj* ConstructCounterTreeNodes(std.lj* self, std.af* _Parg, std.le* _Al) { ConstructCounterTraits((std.lo*)(self), *_Parg); ConstructCounterNodeAllocator((std.lm*)((byte *)self + 12), _Al); ConstructCounterAllocator((std.le*)((byte *)self + 13), _Al); return (self); }
+internal unsafe static std.lj._Node* AllocateCounterNode(std.lm* self, uint _Count) { std.lj._Node* node = axv(_Count, 0); return (node); }
+internal unsafe static std.lb* ConstructCounterConstIterator(std.lb* self, std.lj._Node* _Pnode, std.li* _Plist) { ConstructCounterUncheckedIterator((std.ll*)(self), _Pnode, _Plist); return (self); }
+[return: MarshalAs(UnmanagedType.U1)]
+internal unsafe static bool CounterIteratorNotEquals(std.lb* self, std.lb* _Right) { int differ = !CounterIteratorEquals(self, _Right) ? 1 : 0; return (differ != 0); }
+/// <summary>
+/// Frees the right subtree recursively and walks the left spine in the loop. The left child is read
+/// before the current node is freed, so no freed node is ever dereferenced. Recursion depth follows
+/// the height of right subtrees only.
+/// </summary>
+internal unsafe static void CounterTreeErase(std.ld* self, std.lj._Node* _Rootnode) { for (std.lj._Node* node = (_Rootnode); *CounterNodeIsNil(node) == 0; _Rootnode = node) { CounterTreeErase(self, *CounterNodeRight(node)); node = *CounterNodeLeft(node); DestroyCounterPair((std.le*)((byte *)self + 13), AddressOfCounterPair(CounterNodeValue(_Rootnode))); DeallocateCounterNode((std.lm*)((byte *)self + 12), _Rootnode, 1u); } }
+/// <summary>
+/// Left rotation: the right child takes _Wherenode's place, and its former left subtree becomes
+/// _Wherenode's right. Parent links are fixed first. Nil children keep their parent field untouched
+/// because the head node is shared by every leaf.
+/// </summary>
+internal unsafe static void CounterTreeRotateLeft(std.ld* self, std.lj._Node* _Wherenode) { std.lj._Node* pivot = *CounterNodeRight(_Wherenode); *CounterNodeRight(_Wherenode) = *CounterNodeLeft(pivot); if (*CounterNodeIsNil(*CounterNodeLeft(pivot)) == 0) *CounterNodeParent(*CounterNodeLeft(pivot)) = _Wherenode; *CounterNodeParent(pivot) = *CounterNodeParent(_Wherenode); if (_Wherenode == *CounterTreeRoot(self)) *CounterTreeRoot(self) = pivot; else if (_Wherenode == *CounterNodeLeft(*CounterNodeParent(_Wherenode))) *CounterNodeLeft(*CounterNodeParent(_Wherenode)) = pivot; else *CounterNodeRight(*CounterNodeParent(_Wherenode)) = pivot; *CounterNodeLeft(pivot) = _Wherenode; *CounterNodeParent(_Wherenode) = pivot; }
+internal unsafe static std.lj._Node** CounterTreeRightmost(std.ld* self) { std.lj._Node** rightmost = CounterNodeRight(*(std.lj._Node**)((byte *)self + 4)); return (rightmost); }
+/// <summary>
+/// Mirror of CounterTreeRotateLeft with left and right swapped. The root pointer in the head is
+/// replaced when _Wherenode was the root.
+/// </summary>
+internal unsafe static void CounterTreeRotateRight(std.ld* self, std.lj._Node* _Wherenode) { std.lj._Node* pivot = *CounterNodeLeft(_Wherenode); *CounterNodeLeft(_Wherenode) = *CounterNodeRight(pivot); if (*CounterNodeIsNil(*CounterNodeRight(pivot)) == 0) *CounterNodeParent(*CounterNodeRight(pivot)) = _Wherenode; *CounterNodeParent(pivot) = *CounterNodeParent(_Wherenode); if (_Wherenode == *CounterTreeRoot(self)) *CounterTreeRoot(self) = pivot; else if (_Wherenode == *CounterNodeRight(*CounterNodeParent(_Wherenode))) *CounterNodeRight(*CounterNodeParent(_Wherenode)) = pivot; else *CounterNodeLeft(*CounterNodeParent(_Wherenode)) = pivot; *CounterNodeRight(pivot) = _Wherenode; *CounterNodeParent(_Wherenode) = pivot; }
+internal unsafe static std.lj._Node* CounterNodeMax(std.lj._Node* _Pnode) { while (*CounterNodeIsNil(*CounterNodeRight(_Pnode)) == 0) _Pnode = *CounterNodeRight(_Pnode); return (_Pnode); }
+internal unsafe static std.lj._Node* CounterNodeMin(std.lj._Node* _Pnode) { while (*CounterNodeIsNil(*CounterNodeLeft(_Pnode)) == 0) _Pnode = *CounterNodeLeft(_Pnode); return (_Pnode); }
+internal unsafe static std.lo* ConstructCounterTraits(std.lo* self, std.af _Parg) { return (self); }
+internal unsafe static std.lb* CounterConstIteratorIncrement(std.lb* self) { CounterUncheckedIteratorIncrement((std.ll*)(self)); return (self); }
+internal unsafe static std.ll* ConstructCounterUncheckedIterator(std.ll* self, std.lj._Node* _Pnode, std.li* _Plist) { *(std.lj._Node**)self = _Pnode; aht((std._Iterator_base0*)(self), (void*)_Plist); return (self); }
+/// <summary>
+/// Steps forward in order. A nil node, the end position, is left unchanged. A node with a right
+/// subtree goes to its minimum. Otherwise it climbs while it is a right child and lands on the
+/// first ancestor, which is the head node after the last element.
+/// </summary>
+internal unsafe static std.ll* CounterUncheckedIteratorIncrement(std.ll* self) { std.lj._Node** node = (std.lj._Node**)self; std.lj._Node* parent; if (*CounterNodeIsNil(*node) != 0) { } else if (*CounterNodeIsNil(*CounterNodeRight(*node)) == 0) { *node = CounterNodeMin(*CounterNodeRight(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeRight(parent)) break; *node = parent; } *node = parent; } return (self); }
+internal unsafe static CLogData** AddressOfLogDataPointer(CLogData** _Val) { return (_Val); }
+internal unsafe static void ConstructLogDataPointer(std.kc* _Alval, CLogData** _Pdest, CLogData** _Src) { ayj(_Alval, _Pdest, ForwardLogDataPointer(_Src)); }
+internal unsafe static void ConstructLogDataPointerMoved(std.kc* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, MoveLogDataPointer(_Src)); }
+internal unsafe static std.lh* CounterTreeInsertHint(std.ld* self, std.lh* result, std.lb _Where, std.lk* _Val) { axx((std.ld*)(self), result, _Where, aym((std.li*)(self), ForwardCounterPair(_Val))); return (result); }
+internal unsafe static uint* CounterPairKey(std.lk* _Val) { return (uint*)(_Val); }
+internal unsafe static uint* ForwardCounterValue(uint* _Arg) { return (_Arg); }
+/// <summary>
+/// Moves raw pointers into uninitialized storage. No element constructors run, so the source range
+/// still holds the same pointers afterwards.
+/// </summary>
+internal unsafe static CLogData** LogDataVectorMoveRange(std.ka* self, CLogData** _First, CLogData** _Last, CLogData** _Ptr) { CLogData** end = UninitializedMoveLogData(_First, _Last, _Ptr, (std.kc*)((byte *)self + 12)); return (end); }
+internal unsafe static std.lk* AddressOfCounterPair(std.lk* _Val) { return (_Val); }
+internal unsafe static void DestroyCounterPair(std.le* _Alval, std.lk* _Pdest) { AllocatorDestroyCounterPair(_Alval, _Pdest); }
+internal unsafe static std.lm* ConstructCounterNodeAllocator(std.lm* self, std.le* other) { return (self); }
+internal unsafe static void AllocatorConstructLogDataPointer(std.kc* self, CLogData** _Ptr, CLogData** _Val) { ayo(_Ptr, _Val); }
+internal unsafe static void AllocatorDestroyCounterPair(std.le* self, std.lk* _Ptr) { DestroyCounterPairValue(_Ptr); }
+/// <summary>
+/// The counter tree keeps its element count at offset 8, like the connection tree.
+/// </summary>
+internal unsafe static uint CounterTreeSize(std.ld* self) { uint size = (uint)(*(int *)((byte *)self + 8)); return (size); }
+internal unsafe static std.lb* ConstructCounterConstIterator(std.lb* self) { ConstructCounterUncheckedIterator((std.ll*)(self)); return (self); }
+internal unsafe static std.lb* CounterConstIteratorDecrement(std.lb* self) { CounterUncheckedIteratorDecrement((std.ll*)(self)); return (self); }
+internal unsafe static uint CounterTreeMaxSize(std.ld* self) { return (CounterAllocatorMaxSize((std.le*)((byte *)self + 13))); }
+internal unsafe static std.lh* CounterIteratorDecrement(std.lh* self) { CounterConstIteratorDecrement((std.lb*)(self)); return (self); }
+internal unsafe static std.ll* ConstructCounterUncheckedIterator(std.ll* self) { *(int *)self = 0; return (self); }
+/// <summary>
+/// Steps back. From end, the head node, it moves to the head's right link, the rightmost node. When
+/// the climb reaches the head node from the first element, the position stays where it is rather
+/// than moving to the head.
+/// </summary>
+internal unsafe static std.ll* CounterUncheckedIteratorDecrement(std.ll* self) { std.lj._Node** node = (std.lj._Node**)self; std.lj._Node* parent; if (*CounterNodeIsNil(*node) != 0) { *node = *CounterNodeRight(*node); } else if (*CounterNodeIsNil(*CounterNodeLeft(*node)) == 0) { *node = CounterNodeMax(*CounterNodeLeft(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeLeft(parent)) break; *node = parent; } if (*CounterNodeIsNil(*node) == 0) *node = parent; } return (self); }
+internal unsafe static std.lp* ConstructCounterInsertResult(std.lp* self, std.lh* _Val1, bool* _Val2) { ayh((std.lq*)(self), ForwardCounterIterator(_Val1), anc(_Val2)); return (self); }
+/// <summary>
+/// Same limit as ConnectionAllocatorMaxSize, uint.MaxValue / 8.
+/// </summary>
+internal unsafe static uint CounterAllocatorMaxSize(std.le* self) { uint maxCount = 536870911; return (0u < maxCount ? maxCount : 1u); }
+internal unsafe static CLogData** ForwardLogDataPointer(CLogData** _Arg) { return (_Arg); }
+internal unsafe static CLogData** MoveLogDataPointer(CLogData** _Arg) { return (_Arg); }
+internal unsafe static std.lk* ForwardCounterPair(std.lk* _Arg) { return (_Arg); }
+internal unsafe static CLogData** UninitializedMoveLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.kc* _Al) { CLogData** end; std._Scalar_ptr_iterator_tag category = LogDataPointerCategory(_First, _Dest); end = UninitializedMoveLogDataScalar(_First, _Last, _Dest, _Al, LogDataValueTypeTag(_First), category); return (end); }
+internal unsafe static void DestroyCounterPairValue(std.lk* _Ptr) { }
+internal unsafe static std.lp* ConstructCounterInsertResultMoved(std.lp* self, std.lh* _Val1, bool* _Val2) { ayx((std.lq*)(self), MoveCounterIterator(_Val1), anh(_Val2)); return (self); }
+internal unsafe static std.lh* ForwardCounterIterator(std.lh* _Arg) { return (_Arg); }
+/// <summary>
+/// The new node's three links copy the value currently held at offset 4 of self, and color and flag
+/// are zeroed before it is returned.
+/// </summary>
+internal unsafe static std.lj._Node* BuyCounterHeadNode(std.li* self) { std.lj._Node* node; node = (AllocateCounterNode((std.lm*)((byte *)self + 12), 1u)); *CounterNodeLeft(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeParent(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeRight(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeColor(node) = 0; *CounterNodeIsNil(node) = 0; return (node); }
+internal unsafe static void AllocatorConstructCounterPair(std.le* _Alval, std.lk* _Pdest, std.lk* _Src) { ayy(_Alval, _Pdest, ForwardCounterPair(_Src)); }
+internal unsafe static CLogData** LogDataValueTypeTag(CLogData** first) { CLogData** _P = null; return (_P); }
+/// <summary>
+/// Same 4-byte-per-pointer copy as CopyLogData. The returned end is the destination plus the byte
+/// count, so 5 pointers give _Dest + 20 bytes, which is _Dest + 5 elements.
+/// </summary>
+internal unsafe static CLogData** UninitializedMoveLogDataScalar(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.kc* allocator, CLogData** valueTag, std._Scalar_ptr_iterator_tag category) { uint count = (uint)(_Last - _First); return ((CLogData**)((byte *)memmove((void*)(_Dest), (void*)(_First), count * 4u) + (int)(count * 4u))); }
+internal unsafe static std.lh* MoveCounterIterator(std.lh* _Arg) { return (_Arg); }
+internal unsafe static std.lk* CopyCounterPair(std.lk* self, std.lk* _Right) { CopyCounterPairBase((std.ln*)(self), anl((uint*)(_Right)), MoveCounterValue((uint*)((byte *)_Right + 4))); return (self); }
+internal unsafe static std.ln* CopyCounterPairBase(std.ln* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)ann(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
+internal unsafe static uint* MoveCounterValue(uint* _Arg) { return (_Arg); }
+/// <summary>
+/// Bit 16 is the directory attribute. uint.MaxValue is what GetFileAttributesA returns when the
+/// path cannot be read. A missing path therefore yields 0 here and in IsFile.
+/// </summary>
+internal unsafe static int IsDirectory(sbyte* csPath) { int isDirectory; uint attributes = GetFileAttributesA(csPath); isDirectory = (attributes & 16u) != 0u && attributes != uint.MaxValue ? 1 : 0; return (isDirectory); }
+/// <summary>
+/// Anything that exists and lacks the directory bit counts as a file, including devices or other
+/// non-directory entries.
+/// </summary>
+internal unsafe static int IsFile(sbyte* csPath) { int isFile; uint attributes = GetFileAttributesA(csPath); isFile = (attributes & 16u) == 0u && attributes != uint.MaxValue ? 1 : 0; return (isFile); }
+internal unsafe static sbyte* strstr(sbyte* _Str, sbyte* _SubStr) { return (bnk(_Str, _SubStr)); }
+internal unsafe static int CreateDirectory(char* lpPathName, _SECURITY_ATTRIBUTES* lpSecurityAttributes) { return (CreateDirectoryW((lpPathName), (lpSecurityAttributes))); }
+internal unsafe static int DeleteFile(char* lpFileName) { return (DeleteFileW((lpFileName))); }
+/// <summary>
+/// Returns the module-system status unchanged. Install and uninstall below pass their device id and
+/// names straight through.
+/// </summary>
+internal static ushort InitializeModuleSystem() { ushort status = CSSYSTEM_Initialize(); return (status); }
+internal unsafe static ushort InstallModule(uint w32DeviceId, sbyte* pszMifFilename, sbyte* pszModDir) { ushort status = CSSYSTEM_InstallModule(w32DeviceId, pszMifFilename, pszModDir); return (status); }
+internal unsafe static ushort UninstallModule(uint w32DeviceId, sbyte* pszModuleName) { ushort status = CSSYSTEM_UninstallModule(w32DeviceId, pszModuleName); return (status); }
+internal static void TerminateModuleSystem() { CSSYSTEM_Terminate(); }
+internal unsafe static tm* ToLocalTime(long* _Time) { tm* time = _localtime64(_Time); return (time); }
+internal unsafe static long GetCurrentTime(long* _Time) { long time = _time64(_Time); return (time); }
+/// <summary>
+/// All four library queries return the same fixed status without writing any output argument.
+/// Callers must not read count, size, bModExist or sverNo after them.
+/// </summary>
+internal unsafe static int GetCollections(CModuleBTILManager* self, byte* ptCollectionsbuffer_TLV, uint* count, uint* size) { int status = 211877918; return (status); }
+internal unsafe static int GetVolumes(CModuleBTILManager* self, byte* ptVolumesbuffer_TLV, uint* count, uint* size) { int status = 211877918; return (status); }
+internal unsafe static int ModuleExists(CModuleBTILManager* self, uint nTargetID, sbyte* cpszModuleName, sbyte* collection, bool* bModExist) { int status = 211877918; return (status); }
+internal unsafe static int GetModuleVersion(CModuleBTILManager* self, uint nTargetID, sbyte* cpszModuleName, sbyte* collection, sbyte* sverNo, uint* versionSize) { int status = 211877918; return (status); }
+/// <summary>
+/// Compares all 16 bytes of the GUID structure bytewise. It returns 1 on equal and 0 otherwise, not
+/// a bool.
+/// </summary>
+internal unsafe static int IsEqualGUID(_GUID* rguid1, _GUID* rguid2) { int equal = (memcmp((void*)(rguid1), (void*)(rguid2), 16u) == 0) ? 1 : 0; return (equal); }
+internal unsafe static int GuidsEqual(_GUID* guidOne, _GUID* guidOther) { int equal = IsEqualGUID(guidOne, guidOther); return (equal); }
+internal unsafe static IUnknown* AddressOfUnknown(IUnknown* self) { return (self); }
+/// <summary>
+/// Bit 0 of flags decides whether the memory is freed after cleanup. Without it only the cleanup
+/// runs and the object stays allocated.
+/// </summary>
+internal unsafe static void* DeleteFrame(CPSLSICPFrame* self, uint flags) { bbi(self); if ((flags & 1u) != 0u) { delete((void*)self); } return ((void*)self); }
+/// <summary>
+/// The reference count is the int at offset 36. The returned value is the count after incrementing.
+/// </summary>
+internal unsafe static uint StreamAddRef(CPSLSICPStream* self) { uint count = (uint)((*(int *)((byte *)self + 36) + 1)); *(int *)((byte *)self + 36) = (int)count; return (count); }
+/// <summary>
+/// Decrements first; a remaining positive count is returned as is. At zero the stream deletes
+/// itself with flag 1 and returns 0, so self must not be touched by the caller after a 0 result.
+/// </summary>
+internal unsafe static uint StreamRelease(CPSLSICPStream* self) { *(int *)((byte *)self + 36) -= 1; if ((uint)(*(int *)((byte *)self + 36)) > 0u) { return ((uint)(*(int *)((byte *)self + 36))); } if (self != null) DeleteStream(self, 1u); return (0u); }
+/// <summary>
+/// Same contract as DeleteFrame: cleanup always runs, and bit 0 of flags additionally frees the
+/// object.
+/// </summary>
+internal unsafe static void* DeleteStream(CPSLSICPStream* self, uint flags) { bbl(self); if ((flags & 1u) != 0u) { delete((void*)self); } return ((void*)self); }
+/// <summary>
+/// Frees the buffer at offset 32 only when set, then zeroes it and the related fields, so calling
+/// reset twice does not free twice.
+/// </summary>
+internal unsafe static void StreamReset(CPSLSICPStream* self) { if (*(int *)((byte *)self + 32) != 0) free(*(void**)((byte *)self + 32)); *(int *)((byte *)self + 44) = 0; *(int *)((byte *)self + 40) = 0; *(int *)((byte *)self + 32) = 0; *(int *)((byte *)self + 48) = 0; *(int *)((byte *)self + 68) = 0; }
+internal unsafe static int GetFrameCount(CPSLSICPStream* self) { int count = (int)bda((std.ns*)((byte *)self + 52)); return (count); }
+/// <summary>
+/// Each output pointer may be null and is then skipped. nBaseFrame is not read, and the status is
+/// always 0.
+/// </summary>
+internal unsafe static int GetImageFormat(CPSLSICPStream* self, uint* pnWidth, uint* pnHeight, uint* pnColorDepth, uint* pnBytesPerPixel, uint nBaseFrame) { if (pnWidth != null) *(int *)pnWidth = *(int *)((byte *)self + 4); if (pnHeight != null) *(int *)pnHeight = *(int *)((byte *)self + 8); if (pnColorDepth != null) *(int *)pnColorDepth = *(int *)((byte *)self + 12); if (pnBytesPerPixel != null) *(int *)pnBytesPerPixel = *(int *)((byte *)self + 16); int status = 0; return (status); }
+/// <summary>
+/// A zero pointer at offset 32 yields session number 0. Otherwise the 16-bit value at offset 8 of
+/// the session is read.
+/// </summary>
+internal unsafe static ushort GetSessionNumber(CPSLSICPStream* self) { ushort number; if (*(int *)((byte *)self + 32) == 0) number = 0; else { XMitSession* session = *(XMitSession**)((byte *)self + 32); number = *(ushort *)((byte *)session + 8); } return (number); }
+/// <summary>
+/// A null session yields handle 0. Otherwise the int at offset 12 of the session is returned.
+/// </summary>
+internal unsafe static int GetServerHandle(CPSLSICPStream* self) { int handle; XMitSession* session = *(XMitSession**)((byte *)self + 32); if (session == null) handle = 0; else handle = *(int *)((byte *)session + 12); return (handle); }
+}
