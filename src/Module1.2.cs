@@ -182,6 +182,30 @@ unsafe partial class Module1
         }
     }
     
+    internal static int aon(CFileBTILManager* p, sbyte* cpszSourcePath, sbyte* cpszDestPath, bool bOverwrite)
+    {
+        // Creates the destination folder, copies each file of the PC folder into it and then each
+        // subfolder the same way; the first non-zero device status stops the copy.
+        int ret = CreateDeviceDir((uint)(p->baHconnection), cpszDestPath);
+        string sDest = new string(cpszDestPath);
+        string sSource = new string(cpszSourcePath);
+        foreach (string sFile in Directory.GetFiles(sSource))
+        {
+            if (ret != 0)
+                return ret;
+            ret = DownloadFileToDevice((uint)(p->baHconnection), (sbyte*)Marshal.StringToHGlobalAnsi(sFile),
+                (sbyte*)Marshal.StringToHGlobalAnsi(sDest + "/" + Path.GetFileName(sFile)), bOverwrite, 0, 0);
+        }
+        foreach (string sDir in Directory.GetDirectories(sSource))
+        {
+            if (ret != 0)
+                return ret;
+            ret = aon(p, (sbyte*)Marshal.StringToHGlobalAnsi(sDir),
+                (sbyte*)Marshal.StringToHGlobalAnsi(sDest + "/" + Path.GetFileName(sDir)), bOverwrite);
+        }
+        return ret;
+    }
+
     internal static int FileResidesInDevice(CFileBTILManager* p, sbyte* cpszDestFilePath, bool* ret)
     {
         int Result;
@@ -311,6 +335,20 @@ unsafe partial class Module1
 
 
 
+    internal static void ard(std.jy* p)
+    {
+        MapTidy(p);
+        FreeMapHead((std.ki*)p);
+    }
+
+    internal static void aqr(CLogConnection* p, int i)
+    {
+        // Entry i is aLogDataArray1[i] bytes of text at the address in aLogDataArray[i].
+        if (p->aLogDataArray[i] == 0 || p->aLogDataArray1[i] <= 0)
+            return;
+        System.Console.Out.Write(new string((sbyte*)p->aLogDataArray[i], 0, p->aLogDataArray1[i]));
+    }
+
     internal static uint LogThreadProc(void* po)
     {
         CLogConnection* p = (CLogConnection*)(po);
@@ -363,7 +401,7 @@ unsafe partial class Module1
     internal static void ReleaseLogData(CLogData* p)
     {
         if (p->aDataBuf != 0)
-            delete(p->aDataBuf);
+            delete((void*)p->aDataBuf);
         p->aDataBuf = 0;
     }
 

@@ -79,10 +79,114 @@ unsafe partial class Module1
             MapErase(p, *NodeRight(pNode));
             // The left child is saved before the node is freed.
             pNode = *NodeLeft(pNode);
-            atn(&p->_Alval, atm(NodeValue(_Rootnode)));
+            DestroyConnectionPair(&p->_Alval, atm(NodeValue(_Rootnode)));
             DeallocateNode(&p->_Alnod, _Rootnode, 1);
             _Rootnode = pNode;
         }
+    }
+
+    internal static bool ajy(std.af* p, uint* _Left, uint* _Right)
+    {
+        return *_Left < *_Right;
+    }
+
+    internal static std.kk* atm(std.kk* _Val)
+    {
+        return _Val;
+    }
+
+    /// <summary>
+    /// Inserts _Newnode by key and rebalances the red-black tree; the hint is not used. An equal
+    /// key frees the new node and yields the existing one.
+    /// </summary>
+    internal static std.jz* att(std.jy* p, std.jz* result, std.jv _Where, std.kh._Node* _Newnode)
+    {
+        std.kh._Node* pParent = p->_Myhead;
+        std.kh._Node* pNode = *MapRoot(p);
+        bool bAddLeft = true;
+
+        while (*NodeIsNil(pNode) == 0)
+        {
+            pParent = pNode;
+            bAddLeft = ajy((std.af*)p, NodeKey(_Newnode), NodeKey(pNode));
+            if (!bAddLeft && !ajy((std.af*)p, NodeKey(pNode), NodeKey(_Newnode)))
+            {
+                DestroyConnectionPair(&p->_Alval, NodeValue(_Newnode));
+                DeallocateNode(&p->_Alnod, _Newnode, 1);
+                result->_Ptr = pNode;
+                return result;
+            }
+            pNode = bAddLeft ? *NodeLeft(pNode) : *NodeRight(pNode);
+        }
+
+        *NodeParent(_Newnode) = pParent;
+        if (pParent == p->_Myhead)
+        {
+            *MapRoot(p) = _Newnode;
+            *MapLeftmost(p) = _Newnode;
+            *MapRightmost(p) = _Newnode;
+        }
+        else if (bAddLeft)
+        {
+            *NodeLeft(pParent) = _Newnode;
+            if (pParent == *MapLeftmost(p))
+                *MapLeftmost(p) = _Newnode;
+        }
+        else
+        {
+            *NodeRight(pParent) = _Newnode;
+            if (pParent == *MapRightmost(p))
+                *MapRightmost(p) = _Newnode;
+        }
+        p->_Mysize++;
+
+        // Red (0) parent under a red node: recolour when the uncle is red, else rotate.
+        for (pNode = _Newnode; *NodeColor(*NodeParent(pNode)) == 0; )
+        {
+            std.kh._Node* pGrand = *NodeParent(*NodeParent(pNode));
+            if (*NodeParent(pNode) == *NodeLeft(pGrand))
+            {
+                if (*NodeColor(*NodeRight(pGrand)) == 0)
+                {
+                    *NodeColor(*NodeParent(pNode)) = 1;
+                    *NodeColor(*NodeRight(pGrand)) = 1;
+                    *NodeColor(pGrand) = 0;
+                    pNode = pGrand;
+                    continue;
+                }
+                if (pNode == *NodeRight(*NodeParent(pNode)))
+                {
+                    pNode = *NodeParent(pNode);
+                    RotateLeft(p, pNode);
+                }
+                *NodeColor(*NodeParent(pNode)) = 1;
+                *NodeColor(pGrand) = 0;
+                RotateRight(p, pGrand);
+            }
+            else
+            {
+                if (*NodeColor(*NodeLeft(pGrand)) == 0)
+                {
+                    *NodeColor(*NodeParent(pNode)) = 1;
+                    *NodeColor(*NodeLeft(pGrand)) = 1;
+                    *NodeColor(pGrand) = 0;
+                    pNode = pGrand;
+                    continue;
+                }
+                if (pNode == *NodeLeft(*NodeParent(pNode)))
+                {
+                    pNode = *NodeParent(pNode);
+                    RotateRight(p, pNode);
+                }
+                *NodeColor(*NodeParent(pNode)) = 1;
+                *NodeColor(pGrand) = 0;
+                RotateLeft(p, pGrand);
+            }
+        }
+        *NodeColor(*MapRoot(p)) = 1;
+
+        result->_Ptr = _Newnode;
+        return result;
     }
 
     internal static std.kh._Node* FindLowerBoundNode(std.jy* p, uint* _Keyval)
@@ -209,7 +313,7 @@ unsafe partial class Module1
 
     internal static uint* NodeKey(std.kh._Node* _Pnode)
     {
-        uint* pResult = ato(NodeValue(_Pnode));
+        uint* pResult = ConnectionPairKey(NodeValue(_Pnode));
         return pResult;
     }
 
@@ -240,6 +344,11 @@ unsafe partial class Module1
     internal static void DeallocateNode(std.km* p, std.kh._Node* _Ptr, uint __unnamed001)
     {
         delete(_Ptr);
+    }
+
+    internal static std.kh._Node* ats(uint _Count, std.kh._Node* _Ptr)
+    {
+        return (std.kh._Node*)@new(_Count * 24);
     }
 
     internal static std.kh._Node* AllocateNodes(std.km* p, uint _Count)
@@ -335,12 +444,17 @@ unsafe partial class Module1
         return p;
     }
 
+    internal static void aht(std._Iterator_base0* p, void* _Parent)
+    {
+        // Iterators are not tracked in this build, so there is nothing to record.
+    }
+
     // Tree construction helpers
 
     internal static std.kh* InitTreeVal(std.kh* p, std.af* _Parg, std.ke* _Al)
     {
         InitTreeTraits((std.ko*)p, *_Parg);
-        atr(&p->_Alnod, _Al);
+        ConstructConnectionNodeAllocator(&p->_Alnod, _Al);
         InitValueAllocator(&p->_Alval, _Al);
         return p;
     }
@@ -362,14 +476,14 @@ unsafe partial class Module1
 
     internal static std.kk* InitLogConnectionPair(std.kk* p, uint* _Val1, CLogConnection** _Val2)
     {
-        InitPairBase((std.kn*)p, _Val1, atq(_Val2));
+        InitPairBase((std.kn*)p, _Val1, ForwardConnection(_Val2));
         return p;
     }
 
     internal static std.kn* InitPairBase(std.kn* p, uint* _Val1, CLogConnection** _Val2)
     {
         p->first = *_Val1;
-        p->second = *atq(_Val2);
+        p->second = *ForwardConnection(_Val2);
         return p;
     }
 
@@ -400,9 +514,14 @@ unsafe partial class Module1
         return pResult;
     }
 
+    internal static void arz(std.ka* p)
+    {
+        bdo((std.ns*)p);
+    }
+
     internal static void VectorDestroyRange(std.ka* p, CLogData** _First, CLogData** _Last)
     {
-        atp(_First, _Last, &p->_Alval);
+        DestroyLogDataRange(_First, _Last, &p->_Alval);
     }
 
     internal static void VectorTidy(std.ka* p)
@@ -411,7 +530,7 @@ unsafe partial class Module1
         {
             // Destroys the elements and then frees the storage, sized by capacity (_Myend -
             // _Myfirst) rather than by count.
-            bmq((std._Container_base0*)p);
+            OrphanContainer((std._Container_base0*)p);
             VectorDestroyRange(p, p->_Myfirst, p->_Mylast);
             DeallocateLogData(&p->_Alval, p->_Myfirst, (uint)(p->_Myend - p->_Myfirst));
         }

@@ -24,7 +24,7 @@ internal unsafe static std.jz* ConnectionIteratorDecrement(std.jz* self) { Conne
 /// subtree goes to that subtree's maximum; otherwise it climbs while it is a left child and stops
 /// at the first ancestor it is not the left child of.
 /// </summary>
-internal unsafe static std.kl* ConnectionNodeIteratorDecrement(std.kl* self) { std.kh._Node** node = (std.kh._Node**)self; std.kh._Node* parent; if (*ast(*node) != 0) { *node = *asw(*node); } else if (*ast(*asu(*node)) == 0) { *node = asy(*asu(*node)); } else { while (true) { parent = *asv(*node); if (*ast(parent) != 0 || *node != *asu(parent)) break; *node = parent; } if (*ast(*node) == 0) *node = parent; } return (self); }
+internal unsafe static std.kl* ConnectionNodeIteratorDecrement(std.kl* self) { std.kh._Node** node = (std.kh._Node**)self; std.kh._Node* parent; if (*NodeIsNil(*node) != 0) { *node = *NodeRight(*node); } else if (*NodeIsNil(*NodeLeft(*node)) == 0) { *node = NodeMax(*NodeLeft(*node)); } else { while (true) { parent = *NodeParent(*node); if (*NodeIsNil(parent) != 0 || *node != *NodeLeft(parent)) break; *node = parent; } if (*NodeIsNil(*node) == 0) *node = parent; } return (self); }
 internal unsafe static std.kp* ConstructConnectionInsertResult(std.kp* self, std.jz* _Val1, bool* _Val2) { aud((std.kq*)(self), ForwardConnectionIterator(_Val1), anc(_Val2)); return (self); }
 /// <summary>
 /// 536870911 is uint.MaxValue / 8 rounded down. The ternary never yields 1 here, because the
@@ -47,11 +47,11 @@ internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _L
 internal unsafe static void DestroyConnectionPairValue(std.kk* _Ptr) { }
 internal unsafe static std.kp* ConstructConnectionInsertResultMoved(std.kp* self, std.jz* _Val1, bool* _Val2) { aun((std.kq*)(self), MoveConnectionIterator(_Val1), anh(_Val2)); return (self); }
 internal unsafe static std.jz* ForwardConnectionIterator(std.jz* _Arg) { return (_Arg); }
-internal unsafe static std.kh._Node* BuyConnectionHeadNode(std.ki* self) { std.kh._Node* node; node = (ath((std.km*)((byte *)self + 12), 1u)); *asu(node) = *(std.kh._Node**)((byte *)self + 4); *asv(node) = *(std.kh._Node**)((byte *)self + 4); *asw(node) = *(std.kh._Node**)((byte *)self + 4); *ass(node) = 0; *ast(node) = 0; return (node); }
-internal unsafe static void AllocatorConstructConnectionPair(std.ke* _Alval, std.kk* _Pdest, std.kk* _Src) { auo(_Alval, _Pdest, ForwardConnectionPair(_Src)); }
+internal unsafe static std.kh._Node* BuyConnectionHeadNode(std.ki* self) { std.kh._Node* node; node = (AllocateNodes((std.km*)((byte *)self + 12), 1u)); *NodeLeft(node) = *(std.kh._Node**)((byte *)self + 4); *NodeParent(node) = *(std.kh._Node**)((byte *)self + 4); *NodeRight(node) = *(std.kh._Node**)((byte *)self + 4); *NodeColor(node) = 0; *NodeIsNil(node) = 0; return (node); }
+internal unsafe static void AllocatorConstructConnectionPair(std.ke* _Alval, std.kk* _Pdest, std.kk* _Src) { CopyConnectionPair(_Pdest, ForwardConnectionPair(_Src)); }
 internal unsafe static std.jz* MoveConnectionIterator(std.jz* _Arg) { return (_Arg); }
-internal unsafe static std.kk* CopyConnectionPair(std.kk* self, std.kk* _Right) { ConstructConnectionPairBase((std.kn*)(self), anl((uint*)(_Right)), MoveConnection((CLogConnection**)((byte *)_Right + 4))); return (self); }
-internal unsafe static std.kn* ConstructConnectionPairBase(std.kn* self, uint* _Val1, CLogConnection** _Val2) { *(int *)self = *(int *)ann(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardConnection(_Val2); return (self); }
+internal unsafe static std.kk* CopyConnectionPair(std.kk* self, std.kk* _Right) { ConstructConnectionPairBase((std.kn*)(self), MoveCounterValue((uint*)(_Right)), MoveConnection((CLogConnection**)((byte *)_Right + 4))); return (self); }
+internal unsafe static std.kn* ConstructConnectionPairBase(std.kn* self, uint* _Val1, CLogConnection** _Val2) { *(int *)self = *(int *)ForwardCounterValue(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardConnection(_Val2); return (self); }
 internal unsafe static CLogConnection** MoveConnection(CLogConnection** _Arg) { return (_Arg); }
 internal unsafe static CLogData* AddressOfLogData(CLogData* self) { return (self); }
 internal unsafe static tm* LocalTimeOf(long* _Time) { tm* time = _localtime64(_Time); return (time); }
@@ -72,7 +72,7 @@ internal unsafe static bool LogDataVectorInside(std.ka* self, CLogData** _Ptr) {
 /// The size check subtracts from the maximum instead of adding to size, so the test itself cannot
 /// wrap. Capacity changes only when size plus _Count would exceed it.
 /// </summary>
-internal unsafe static void LogDataVectorReserve(std.ka* self, uint _Count) { uint size = ark((std.ka*)(self)); if (LogDataVectorMaxSize(self) - _Count < size) awc(self); else { size += _Count; if (LogDataVectorCapacity(self) < size) avy(self, LogDataVectorGrowTo(self, size)); } }
+internal unsafe static void LogDataVectorReserve(std.ka* self, uint _Count) { uint size = VectorSize((std.ka*)(self)); if (LogDataVectorMaxSize(self) - _Count < size) awc(self); else { size += _Count; if (LogDataVectorCapacity(self) < size) avy(self, LogDataVectorGrowTo(self, size)); } }
 internal unsafe static void LogDataVectorOrphanRange(std.ka* self, CLogData** first, CLogData** last) { }
 internal unsafe static std.lh* CounterTreeEnd(std.ld* self, std.lh* result) { ConstructCounterIterator(result, *(std.lj._Node**)((byte *)self + 4), (std.li*)(self)); return (result); }
 internal unsafe static std.lh* CounterTreeLowerBound(std.ld* self, std.lh* result, uint* _Keyval) { ConstructCounterIterator(result, CounterTreeLowerBoundNode(self, _Keyval), (std.li*)(self)); return (result); }
@@ -162,7 +162,7 @@ internal unsafe static std.ll* ConstructCounterUncheckedIterator(std.ll* self, s
 /// </summary>
 internal unsafe static std.ll* CounterUncheckedIteratorIncrement(std.ll* self) { std.lj._Node** node = (std.lj._Node**)self; std.lj._Node* parent; if (*CounterNodeIsNil(*node) != 0) { } else if (*CounterNodeIsNil(*CounterNodeRight(*node)) == 0) { *node = CounterNodeMin(*CounterNodeRight(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeRight(parent)) break; *node = parent; } *node = parent; } return (self); }
 internal unsafe static CLogData** AddressOfLogDataPointer(CLogData** _Val) { return (_Val); }
-internal unsafe static void ConstructLogDataPointer(std.kc* _Alval, CLogData** _Pdest, CLogData** _Src) { ayj(_Alval, _Pdest, ForwardLogDataPointer(_Src)); }
+internal unsafe static void ConstructLogDataPointer(std.kc* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, ForwardLogDataPointer(_Src)); }
 internal unsafe static void ConstructLogDataPointerMoved(std.kc* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, MoveLogDataPointer(_Src)); }
 internal unsafe static std.lh* CounterTreeInsertHint(std.ld* self, std.lh* result, std.lb _Where, std.lk* _Val) { axx((std.ld*)(self), result, _Where, aym((std.li*)(self), ForwardCounterPair(_Val))); return (result); }
 internal unsafe static uint* CounterPairKey(std.lk* _Val) { return (uint*)(_Val); }
@@ -209,7 +209,7 @@ internal unsafe static std.lh* ForwardCounterIterator(std.lh* _Arg) { return (_A
 /// are zeroed before it is returned.
 /// </summary>
 internal unsafe static std.lj._Node* BuyCounterHeadNode(std.li* self) { std.lj._Node* node; node = (AllocateCounterNode((std.lm*)((byte *)self + 12), 1u)); *CounterNodeLeft(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeParent(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeRight(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeColor(node) = 0; *CounterNodeIsNil(node) = 0; return (node); }
-internal unsafe static void AllocatorConstructCounterPair(std.le* _Alval, std.lk* _Pdest, std.lk* _Src) { ayy(_Alval, _Pdest, ForwardCounterPair(_Src)); }
+internal unsafe static void AllocatorConstructCounterPair(std.le* _Alval, std.lk* _Pdest, std.lk* _Src) { CopyCounterPair(_Pdest, ForwardCounterPair(_Src)); }
 internal unsafe static CLogData** LogDataValueTypeTag(CLogData** first) { CLogData** _P = null; return (_P); }
 /// <summary>
 /// Same 4-byte-per-pointer copy as CopyLogData. The returned end is the destination plus the byte
@@ -217,8 +217,8 @@ internal unsafe static CLogData** LogDataValueTypeTag(CLogData** first) { CLogDa
 /// </summary>
 internal unsafe static CLogData** UninitializedMoveLogDataScalar(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.kc* allocator, CLogData** valueTag, std._Scalar_ptr_iterator_tag category) { uint count = (uint)(_Last - _First); return ((CLogData**)((byte *)memmove((void*)(_Dest), (void*)(_First), count * 4u) + (int)(count * 4u))); }
 internal unsafe static std.lh* MoveCounterIterator(std.lh* _Arg) { return (_Arg); }
-internal unsafe static std.lk* CopyCounterPair(std.lk* self, std.lk* _Right) { CopyCounterPairBase((std.ln*)(self), anl((uint*)(_Right)), MoveCounterValue((uint*)((byte *)_Right + 4))); return (self); }
-internal unsafe static std.ln* CopyCounterPairBase(std.ln* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)ann(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
+internal unsafe static std.lk* CopyCounterPair(std.lk* self, std.lk* _Right) { CopyCounterPairBase((std.ln*)(self), MoveCounterValue((uint*)(_Right)), MoveCounterValue((uint*)((byte *)_Right + 4))); return (self); }
+internal unsafe static std.ln* CopyCounterPairBase(std.ln* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)ForwardCounterValue(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
 internal unsafe static uint* MoveCounterValue(uint* _Arg) { return (_Arg); }
 /// <summary>
 /// Bit 16 is the directory attribute. uint.MaxValue is what GetFileAttributesA returns when the
@@ -230,7 +230,7 @@ internal unsafe static int IsDirectory(sbyte* csPath) { int isDirectory; uint at
 /// non-directory entries.
 /// </summary>
 internal unsafe static int IsFile(sbyte* csPath) { int isFile; uint attributes = GetFileAttributesA(csPath); isFile = (attributes & 16u) == 0u && attributes != uint.MaxValue ? 1 : 0; return (isFile); }
-internal unsafe static sbyte* strstr(sbyte* _Str, sbyte* _SubStr) { return (bnk(_Str, _SubStr)); }
+internal unsafe static sbyte* strstr(sbyte* _Str, sbyte* _SubStr) { return (FindSubstring(_Str, _SubStr)); }
 internal unsafe static int CreateDirectory(char* lpPathName, _SECURITY_ATTRIBUTES* lpSecurityAttributes) { return (CreateDirectoryW((lpPathName), (lpSecurityAttributes))); }
 internal unsafe static int DeleteFile(char* lpFileName) { return (DeleteFileW((lpFileName))); }
 /// <summary>
@@ -297,4 +297,36 @@ internal unsafe static ushort GetSessionNumber(CPSLSICPStream* self) { ushort nu
 /// A null session yields handle 0. Otherwise the int at offset 12 of the session is returned.
 /// </summary>
 internal unsafe static int GetServerHandle(CPSLSICPStream* self) { int handle; XMitSession* session = *(XMitSession**)((byte *)self + 32); if (session == null) handle = 0; else handle = *(int *)((byte *)session + 12); return (handle); }
+internal unsafe static bool* anc(bool* _Arg) { return (_Arg); }
+internal unsafe static bool* anh(bool* _Arg) { return (_Arg); }
+internal unsafe static std.kq* aud(std.kq* self, std.jz* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
+internal unsafe static std.kq* aun(std.kq* self, std.jz* _Val1, bool* _Val2) { return (aud(self, _Val1, _Val2)); }
+internal unsafe static std.lq* ayh(std.lq* self, std.lh* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
+internal unsafe static std.lq* ayx(std.lq* self, std.lh* _Val1, bool* _Val2) { return (ayh(self, _Val1, _Val2)); }
+/// <summary>
+/// A new red, non-nil node linked to the head, holding a copy of _Val.
+/// </summary>
+internal unsafe static std.kh._Node* auf(std.ki* self, std.kk* _Val) { std.kh._Node* node = BuyConnectionHeadNode(self); AllocatorConstructConnectionPair(&self->_Alval, NodeValue(node), _Val); return (node); }
+internal unsafe static std.lj._Node* aym(std.li* self, std.lk* _Val) { std.lj._Node* node = BuyCounterHeadNode(self); AllocatorConstructCounterPair((std.le*)((byte *)self + 13), CounterNodeValue(node), _Val); return (node); }
+/// <summary>
+/// The counter tree has the connection tree's node layout, so the connection insert serves it.
+/// </summary>
+internal unsafe static std.lh* axx(std.ld* self, std.lh* result, std.lb _Where, std.lj._Node* _Newnode) { att((std.jy*)(self), (std.jz*)(result), *(std.jv*)&_Where, (std.kh._Node*)(_Newnode)); return (result); }
+internal unsafe static void avj(std.ld* self) { CounterTreeEraseAll(self); FreeCounterHeadNode((std.li*)(self)); }
+internal unsafe static void awc(std.ka* self) { bea((std.ns*)(self)); }
+/// <summary>
+/// The log data vector has the frame vector's layout, so the frame vector's reallocation serves it.
+/// </summary>
+internal unsafe static void avy(std.ka* self, uint _Count) { bdw((std.ns*)(self), _Count); }
+internal unsafe static CLogData** axr(uint _Count, int _Ptr) { return ((CLogData**)bem(_Count, null)); }
+internal unsafe static std.lj._Node* axv(uint _Count, int _Ptr) { return ((std.lj._Node*)ats(_Count, null)); }
+internal unsafe static void ayo(CLogData** _Ptr, CLogData** _Val) { *_Ptr = *_Val; }
+/// <summary>
+/// A frame owns nothing through its fields, so its destructor releases nothing.
+/// </summary>
+internal unsafe static void bbi(CPSLSICPFrame* self) { }
+/// <summary>
+/// Resets the session, deletes each frame of the vector at offset 52, then frees the vector.
+/// </summary>
+internal unsafe static void bbl(CPSLSICPStream* self) { std.ns* frames = (std.ns*)((byte *)self + 52); StreamReset(self); for (uint i = 0; i < bda(frames); i++) DeleteFrame(*bdc(frames, i), 1u); bdn(frames); }
 }

@@ -249,11 +249,7 @@ unsafe partial class Module1
 
         //get the fileName from the longFile Name
         foundIndex = brewmpFileName.LastIndexOf('\\');
-        // With no backslash, LastIndexOf gives -1 and this sets it to 0. A path that starts with
-        // its only backslash also gives 0, so the Substring below drops the first character either
-        // way.
-        if (foundIndex <= 0)
-            foundIndex = 0;
+        // With no backslash, LastIndexOf gives -1, so the Substring below keeps the whole name.
 
         strModuleName = brewmpFileName.Substring(foundIndex + 1);
         // The toolchain suffixes are tried in order _ARMGCC, _RVCT, _WIN32, case-insensitively.

@@ -1,8 +1,7 @@
 using System;
 using System.Windows.Forms;
+using System.Runtime.InteropServices;
 
-namespace ConnectAL
-{
 using std;
 using FrameVector = std.ns;
 using FrameVectorValue = std.nw;
@@ -32,7 +31,7 @@ internal partial class Module1
 		p -> w32XMitPayLoadTypeCode = (uint)(ptXMitSession ->w16XMitPayLoadTypeCode);
 		p -> w32XMitQnPriority = (uint)(ptXMitSession ->w8XMitQnPriority);
 		p -> w32XMitTxnOption = (uint)(ptXMitSession ->w16XMitOption);
-		bcj(p);
+		StreamReset(p);
 		// The return value is a fixed count of 20 consumed, whatever dwBufSize says; dwBufSize is
 		// never checked against it.
 		return 20;
@@ -239,13 +238,39 @@ internal partial class Module1
 		// or free. All three pointers are still reset so the vector reads as empty.
 		if (( *(int*)(p) != 0 ))
 		{
-			bmq((_Container_base0*)p);
+			OrphanContainer((_Container_base0*)p);
 			bdk(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4));
 			beb((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)(p), (uint)(*(int*)((nint)p + 8) - *(int*)(p) >> 2));
 		}
 		*(int*)(p) = 0;
 		*(int*)((nint)p + 4) = 0;
 		*(int*)((nint)p + 8) = 0;
+	}
+	
+	internal static unsafe void bdo(FrameVector* p)
+	{
+		RaiseRangeError((sbyte*)Marshal.StringToHGlobalAnsi("invalid vector<T> subscript"));
+	}
+	
+	internal static unsafe void bea(FrameVector* p)
+	{
+		RaiseLengthError((sbyte*)Marshal.StringToHGlobalAnsi("vector<T> too long"));
+	}
+	
+	internal static unsafe void bdw(FrameVector* p, uint _Count)
+	{
+		// Moves the elements into a new block of exactly _Count slots and frees the old block.
+		uint _Size = bda(p);
+		CPSLSICPFrame** _Ptr = bee((FrameAllocator*)((nint)p + 12), _Count);
+		bel(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4), _Ptr);
+		if (( *(int*)(p) != 0 ))
+		{
+			bdk(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4));
+			beb((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)(p), bdx(p));
+		}
+		*(CPSLSICPFrame***)(p) = _Ptr;
+		*(CPSLSICPFrame***)((nint)p + 4) = _Ptr + _Size;
+		*(CPSLSICPFrame***)((nint)p + 8) = _Ptr + _Count;
 	}
 	
 	internal static unsafe void bdp(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last)
@@ -366,6 +391,11 @@ internal partial class Module1
 		return bem(_Count, null);
 	}
 	
+	internal static unsafe CPSLSICPFrame** bem(uint _Count, CPSLSICPFrame** _Ptr)
+	{
+		return (CPSLSICPFrame**)@new(_Count * 4);
+	}
+	
 	internal static unsafe uint bef(FrameAllocator* p)
 	{
 		// The maximum element count is the 32-bit address space divided by the 4-byte pointer
@@ -407,6 +437,16 @@ internal partial class Module1
 	internal static unsafe void ben(FrameAllocator* p, CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
 	{
 		bet(_Ptr, _Val);
+	}
+	
+	internal static unsafe void bep(FrameAllocator* p, CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
+	{
+		bet(_Ptr, _Val);
+	}
+	
+	internal static unsafe void bet(CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
+	{
+		*_Ptr = *_Val;
 	}
 	
 	internal static unsafe CPSLSICPFrame** beo(CPSLSICPFrame** _Arg)
@@ -661,7 +701,7 @@ internal partial class Module1
 	
 	internal static unsafe void bgq(TXNLAYER_Interface* p)
 	{
-		TXNLAYER_Terminate(*(int*)(p));
+		TXNLAYER_Terminate((void*)*(int*)(p));
 		*(int*)(p) = 0;
 	}
 	
@@ -673,12 +713,22 @@ internal partial class Module1
 	internal static unsafe ushort bgu(TXNLAYER_Interface* p, uint w32DestDeviceId, uint w32DestExtnId,
 												ushort w16TxnId, byte* pPayloadPDU, ushort w16PDULength)
 	{
-		return TXNLAYER_CloseStream(*(int*)(p), w32DestDeviceId, w32DestExtnId, w16TxnId, pPayloadPDU, w16PDULength);
+		return TXNLAYER_CloseStream((void*)*(int*)(p), w32DestDeviceId, w32DestExtnId, w16TxnId, pPayloadPDU, w16PDULength);
 	}
 	
 	internal static unsafe SYSTEMExtension* bgv(SYSTEMExtension* p)
 	{
 		return p;
+	}
+	
+	internal static ushort ano(uint w32DeviceId, uint w32ClassId, ushort w16Event, ushort w16Param, uint w32Param)
+	{
+		return SYSTEM_SendEvent(w32DeviceId, w32ClassId, w16Event, w16Param, w32Param);
+	}
+	
+	internal static ushort anq()
+	{
+		return SYSTEM_Initialize();
 	}
 	
 	internal static void bgw()
@@ -730,6 +780,19 @@ internal partial class Module1
 		return (CSICPConnector*)(p);
 	}
 	
+	internal static unsafe void bhh(CSICPConnector* p)
+	{
+		if (( p -> m_bCallbackInitialized != 0 ))
+		{
+			bhk(p);
+		}
+		if (( p -> m_pInterface != null ))
+		{
+			bhi(p -> m_pInterface, 1);
+		}
+		CloseHandle(p -> m_hScreenCaptureRequestMutex);
+	}
+	
 	internal static unsafe int bhc(CSICPConnector* p)
 	{
 		// Start-up stops at the first failing step and returns 0; 1 is returned only when every
@@ -746,7 +809,7 @@ internal partial class Module1
 		{
 			return 0;
 		}
-		if (( anr() != 0 ))
+		if (( InitializeFileSystem() != 0 ))
 		{
 			return 0;
 		}
@@ -756,7 +819,7 @@ internal partial class Module1
 	internal static unsafe void bhd(CSICPConnector* p)
 	{
 		// Shutdown runs in the reverse order of the start-up in bhc.
-		ans();
+		TerminateFileSystem();
 		bgw();
 		BTIL_Terminate();
 	}
@@ -819,7 +882,7 @@ internal partial class Module1
 	{
 		p -> pbCallbackResult = pbCallbackResult;
 		p -> puResponseResult = puResponseResult;
-		p -> hEvent = 0;
+		p -> hEvent = null;
 		p -> dwRef = 1;
 		// The event is auto-reset and starts unsignalled. The creator holds the first reference,
 		// and the callback releases a second reference.
@@ -878,6 +941,18 @@ internal partial class Module1
 		return (CBData*)(p);
 	}
 	
+	internal static unsafe void bhp(CBData* p, byte w8Status, byte* pPayload, ushort w16Length)
+	{
+		// The status always arrives; a payload of 4 bytes or more carries the result in network
+		// order. Setting the event wakes the waiter in bhs.
+		*p -> pbCallbackResult = w8Status;
+		if (( w16Length >= 4 ))
+		{
+			*p -> puResponseResult = ntohl(*(uint*)(pPayload));
+		}
+		SetEvent(p -> hEvent);
+	}
+	
 	internal static unsafe void ReqRespCB(uint w32SrcDeviceId, uint w32SrcExtnId, byte w8Status,
 										ushort w16TxnId, byte* cpPayloadPDU, ushort w16PDULength, void* pUserData)
 	{
@@ -929,13 +1004,32 @@ internal partial class Module1
 		bif(p, w32SrcDeviceId, w8Status, pPDU, w16PDULength);
 	}
 	
+	internal static unsafe void bif(CSICPConnector* p, uint w32SrcDeviceId, byte w8Status, byte* pPDU, ushort w16PDULength)
+	{
+		// Only a successful PDU from the connector's own device replaces the kept screen data.
+		if (( w8Status != 0 || w32SrcDeviceId != p -> m_w32SrcDeviceId ))
+		{
+			return;
+		}
+		bib(p);
+		p -> m_pRequestBuf = realloc(p -> m_pRequestBuf, w16PDULength);
+		memcpy(p -> m_pRequestBuf, pPDU, w16PDULength);
+		bic(p);
+	}
+	
 	internal static unsafe int bii(CSICPConnector* p, uint screenID)
 	{
-		p -> m_screenID = 0;
+		p -> m_screenID = screenID;
 		return 0;
 	}
 	
 
+	internal static unsafe void bil(Tree* p)
+	{
+		bir(p);
+		biu((TreeValue*)(p));
+	}
+	
 	internal static unsafe TreeIterator* bim(Tree* p, TreeIterator* result)
 	{
 		bip(result, *bis(p), (TreeValue*)(p));
@@ -992,6 +1086,13 @@ internal partial class Module1
 		return p;
 	}
 	
+	internal static unsafe TreeConstIterator* biw(TreeConstIterator* p, TreeNode* _Pnode, TreeValue* _Plist)
+	{
+		*(TreeNode**)(p) = _Pnode;
+		aht((_Iterator_base0*)p, _Plist);
+		return p;
+	}
+	
 	internal static unsafe bool biy(TreeConstIterator* p, TreeConstIterator* _Right)
 	{
 		return ( *(int*)(p) == *(int*)(_Right) );
@@ -1007,8 +1108,8 @@ internal partial class Module1
 		TreeNode* _Pnode;
 		
 		_Pnode = _Rootnode;
-		// Each step frees the left subtree recursively and then walks to the right child
-		// iteratively, which keeps the recursion depth to the tree's left height.
+		// Each step frees the right subtree recursively and then walks to the left child
+		// iteratively, which keeps the recursion depth to the tree's right height.
 		for ( ; ; _Rootnode = _Pnode)
 		{
 			if (( *bjh(_Pnode) == 0 ))
@@ -1022,7 +1123,53 @@ internal partial class Module1
 			break;
 		}
 	}
-
-
-}
+	
+	internal static unsafe TreeNode** bjd(Tree* p)
+	{
+		return (TreeNode**)(*(int*)((nint)p + 4) + 4);
+	}
+	
+	internal static unsafe TreeNode** bjc(Tree* p)
+	{
+		return (TreeNode**)(*(int*)((nint)p + 4) + 8);
+	}
+	
+	internal static unsafe TreeNode** bji(TreeNode* _Pnode)
+	{
+		return (TreeNode**)(_Pnode);
+	}
+	
+	internal static unsafe TreeNode** bjk(TreeNode* _Pnode)
+	{
+		return (TreeNode**)((nint)_Pnode + 8);
+	}
+	
+	internal static unsafe sbyte* bjh(TreeNode* _Pnode)
+	{
+		return (sbyte*)((nint)_Pnode + 21);
+	}
+	
+	internal static unsafe void* bjl(TreeNode* _Pnode)
+	{
+		return (void*)((nint)_Pnode + 12);
+	}
+	
+	internal static unsafe void* bjv(void* _Val)
+	{
+		return _Val;
+	}
+	
+	internal static unsafe void bjw(TreeValueAllocator* p, void* _Ptr)
+	{
+	}
+	
+	internal static unsafe void bjo(TreeNodeAllocator* p, TreeNode* _Ptr, uint _Count)
+	{
+		delete(_Ptr);
+	}
+	
+	internal static unsafe void bjp(TreeIteratorBase* p)
+	{
+		*(int*)(p) = 0;
+	}
 }
