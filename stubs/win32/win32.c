@@ -1,0 +1,175 @@
+/* Stand-in for the Win32 (kernel32, user32) and C++ runtime (msvcp100) functions that the library
+ * and its example call, for a 32-bit Linux process: file attributes, events and mutexes, thread
+ * ids, thread messages and the container error and debug hooks. Each function keeps the calling
+ * convention its DllImport declares. */
+#define _GNU_SOURCE
+#include <errno.h>
+#include <pthread.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <sys/stat.h>
+#include <sys/syscall.h>
+#include <time.h>
+#include <unistd.h>
+
+#define WINAPI __attribute__((stdcall))
+#define WAIT_TIMEOUT 0x102u
+#define WAIT_FAILED 0xFFFFFFFFu
+#define INFINITE 0xFFFFFFFFu
+
+unsigned WINAPI GetFileAttributesA(const char *path)
+{
+    struct stat st;
+    if (stat(path, &st) != 0)
+        return 0xFFFFFFFFu;
+    return S_ISDIR(st.st_mode) ? 0x10u : 0x80u; /* directory, or a normal file */
+}
+
+unsigned WINAPI GetCurrentThreadId(void)
+{
+    return (unsigned)syscall(SYS_gettid);
+}
+
+/* An event (manual or auto reset) or a mutex. A handle lives until it is closed and no thread
+ * waits on it any more. */
+typedef struct
+{
+    int isMutex, manualReset, signalled, refs;
+    unsigned owner, count;
+} object;
+
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t changed = PTHREAD_COND_INITIALIZER;
+
+static object *create(int isMutex, int manualReset, int signalled)
+{
+    object *o = calloc(1, sizeof *o);
+    o->isMutex = isMutex;
+    o->manualReset = manualReset;
+    o->signalled = signalled;
+    o->refs = 1;
+    return o;
+}
+
+static void release(object *o)
+{
+    if (--o->refs == 0)
+        free(o);
+}
+
+void *WINAPI CreateEventW(void *security, int manualReset, int initialState, const void *name)
+{
+    return create(0, manualReset, initialState);
+}
+
+void *WINAPI CreateMutexW(void *security, int initialOwner, const void *name)
+{
+    object *o = create(1, 0, 0);
+    if (initialOwner)
+    {
+        o->owner = GetCurrentThreadId();
+        o->count = 1;
+    }
+    return o;
+}
+
+static int setSignal(object *o, int signalled)
+{
+    if (!o)
+        return 0;
+    pthread_mutex_lock(&lock);
+    o->signalled = signalled;
+    pthread_cond_broadcast(&changed);
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+int WINAPI SetEvent(object *o) { return setSignal(o, 1); }
+int WINAPI ResetEvent(object *o) { return setSignal(o, 0); }
+
+int WINAPI ReleaseMutex(object *o)
+{
+    int ok;
+    pthread_mutex_lock(&lock);
+    ok = o && o->count > 0 && o->owner == GetCurrentThreadId();
+    if (ok && --o->count == 0)
+    {
+        o->owner = 0;
+        pthread_cond_broadcast(&changed);
+    }
+    pthread_mutex_unlock(&lock);
+    return ok;
+}
+
+static int ready(object *o, unsigned self)
+{
+    return o->isMutex ? (o->count == 0 || o->owner == self) : o->signalled;
+}
+
+unsigned WINAPI WaitForSingleObject(object *o, unsigned milliseconds)
+{
+    unsigned self = GetCurrentThreadId(), result = 0;
+    struct timespec deadline;
+    int rc = 0;
+    if (!o)
+        return WAIT_FAILED;
+    clock_gettime(CLOCK_REALTIME, &deadline);
+    deadline.tv_sec += milliseconds / 1000;
+    deadline.tv_nsec += (long)(milliseconds % 1000) * 1000000L;
+    if (deadline.tv_nsec >= 1000000000L)
+    {
+        deadline.tv_sec++;
+        deadline.tv_nsec -= 1000000000L;
+    }
+    pthread_mutex_lock(&lock);
+    o->refs++;
+    while (!ready(o, self) && rc != ETIMEDOUT)
+        rc = milliseconds == INFINITE ? pthread_cond_wait(&changed, &lock)
+                                      : pthread_cond_timedwait(&changed, &lock, &deadline);
+    if (!ready(o, self))
+        result = WAIT_TIMEOUT;
+    else if (o->isMutex)
+    {
+        o->owner = self;
+        o->count++;
+    }
+    else if (!o->manualReset)
+        o->signalled = 0;
+    release(o);
+    pthread_mutex_unlock(&lock);
+    return result;
+}
+
+int WINAPI CloseHandle(object *o)
+{
+    if (!o)
+        return 0;
+    pthread_mutex_lock(&lock);
+    release(o);
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+/* No thread has a message queue here, so posting fails as it does on Windows for such a thread. */
+int WINAPI PostThreadMessageW(unsigned threadId, unsigned msg, unsigned wParam, int lParam)
+{
+    return 0;
+}
+
+/* The C++ runtime's container errors: uncaught, they end the process. */
+void RaiseRangeError(const char *message)
+{
+    fprintf(stderr, "%s\n", message);
+    abort();
+}
+
+void RaiseLengthError(const char *message)
+{
+    fprintf(stderr, "%s\n", message);
+    abort();
+}
+
+/* Iterators are not tracked in this build: there is nothing to orphan. */
+void __attribute__((thiscall)) OrphanContainer(void *container)
+{
+}
