@@ -3,7 +3,7 @@
  * ids, thread messages and the container error and debug hooks. Each function keeps the calling
  * convention its DllImport declares. */
 #define _GNU_SOURCE
-#include <errno.h>
+#include <dlfcn.h>
 #include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -106,35 +106,67 @@ static int ready(object *o, unsigned self)
     return o->isMutex ? (o->count == 0 || o->owner == self) : o->signalled;
 }
 
+static struct timespec after(unsigned milliseconds)
+{
+    struct timespec t;
+    clock_gettime(CLOCK_REALTIME, &t);
+    t.tv_sec += milliseconds / 1000;
+    t.tv_nsec += (long)(milliseconds % 1000) * 1000000L;
+    if (t.tv_nsec >= 1000000000L)
+    {
+        t.tv_sec++;
+        t.tv_nsec -= 1000000000L;
+    }
+    return t;
+}
+
+static int earlier(struct timespec a, struct timespec b)
+{
+    return a.tv_sec < b.tv_sec || (a.tv_sec == b.tv_sec && a.tv_nsec < b.tv_nsec);
+}
+
+/* Under Mono, a thread blocked in a wait keeps the runtime from exiting: once the runtime shuts
+ * down, a pending wait ends with WAIT_FAILED, as the end of the process ends it on Windows. */
+static int runtimeStopping(void)
+{
+    int (*stopping)(void) = (int (*)(void))dlsym(RTLD_DEFAULT, "mono_runtime_is_shutting_down");
+    return stopping && stopping();
+}
+
 unsigned WINAPI WaitForSingleObject(object *o, unsigned milliseconds)
 {
     unsigned self = GetCurrentThreadId(), result = 0;
-    struct timespec deadline;
-    int rc = 0;
+    struct timespec deadline = after(milliseconds), slice;
     if (!o)
         return WAIT_FAILED;
-    clock_gettime(CLOCK_REALTIME, &deadline);
-    deadline.tv_sec += milliseconds / 1000;
-    deadline.tv_nsec += (long)(milliseconds % 1000) * 1000000L;
-    if (deadline.tv_nsec >= 1000000000L)
-    {
-        deadline.tv_sec++;
-        deadline.tv_nsec -= 1000000000L;
-    }
     pthread_mutex_lock(&lock);
     o->refs++;
-    while (!ready(o, self) && rc != ETIMEDOUT)
-        rc = milliseconds == INFINITE ? pthread_cond_wait(&changed, &lock)
-                                      : pthread_cond_timedwait(&changed, &lock, &deadline);
-    if (!ready(o, self))
-        result = WAIT_TIMEOUT;
-    else if (o->isMutex)
+    for (;;)
     {
-        o->owner = self;
-        o->count++;
+        if (ready(o, self))
+        {
+            if (o->isMutex)
+            {
+                o->owner = self;
+                o->count++;
+            }
+            else if (!o->manualReset)
+                o->signalled = 0;
+            break;
+        }
+        if (milliseconds != INFINITE && !earlier(after(0), deadline))
+        {
+            result = WAIT_TIMEOUT;
+            break;
+        }
+        if (runtimeStopping())
+        {
+            result = WAIT_FAILED;
+            break;
+        }
+        slice = after(200);
+        pthread_cond_timedwait(&changed, &lock, milliseconds != INFINITE && earlier(deadline, slice) ? &deadline : &slice);
     }
-    else if (!o->manualReset)
-        o->signalled = 0;
     release(o);
     pthread_mutex_unlock(&lock);
     return result;
