@@ -13,8 +13,10 @@ dotnet build tests -c Release -nologo -v q
 dotnet build example -c Release -nologo -v q
 mono=(env MONO_CFG_DIR="$PWD/.rt/etc" "$PWD/.rt/usr/bin/mono-sgen")
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+# The tests run in the runner's own domain: a log thread blocked in a native wait would keep a
+# test domain from unloading (the win32 stand-in ends such waits only when the runtime exits).
 case "${1:-}" in
   test) "${mono[@]}" "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-          tests/bin/Release/net48/ConnectAL.Tests.dll -noshadow ;;
+          tests/bin/Release/net48/ConnectAL.Tests.dll -noshadow -noappdomain ;;
   example) "${mono[@]}" example/bin/Release/net48/ConnectAL.Example.exe ;;
 esac
