@@ -146,10 +146,11 @@ unsafe partial class Module1
             if (targetIdentifier == null)
                 return ((int)(ConnectAL.ErrorCode.FileIO_InvalidPointer));
 
-            // The copy runs to the terminator, so the caller's buffer must hold Length + 1 bytes;
-            // for a 12-character id that is 13 bytes. *pSize is not used as a limit.
+            // At most *pSize bytes are copied: a buffer of Length bytes gets the id with no
+            // terminator, one of Length + 1 bytes gets the terminator too.
             sbyte* pTemp = (sbyte*)Marshal.StringToHGlobalAnsi(Target.UniqueId);
-            strcpy(targetIdentifier, pTemp); //pTemp will be terminated by '\0'
+            strncpy(targetIdentifier, pTemp, *pSize); //pTemp will be terminated by '\0'
+            Marshal.FreeHGlobal((IntPtr)pTemp);
         }
         catch (Exception)
         {
@@ -173,7 +174,7 @@ unsafe partial class Module1
         try
         {
             // Same two-call pattern as the unique id: first call with *pSize == 0 to get the
-            // length, then call again with a buffer of at least length + 1 bytes.
+            // length, then call again with a buffer and its size in *pSize.
             if (0 == *(int*)pSize)
             {
                 //In order to find the number of characters in the target name, leave targetName NULL and set *size to 0. 
@@ -185,10 +186,10 @@ unsafe partial class Module1
             if (targetName == null)
                 return ((int)(ConnectAL.ErrorCode.FileIO_InvalidPointer));
 
-            // The ANSI copy includes the terminator, and the buffer size is not checked against
-            // *pSize.
+            // At most *pSize bytes are copied, the terminator only when the buffer has room for it.
             sbyte* pTemp = (sbyte*)Marshal.StringToHGlobalAnsi(Target.Name);
-            strcpy(targetName, pTemp); //pTemp will be terminated by '\0'
+            strncpy(targetName, pTemp, *pSize); //pTemp will be terminated by '\0'
+            Marshal.FreeHGlobal((IntPtr)pTemp);
 
         }
         catch (Exception)
@@ -303,7 +304,8 @@ unsafe partial class Module1
                 return ((int)(ConnectAL.ErrorCode.FileIO_InvalidPointer));
 
             sbyte* pTemp = (sbyte*)Marshal.StringToHGlobalAnsi(targetInfoString);
-            strcpy(targetInfo, pTemp);// pTemp will be terminated by '\0'
+            strncpy(targetInfo, pTemp, *pSize);// pTemp will be terminated by '\0'
+            Marshal.FreeHGlobal((IntPtr)pTemp);
         }
         catch (Exception)
         {

@@ -34,7 +34,7 @@ public unsafe class TargetTests : TestEnv
         Assert.Equal(NoId, Module1.ConnectAL_GetTargetHandleFromUniqueId(S("UID-0010"), null));
     }
 
-    // Size query (*pSize == 0, buffer may be null), copy (*pSize not a limit), null buffer, null pSize
+    // Size query (*pSize == 0, buffer may be null), copy of at most *pSize bytes, null buffer, null pSize
     static void Protocol(Get f, string want)
     {
         uint s = 0;
@@ -43,6 +43,9 @@ public unsafe class TargetTests : TestEnv
         Assert.Equal(Ptr, f(null, &s));
         var b = (sbyte*)Zeroed(32);
         s = 1;
+        Assert.Equal(Ok, f(b, &s));
+        Assert.Equal(want.Substring(0, 1), new string(b));
+        s = (uint)want.Length;
         Assert.Equal(Ok, f(b, &s));
         Assert.Equal(want, new string(b));
         Assert.Equal(Ptr, f(b, null));
