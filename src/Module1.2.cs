@@ -358,9 +358,16 @@ unsafe partial class Module1
         while (true)
         {
             // 0xFFFFFFFF is INFINITE, so the thread blocks until hEvent is signalled. A return of
-            // 0 means WAIT_OBJECT_0; any other result loops and waits again.
-            if (0 == WaitForSingleObject(p->hEvent, 0xFFFFFFFF))
+            // 0 means WAIT_OBJECT_0; WAIT_FAILED (hEvent closed by CloseLogConnection) ends the
+            // thread; any other result loops and waits again.
+            uint dwWait = WaitForSingleObject(p->hEvent, 0xFFFFFFFF);
+            if (dwWait == 0xFFFFFFFF)
+                return 0;
+            if (0 == dwWait)
             {
+                // hEvent is reset before draining, so a signal that arrives during the drain
+                // brings a new pass.
+                ResetEvent(p->hEvent);
                 // hEventOutStream is held reset while the buffers are drained and set again
                 // afterwards, which tells waiters the output is complete.
                 ResetEvent(p->hEventOutStream);
@@ -371,9 +378,6 @@ unsafe partial class Module1
                     aqr(p, (int)i);
                 }
                 SetEvent(p->hEventOutStream);
-                // hEvent is reset only after draining, so a signal that arrives during the drain
-                // is cleared without a new pass.
-                ResetEvent(p->hEvent);
             }
         }
     }

@@ -269,6 +269,11 @@ public unsafe class ScreenLogTests : TestEnv
         Assert.Equal("abcde", sw.ToString());
         Assert.NotEqual(0u, c->dwThreadID);
         Assert.NotEqual(Module1.GetCurrentThreadId(), c->dwThreadID);
+        // A thread that comes to its wait after the connection is closed ends.
+        Module1.CloseLogConnection(c);
+        var late = new Thread(() => Module1.LogThreadProc(c)) { IsBackground = true };
+        late.Start();
+        Assert.True(late.Join(5000));
     }
 
     // Closing clears nBufferLen entries and lengths and zeroes the counts.

@@ -30,11 +30,11 @@ unsigned WINAPI GetCurrentThreadId(void)
     return (unsigned)syscall(SYS_gettid);
 }
 
-/* An event (manual or auto reset) or a mutex. A handle lives until it is closed and no thread
- * waits on it any more. */
+/* An event (manual or auto reset) or a mutex. A closed handle is kept, marked closed, so that a
+ * later call on it fails as on Windows; a wait already pending on it goes on. */
 typedef struct
 {
-    int isMutex, manualReset, signalled, refs;
+    int isMutex, manualReset, signalled, closed;
     unsigned owner, count;
 } object;
 
@@ -47,14 +47,7 @@ static object *create(int isMutex, int manualReset, int signalled)
     o->isMutex = isMutex;
     o->manualReset = manualReset;
     o->signalled = signalled;
-    o->refs = 1;
     return o;
-}
-
-static void release(object *o)
-{
-    if (--o->refs == 0)
-        free(o);
 }
 
 void *WINAPI CreateEventW(void *security, int manualReset, int initialState, const void *name)
@@ -75,7 +68,7 @@ void *WINAPI CreateMutexW(void *security, int initialOwner, const void *name)
 
 static int setSignal(object *o, int signalled)
 {
-    if (!o)
+    if (!o || o->closed)
         return 0;
     pthread_mutex_lock(&lock);
     o->signalled = signalled;
@@ -137,10 +130,9 @@ unsigned WINAPI WaitForSingleObject(object *o, unsigned milliseconds)
 {
     unsigned self = GetCurrentThreadId(), result = 0;
     struct timespec deadline = after(milliseconds), slice;
-    if (!o)
+    if (!o || o->closed)
         return WAIT_FAILED;
     pthread_mutex_lock(&lock);
-    o->refs++;
     for (;;)
     {
         if (ready(o, self))
@@ -167,18 +159,15 @@ unsigned WINAPI WaitForSingleObject(object *o, unsigned milliseconds)
         slice = after(200);
         pthread_cond_timedwait(&changed, &lock, milliseconds != INFINITE && earlier(deadline, slice) ? &deadline : &slice);
     }
-    release(o);
     pthread_mutex_unlock(&lock);
     return result;
 }
 
 int WINAPI CloseHandle(object *o)
 {
-    if (!o)
+    if (!o || o->closed)
         return 0;
-    pthread_mutex_lock(&lock);
-    release(o);
-    pthread_mutex_unlock(&lock);
+    o->closed = 1;
     return 1;
 }
 
