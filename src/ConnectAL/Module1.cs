@@ -972,7 +972,10 @@ internal partial class Module1
 		w16Flags = (ushort)(bFullUpdate ? 1 : 0);
 		if (( p -> m_bCallbackInitialized != 0 ))
 		{
-			ano(p -> m_w32SrcDeviceId, 17047461, 28672, w16Flags, 0);
+			if (( ano(p -> m_w32SrcDeviceId, 17047461, 28672, w16Flags, 0) != 0 ))
+			{
+				return -2147467259;
+			}
 			return 0;
 		}
 		return -2147467259;
