@@ -328,17 +328,17 @@ unsafe partial class Module1
         return count;
     }
 
-    internal static void ReleaseLogMap(std.jx* p)
+    internal static void ReleaseLogMap(std.ConnectionMap* p)
     {
-        ard((std.jy*)p);
+        ard((std.ConnectionTree*)p);
     }
 
 
 
-    internal static void ard(std.jy* p)
+    internal static void ard(std.ConnectionTree* p)
     {
         MapTidy(p);
-        FreeMapHead((std.ki*)p);
+        FreeMapHead((std.ConnectionTreeVal*)p);
     }
 
     internal static void aqr(CLogConnection* p, int i)

@@ -2,33 +2,33 @@ unsafe partial class Module1
 {
     // Map (red-black tree) of connection ids to log connections
 
-    internal static std.jz* MapBegin(std.jy* p, std.jz* result)
+    internal static std.ConnectionIterator* MapBegin(std.ConnectionTree* p, std.ConnectionIterator* result)
     {
         // The head's left link holds the leftmost node, so begin is the smallest key.
-        InitMapIterator(result, *MapLeftmost(p), (std.ki*)p);
+        InitMapIterator(result, *MapLeftmost(p), (std.ConnectionTreeVal*)p);
         return result;
     }
 
-    internal static std.jz* MapEnd(std.jy* p, std.jz* result)
+    internal static std.ConnectionIterator* MapEnd(std.ConnectionTree* p, std.ConnectionIterator* result)
     {
         // The head node serves as the end marker.
-        InitMapIterator(result, p->_Myhead, (std.ki*)p);
+        InitMapIterator(result, p->_Myhead, (std.ConnectionTreeVal*)p);
         return result;
     }
 
-    internal static std.jz* InitMapIterator(std.jz* p)
+    internal static std.ConnectionIterator* InitMapIterator(std.ConnectionIterator* p)
     {
-        InitMapConstIterator((std.jv*)p);
+        InitMapConstIterator((std.ConnectionConstIterator*)p);
         return p;
     }
 
-    internal static std.jz* InitMapIterator(std.jz* p, std.kh._Node* _Pnode, std.ki* _Plist)
+    internal static std.ConnectionIterator* InitMapIterator(std.ConnectionIterator* p, std.ConnectionTreeNodes._Node* _Pnode, std.ConnectionTreeVal* _Plist)
     {
-        InitMapConstIterator((std.jv*)p, _Pnode, _Plist);
+        InitMapConstIterator((std.ConnectionConstIterator*)p, _Pnode, _Plist);
         return p;
     }
 
-    internal static void MapTidy(std.jy* p)
+    internal static void MapTidy(std.ConnectionTree* p)
     {
         // Frees every node first, then points root, leftmost and rightmost back at the head, which
         // is the empty-map state.
@@ -39,38 +39,38 @@ unsafe partial class Module1
         p->_Mysize = 0;
     }
 
-    internal static std.jz* MapLowerBound(std.jy* p, std.jz* result, uint* _Keyval)
+    internal static std.ConnectionIterator* MapLowerBound(std.ConnectionTree* p, std.ConnectionIterator* result, uint* _Keyval)
     {
-        InitMapIterator(result, FindLowerBoundNode(p, _Keyval), (std.ki*)p);
+        InitMapIterator(result, FindLowerBoundNode(p, _Keyval), (std.ConnectionTreeVal*)p);
         return result;
     }
 
-    internal static std.kh._Node** MapLeftmost(std.jy* p)
+    internal static std.ConnectionTreeNodes._Node** MapLeftmost(std.ConnectionTree* p)
     {
-        std.kh._Node** ppResult = NodeLeft(p->_Myhead);
+        std.ConnectionTreeNodes._Node** ppResult = NodeLeft(p->_Myhead);
         return ppResult;
     }
 
-    internal static std.kh._Node** MapRightmost(std.jy* p)
+    internal static std.ConnectionTreeNodes._Node** MapRightmost(std.ConnectionTree* p)
     {
-        std.kh._Node** ppResult = NodeRight(p->_Myhead);
+        std.ConnectionTreeNodes._Node** ppResult = NodeRight(p->_Myhead);
         return ppResult;
     }
 
-    internal static std.kh._Node** MapRoot(std.jy* p)
+    internal static std.ConnectionTreeNodes._Node** MapRoot(std.ConnectionTree* p)
     {
-        std.kh._Node** ppResult = NodeParent(p->_Myhead);
+        std.ConnectionTreeNodes._Node** ppResult = NodeParent(p->_Myhead);
         return ppResult;
     }
 
-    internal static void FreeMapHead(std.ki* p)
+    internal static void FreeMapHead(std.ConnectionTreeVal* p)
     {
         DeallocateNode(&p->_Alnod, p->_Myhead, 1);
     }
 
-    internal static void MapErase(std.jy* p, std.kh._Node* _Rootnode)
+    internal static void MapErase(std.ConnectionTree* p, std.ConnectionTreeNodes._Node* _Rootnode)
     {
-        std.kh._Node* pNode = _Rootnode;
+        std.ConnectionTreeNodes._Node* pNode = _Rootnode;
 
         // Recurses only on right subtrees and walks left subtrees in a loop, so the recursion
         // depth follows right links.
@@ -85,12 +85,12 @@ unsafe partial class Module1
         }
     }
 
-    internal static bool ajy(std.af* p, uint* _Left, uint* _Right)
+    internal static bool ajy(std.UintLess* p, uint* _Left, uint* _Right)
     {
         return *_Left < *_Right;
     }
 
-    internal static std.kk* atm(std.kk* _Val)
+    internal static std.ConnectionPair* atm(std.ConnectionPair* _Val)
     {
         return _Val;
     }
@@ -99,17 +99,17 @@ unsafe partial class Module1
     /// Inserts _Newnode by key and rebalances the red-black tree; the hint is not used. An equal
     /// key frees the new node and yields the existing one.
     /// </summary>
-    internal static std.jz* att(std.jy* p, std.jz* result, std.jv _Where, std.kh._Node* _Newnode)
+    internal static std.ConnectionIterator* att(std.ConnectionTree* p, std.ConnectionIterator* result, std.ConnectionConstIterator _Where, std.ConnectionTreeNodes._Node* _Newnode)
     {
-        std.kh._Node* pParent = p->_Myhead;
-        std.kh._Node* pNode = *MapRoot(p);
+        std.ConnectionTreeNodes._Node* pParent = p->_Myhead;
+        std.ConnectionTreeNodes._Node* pNode = *MapRoot(p);
         bool bAddLeft = true;
 
         while (*NodeIsNil(pNode) == 0)
         {
             pParent = pNode;
-            bAddLeft = ajy((std.af*)p, NodeKey(_Newnode), NodeKey(pNode));
-            if (!bAddLeft && !ajy((std.af*)p, NodeKey(pNode), NodeKey(_Newnode)))
+            bAddLeft = ajy((std.UintLess*)p, NodeKey(_Newnode), NodeKey(pNode));
+            if (!bAddLeft && !ajy((std.UintLess*)p, NodeKey(pNode), NodeKey(_Newnode)))
             {
                 DestroyConnectionPair(&p->_Alval, NodeValue(_Newnode));
                 DeallocateNode(&p->_Alnod, _Newnode, 1);
@@ -143,7 +143,7 @@ unsafe partial class Module1
         // Red (0) parent under a red node: recolour when the uncle is red, else rotate.
         for (pNode = _Newnode; *NodeColor(*NodeParent(pNode)) == 0; )
         {
-            std.kh._Node* pGrand = *NodeParent(*NodeParent(pNode));
+            std.ConnectionTreeNodes._Node* pGrand = *NodeParent(*NodeParent(pNode));
             if (*NodeParent(pNode) == *NodeLeft(pGrand))
             {
                 if (*NodeColor(*NodeRight(pGrand)) == 0)
@@ -189,16 +189,16 @@ unsafe partial class Module1
         return result;
     }
 
-    internal static std.kh._Node* FindLowerBoundNode(std.jy* p, uint* _Keyval)
+    internal static std.ConnectionTreeNodes._Node* FindLowerBoundNode(std.ConnectionTree* p, uint* _Keyval)
     {
-        std.kh._Node* pNode = *MapRoot(p);
-        std.kh._Node* pWhereNode = p->_Myhead;
+        std.ConnectionTreeNodes._Node* pNode = *MapRoot(p);
+        std.ConnectionTreeNodes._Node* pWhereNode = p->_Myhead;
 
         // Returns the first node whose key is not less than the key; if every key is less, the
         // head (end) is returned.
         while (*NodeIsNil(pNode) == 0)
         {
-            if (ajy((std.af*)p, NodeKey(pNode), _Keyval))
+            if (ajy((std.UintLess*)p, NodeKey(pNode), _Keyval))
             {
                 pNode = *NodeRight(pNode);
             }
@@ -216,9 +216,9 @@ unsafe partial class Module1
     /// Standard red-black left rotation: the right child takes _Wherenode's place and _Wherenode
     /// becomes its left child. Colors are not changed.
     /// </summary>
-    internal static void RotateLeft(std.jy* p, std.kh._Node* _Wherenode)
+    internal static void RotateLeft(std.ConnectionTree* p, std.ConnectionTreeNodes._Node* _Wherenode)
     {
-        std.kh._Node* pNode = *NodeRight(_Wherenode);
+        std.ConnectionTreeNodes._Node* pNode = *NodeRight(_Wherenode);
         *NodeRight(_Wherenode) = *NodeLeft(pNode);
         if (*NodeIsNil(*NodeLeft(pNode)) == 0)
         {
@@ -246,9 +246,9 @@ unsafe partial class Module1
     /// <summary>
     /// Mirror of RotateLeft.
     /// </summary>
-    internal static void RotateRight(std.jy* p, std.kh._Node* _Wherenode)
+    internal static void RotateRight(std.ConnectionTree* p, std.ConnectionTreeNodes._Node* _Wherenode)
     {
-        std.kh._Node* pNode = *NodeLeft(_Wherenode);
+        std.ConnectionTreeNodes._Node* pNode = *NodeLeft(_Wherenode);
         *NodeLeft(_Wherenode) = *NodeRight(pNode);
         if (*NodeIsNil(*NodeRight(pNode)) == 0)
         {
@@ -273,7 +273,7 @@ unsafe partial class Module1
 
     // Tree node accessors
 
-    internal static sbyte* NodeColor(std.kh._Node* _Pnode)
+    internal static sbyte* NodeColor(std.ConnectionTreeNodes._Node* _Pnode)
     {
         // Fixed node layout: left at 0, parent at 4, right at 8, value at 12, color at 20, nil
         // flag at 21. These offsets assume 4-byte pointers.
@@ -281,43 +281,43 @@ unsafe partial class Module1
         return pResult;
     }
 
-    internal static sbyte* NodeIsNil(std.kh._Node* _Pnode)
+    internal static sbyte* NodeIsNil(std.ConnectionTreeNodes._Node* _Pnode)
     {
         sbyte* pResult = (sbyte*)((byte*)_Pnode + 21);
         return pResult;
     }
 
-    internal static std.kh._Node** NodeLeft(std.kh._Node* _Pnode)
+    internal static std.ConnectionTreeNodes._Node** NodeLeft(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.kh._Node** ppResult = (std.kh._Node**)_Pnode;
+        std.ConnectionTreeNodes._Node** ppResult = (std.ConnectionTreeNodes._Node**)_Pnode;
         return ppResult;
     }
 
-    internal static std.kh._Node** NodeParent(std.kh._Node* _Pnode)
+    internal static std.ConnectionTreeNodes._Node** NodeParent(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.kh._Node** ppResult = (std.kh._Node**)((byte*)_Pnode + 4);
+        std.ConnectionTreeNodes._Node** ppResult = (std.ConnectionTreeNodes._Node**)((byte*)_Pnode + 4);
         return ppResult;
     }
 
-    internal static std.kh._Node** NodeRight(std.kh._Node* _Pnode)
+    internal static std.ConnectionTreeNodes._Node** NodeRight(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.kh._Node** ppResult = (std.kh._Node**)((byte*)_Pnode + 8);
+        std.ConnectionTreeNodes._Node** ppResult = (std.ConnectionTreeNodes._Node**)((byte*)_Pnode + 8);
         return ppResult;
     }
 
-    internal static std.kk* NodeValue(std.kh._Node* _Pnode)
+    internal static std.ConnectionPair* NodeValue(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.kk* pResult = (std.kk*)((byte*)_Pnode + 12);
+        std.ConnectionPair* pResult = (std.ConnectionPair*)((byte*)_Pnode + 12);
         return pResult;
     }
 
-    internal static uint* NodeKey(std.kh._Node* _Pnode)
+    internal static uint* NodeKey(std.ConnectionTreeNodes._Node* _Pnode)
     {
         uint* pResult = ConnectionPairKey(NodeValue(_Pnode));
         return pResult;
     }
 
-    internal static std.kh._Node* NodeMax(std.kh._Node* _Pnode)
+    internal static std.ConnectionTreeNodes._Node* NodeMax(std.ConnectionTreeNodes._Node* _Pnode)
     {
         // The caller must pass a non-nil node; the walk stops at the last node whose right child
         // is nil.
@@ -326,103 +326,103 @@ unsafe partial class Module1
             _Pnode = *NodeRight(_Pnode);
         }
 
-        std.kh._Node* pResult = _Pnode;
+        std.ConnectionTreeNodes._Node* pResult = _Pnode;
         return pResult;
     }
 
-    internal static std.kh._Node* NodeMin(std.kh._Node* _Pnode)
+    internal static std.ConnectionTreeNodes._Node* NodeMin(std.ConnectionTreeNodes._Node* _Pnode)
     {
         while (*NodeIsNil(*NodeLeft(_Pnode)) == 0)
         {
             _Pnode = *NodeLeft(_Pnode);
         }
 
-        std.kh._Node* pResult = _Pnode;
+        std.ConnectionTreeNodes._Node* pResult = _Pnode;
         return pResult;
     }
 
-    internal static void DeallocateNode(std.km* p, std.kh._Node* _Ptr, uint __unnamed001)
+    internal static void DeallocateNode(std.ConnectionNodeAllocator* p, std.ConnectionTreeNodes._Node* _Ptr, uint __unnamed001)
     {
         delete(_Ptr);
     }
 
-    internal static std.kh._Node* ats(uint _Count, std.kh._Node* _Ptr)
+    internal static std.ConnectionTreeNodes._Node* ats(uint _Count, std.ConnectionTreeNodes._Node* _Ptr)
     {
-        return (std.kh._Node*)@new(_Count * 24);
+        return (std.ConnectionTreeNodes._Node*)@new(_Count * 24);
     }
 
-    internal static std.kh._Node* AllocateNodes(std.km* p, uint _Count)
+    internal static std.ConnectionTreeNodes._Node* AllocateNodes(std.ConnectionNodeAllocator* p, uint _Count)
     {
-        std.kh._Node* pResult = ats(_Count, null);
+        std.ConnectionTreeNodes._Node* pResult = ats(_Count, null);
         return pResult;
     }
 
     // Tree iterators
 
-    internal static std.kk* MapIteratorValue(std.jz* p)
+    internal static std.ConnectionPair* MapIteratorValue(std.ConnectionIterator* p)
     {
-        std.kk* pResult = MapConstIteratorValue((std.jv*)p);
+        std.ConnectionPair* pResult = MapConstIteratorValue((std.ConnectionConstIterator*)p);
         return pResult;
     }
 
-    internal static std.jv* InitMapConstIterator(std.jv* p)
+    internal static std.ConnectionConstIterator* InitMapConstIterator(std.ConnectionConstIterator* p)
     {
-        InitNodeIterator((std.kl*)p);
+        InitNodeIterator((std.ConnectionNodeIterator*)p);
         return p;
     }
 
-    internal static std.jv* InitMapConstIterator(std.jv* p, std.kh._Node* _Pnode, std.ki* _Plist)
+    internal static std.ConnectionConstIterator* InitMapConstIterator(std.ConnectionConstIterator* p, std.ConnectionTreeNodes._Node* _Pnode, std.ConnectionTreeVal* _Plist)
     {
-        InitNodeIterator((std.kl*)p, _Pnode, _Plist);
+        InitNodeIterator((std.ConnectionNodeIterator*)p, _Pnode, _Plist);
         return p;
     }
 
-    internal static std.jv* IncrementMapIterator(std.jv* p)
+    internal static std.ConnectionConstIterator* IncrementMapIterator(std.ConnectionConstIterator* p)
     {
-        IncrementNodeIterator((std.kl*)p);
+        IncrementNodeIterator((std.ConnectionNodeIterator*)p);
         return p;
     }
 
-    internal static bool MapIteratorEquals(std.jv* p, std.jv* _Right)
+    internal static bool MapIteratorEquals(std.ConnectionConstIterator* p, std.ConnectionConstIterator* _Right)
     {
         bool bResult = (p->_Ptr == _Right->_Ptr);
         return bResult;
     }
 
-    internal static bool MapIteratorNotEquals(std.jv* p, std.jv* _Right)
+    internal static bool MapIteratorNotEquals(std.ConnectionConstIterator* p, std.ConnectionConstIterator* _Right)
     {
         bool bResult = !MapIteratorEquals(p, _Right);
         return bResult;
     }
 
-    internal static std.kk* MapConstIteratorValue(std.jv* p)
+    internal static std.ConnectionPair* MapConstIteratorValue(std.ConnectionConstIterator* p)
     {
-        std.kk* pResult = NodeValue(p->_Ptr);
+        std.ConnectionPair* pResult = NodeValue(p->_Ptr);
         return pResult;
     }
 
-    internal static std.kh._Node* GetIteratorNode(std.kl* p)
+    internal static std.ConnectionTreeNodes._Node* GetIteratorNode(std.ConnectionNodeIterator* p)
     {
-        std.kh._Node* pResult = p->_Ptr;
+        std.ConnectionTreeNodes._Node* pResult = p->_Ptr;
         return pResult;
     }
 
-    internal static std.kl* InitNodeIterator(std.kl* p)
+    internal static std.ConnectionNodeIterator* InitNodeIterator(std.ConnectionNodeIterator* p)
     {
         p->_Ptr = null;
         return p;
     }
 
-    internal static std.kl* InitNodeIterator(std.kl* p, std.kh._Node* _Pnode, std.ki* _Plist)
+    internal static std.ConnectionNodeIterator* InitNodeIterator(std.ConnectionNodeIterator* p, std.ConnectionTreeNodes._Node* _Pnode, std.ConnectionTreeVal* _Plist)
     {
         p->_Ptr = _Pnode;
         aht((std._Iterator_base0*)p, _Plist);
         return p;
     }
 
-    internal static std.kl* IncrementNodeIterator(std.kl* p)
+    internal static std.ConnectionNodeIterator* IncrementNodeIterator(std.ConnectionNodeIterator* p)
     {
-        std.kh._Node* pNode;
+        std.ConnectionTreeNodes._Node* pNode;
         // Incrementing the end (nil) node leaves the iterator unchanged.
         if (*NodeIsNil(p->_Ptr) == 0)
         {
@@ -451,36 +451,36 @@ unsafe partial class Module1
 
     // Tree construction helpers
 
-    internal static std.kh* InitTreeVal(std.kh* p, std.af* _Parg, std.ke* _Al)
+    internal static std.ConnectionTreeNodes* InitTreeVal(std.ConnectionTreeNodes* p, std.UintLess* _Parg, std.ConnectionPairAllocator* _Al)
     {
-        InitTreeTraits((std.ko*)p, *_Parg);
+        InitTreeTraits((std.ConnectionTreeTraits*)p, *_Parg);
         ConstructConnectionNodeAllocator(&p->_Alnod, _Al);
         InitValueAllocator(&p->_Alval, _Al);
         return p;
     }
 
-    internal static std.ko* InitTreeTraits(std.ko* p, std.af _Parg)
+    internal static std.ConnectionTreeTraits* InitTreeTraits(std.ConnectionTreeTraits* p, std.UintLess _Parg)
     {
         return p;
     }
 
-    internal static std.ke* InitValueAllocator(std.ke* p)
+    internal static std.ConnectionPairAllocator* InitValueAllocator(std.ConnectionPairAllocator* p)
     {
         return p;
     }
 
-    internal static std.ke* InitValueAllocator(std.ke* p, std.ke* _Right)
+    internal static std.ConnectionPairAllocator* InitValueAllocator(std.ConnectionPairAllocator* p, std.ConnectionPairAllocator* _Right)
     {
         return p;
     }
 
-    internal static std.kk* InitLogConnectionPair(std.kk* p, uint* _Val1, CLogConnection** _Val2)
+    internal static std.ConnectionPair* InitLogConnectionPair(std.ConnectionPair* p, uint* _Val1, CLogConnection** _Val2)
     {
-        InitPairBase((std.kn*)p, _Val1, ForwardConnection(_Val2));
+        InitPairBase((std.ConnectionPairBase*)p, _Val1, ForwardConnection(_Val2));
         return p;
     }
 
-    internal static std.kn* InitPairBase(std.kn* p, uint* _Val1, CLogConnection** _Val2)
+    internal static std.ConnectionPairBase* InitPairBase(std.ConnectionPairBase* p, uint* _Val1, CLogConnection** _Val2)
     {
         p->first = *_Val1;
         p->second = *ForwardConnection(_Val2);
@@ -489,20 +489,20 @@ unsafe partial class Module1
 
     // Vector of log data pointers
 
-    internal static std.kb* VectorBegin(std.ka* p, std.kb* result)
+    internal static std.LogDataIterator* VectorBegin(std.LogDataVector* p, std.LogDataIterator* result)
     {
         InitVectorIterator(result, p->_Myfirst, (std._Container_base0*)p);
         return result;
     }
 
-    internal static uint VectorSize(std.ka* p)
+    internal static uint VectorSize(std.LogDataVector* p)
     {
         // Pointer subtraction counts elements, not bytes.
         uint nResult = (uint)(p->_Mylast - p->_Myfirst);
         return nResult;
     }
 
-    internal static CLogData** VectorAt(std.ka* p, uint _Pos)
+    internal static CLogData** VectorAt(std.LogDataVector* p, uint _Pos)
     {
         // An out-of-range index is passed to arz first; the pointer below is still computed from
         // _Pos.
@@ -514,17 +514,17 @@ unsafe partial class Module1
         return pResult;
     }
 
-    internal static void arz(std.ka* p)
+    internal static void arz(std.LogDataVector* p)
     {
-        bdo((std.ns*)p);
+        bdo((std.FrameVector*)p);
     }
 
-    internal static void VectorDestroyRange(std.ka* p, CLogData** _First, CLogData** _Last)
+    internal static void VectorDestroyRange(std.LogDataVector* p, CLogData** _First, CLogData** _Last)
     {
         DestroyLogDataRange(_First, _Last, &p->_Alval);
     }
 
-    internal static void VectorTidy(std.ka* p)
+    internal static void VectorTidy(std.LogDataVector* p)
     {
         if (p->_Myfirst != null)
         {
@@ -541,7 +541,7 @@ unsafe partial class Module1
         p->_Myend = null;
     }
 
-    internal static std.kj* InitVectorVal(std.kj* p, std.kc* _Al)
+    internal static std.LogDataVectorVal* InitVectorVal(std.LogDataVectorVal* p, std.LogDataAllocator* _Al)
     {
         InitVectorAllocator(&p->_Alval, _Al);
         p->_Myfirst = null;
@@ -550,32 +550,32 @@ unsafe partial class Module1
         return p;
     }
 
-    internal static void DestroyVectorVal(std.kj* p)
+    internal static void DestroyVectorVal(std.LogDataVectorVal* p)
     {
     }
 
-    internal static std.kc* InitVectorAllocator(std.kc* p)
-    {
-        return p;
-    }
-
-    internal static std.kc* InitVectorAllocator(std.kc* p, std.kc* _Right)
+    internal static std.LogDataAllocator* InitVectorAllocator(std.LogDataAllocator* p)
     {
         return p;
     }
 
-    internal static void DeallocateLogData(std.kc* p, CLogData** _Ptr, uint __unnamed001)
+    internal static std.LogDataAllocator* InitVectorAllocator(std.LogDataAllocator* p, std.LogDataAllocator* _Right)
+    {
+        return p;
+    }
+
+    internal static void DeallocateLogData(std.LogDataAllocator* p, CLogData** _Ptr, uint __unnamed001)
     {
         delete(_Ptr);
     }
 
-    internal static std.kb* InitVectorIterator(std.kb* p, CLogData** _Parg, std._Container_base0* _Pvector)
+    internal static std.LogDataIterator* InitVectorIterator(std.LogDataIterator* p, CLogData** _Parg, std._Container_base0* _Pvector)
     {
-        InitVectorConstIterator((std.jw*)p, _Parg, _Pvector);
+        InitVectorConstIterator((std.LogDataConstIterator*)p, _Parg, _Pvector);
         return p;
     }
 
-    internal static std.jw* InitVectorConstIterator(std.jw* p, CLogData** _Parg, std._Container_base0* _Pvector)
+    internal static std.LogDataConstIterator* InitVectorConstIterator(std.LogDataConstIterator* p, CLogData** _Parg, std._Container_base0* _Pvector)
     {
         p->_Ptr = _Parg;
         aht((std._Iterator_base0*)p, _Pvector);

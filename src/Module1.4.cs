@@ -2,36 +2,36 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-internal unsafe static std.jz* ConnectionTreeInsertHint(std.jy* self, std.jz* result, std.jv _Where, std.kk* _Val) { att(self, result, _Where, auf((std.ki*)self, ForwardConnectionPair(_Val))); return (result); }
+internal unsafe static std.ConnectionIterator* ConnectionTreeInsertHint(std.ConnectionTree* self, std.ConnectionIterator* result, std.ConnectionConstIterator _Where, std.ConnectionPair* _Val) { att(self, result, _Where, auf((std.ConnectionTreeVal*)self, ForwardConnectionPair(_Val))); return (result); }
 internal unsafe static CLogData** CopyLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest) { std._Scalar_ptr_iterator_tag category = (LogDataPointerCategory(_First, _Dest)); return (CopyLogData(_First, _Last, _Dest, category)); }
-internal unsafe static std.kk* MoveConnectionPair(std.kk* _Val) { return (_Val); }
-internal unsafe static void DestroyConnectionPair(std.ke* _Alval, std.kk* _Pdest) { AllocatorDestroyConnectionPair(_Alval, _Pdest); }
-internal unsafe static uint* ConnectionPairKey(std.kk* _Val) { return (uint*)(_Val); }
-internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _Last, std.kc* _Al) { std._Scalar_ptr_iterator_tag category = (LogDataPointerCategory(_First, _Last)); DestroyLogDataRange(_First, _Last, _Al, category); }
+internal unsafe static std.ConnectionPair* MoveConnectionPair(std.ConnectionPair* _Val) { return (_Val); }
+internal unsafe static void DestroyConnectionPair(std.ConnectionPairAllocator* _Alval, std.ConnectionPair* _Pdest) { AllocatorDestroyConnectionPair(_Alval, _Pdest); }
+internal unsafe static uint* ConnectionPairKey(std.ConnectionPair* _Val) { return (uint*)(_Val); }
+internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _Last, std.LogDataAllocator* _Al) { std._Scalar_ptr_iterator_tag category = (LogDataPointerCategory(_First, _Last)); DestroyLogDataRange(_First, _Last, _Al, category); }
 internal unsafe static CLogConnection** ForwardConnection(CLogConnection** _Arg) { return (_Arg); }
-internal unsafe static std.km* ConstructConnectionNodeAllocator(std.km* self, std.ke* other) { return (self); }
-internal unsafe static void AllocatorDestroyConnectionPair(std.ke* self, std.kk* _Ptr) { DestroyConnectionPairValue(_Ptr); }
+internal unsafe static std.ConnectionNodeAllocator* ConstructConnectionNodeAllocator(std.ConnectionNodeAllocator* self, std.ConnectionPairAllocator* other) { return (self); }
+internal unsafe static void AllocatorDestroyConnectionPair(std.ConnectionPairAllocator* self, std.ConnectionPair* _Ptr) { DestroyConnectionPairValue(_Ptr); }
 /// <summary>
 /// The element count lives at offset 8 of the tree object.
 /// </summary>
-internal unsafe static uint ConnectionTreeSize(std.jy* self) { return ((uint)(*(int *)(((byte *)self) + 8))); }
-internal unsafe static std.jv* ConnectionConstIteratorDecrement(std.jv* self) { ConnectionNodeIteratorDecrement((std.kl*)(self)); return (self); }
-internal unsafe static uint ConnectionTreeMaxSize(std.jy* self) { return (ConnectionAllocatorMaxSize((std.ke*)((byte *)self + 13))); }
-internal unsafe static std.jz* ConnectionIteratorDecrement(std.jz* self) { ConnectionConstIteratorDecrement((std.jv*)(self)); return (self); }
+internal unsafe static uint ConnectionTreeSize(std.ConnectionTree* self) { return ((uint)(*(int *)(((byte *)self) + 8))); }
+internal unsafe static std.ConnectionConstIterator* ConnectionConstIteratorDecrement(std.ConnectionConstIterator* self) { ConnectionNodeIteratorDecrement((std.ConnectionNodeIterator*)(self)); return (self); }
+internal unsafe static uint ConnectionTreeMaxSize(std.ConnectionTree* self) { return (ConnectionAllocatorMaxSize((std.ConnectionPairAllocator*)((byte *)self + 13))); }
+internal unsafe static std.ConnectionIterator* ConnectionIteratorDecrement(std.ConnectionIterator* self) { ConnectionConstIteratorDecrement((std.ConnectionConstIterator*)(self)); return (self); }
 /// <summary>
 /// Steps back in in-order position over the connection tree. The same three cases as
 /// CounterUncheckedIteratorDecrement: a nil node moves to the tree's last node; a node with a left
 /// subtree goes to that subtree's maximum; otherwise it climbs while it is a left child and stops
 /// at the first ancestor it is not the left child of.
 /// </summary>
-internal unsafe static std.kl* ConnectionNodeIteratorDecrement(std.kl* self) { std.kh._Node** node = (std.kh._Node**)self; std.kh._Node* parent; if (*NodeIsNil(*node) != 0) { *node = *NodeRight(*node); } else if (*NodeIsNil(*NodeLeft(*node)) == 0) { *node = NodeMax(*NodeLeft(*node)); } else { while (true) { parent = *NodeParent(*node); if (*NodeIsNil(parent) != 0 || *node != *NodeLeft(parent)) break; *node = parent; } if (*NodeIsNil(*node) == 0) *node = parent; } return (self); }
-internal unsafe static std.kp* ConstructConnectionInsertResult(std.kp* self, std.jz* _Val1, bool* _Val2) { aud((std.kq*)(self), ForwardConnectionIterator(_Val1), anc(_Val2)); return (self); }
+internal unsafe static std.ConnectionNodeIterator* ConnectionNodeIteratorDecrement(std.ConnectionNodeIterator* self) { std.ConnectionTreeNodes._Node** node = (std.ConnectionTreeNodes._Node**)self; std.ConnectionTreeNodes._Node* parent; if (*NodeIsNil(*node) != 0) { *node = *NodeRight(*node); } else if (*NodeIsNil(*NodeLeft(*node)) == 0) { *node = NodeMax(*NodeLeft(*node)); } else { while (true) { parent = *NodeParent(*node); if (*NodeIsNil(parent) != 0 || *node != *NodeLeft(parent)) break; *node = parent; } if (*NodeIsNil(*node) == 0) *node = parent; } return (self); }
+internal unsafe static std.ConnectionInsertResult* ConstructConnectionInsertResult(std.ConnectionInsertResult* self, std.ConnectionIterator* _Val1, bool* _Val2) { aud((std.ConnectionInsertResultBase*)(self), ForwardConnectionIterator(_Val1), anc(_Val2)); return (self); }
 /// <summary>
 /// 536870911 is uint.MaxValue / 8 rounded down. The ternary never yields 1 here, because the
 /// constant is nonzero.
 /// </summary>
-internal unsafe static uint ConnectionAllocatorMaxSize(std.ke* self) { uint maxCount = 536870911; return (0u < maxCount ? maxCount : 1u); }
-internal unsafe static std.kk* ForwardConnectionPair(std.kk* _Arg) { return (_Arg); }
+internal unsafe static uint ConnectionAllocatorMaxSize(std.ConnectionPairAllocator* self) { uint maxCount = 536870911; return (0u < maxCount ? maxCount : 1u); }
+internal unsafe static std.ConnectionPair* ForwardConnectionPair(std.ConnectionPair* _Arg) { return (_Arg); }
 internal unsafe static std._Scalar_ptr_iterator_tag LogDataPointerCategory(CLogData** first, CLogData** second) { std._Scalar_ptr_iterator_tag category = new std._Scalar_ptr_iterator_tag(); return (category); }
 /// <summary>
 /// Pointer elements are 4 bytes each, so count * 4 is the byte length. For example, 3 pointers move
@@ -43,182 +43,182 @@ internal unsafe static CLogData** CopyLogData(CLogData** _First, CLogData** _Las
 /// Pointer elements need no destruction, so this does nothing and the pointed-to log records are
 /// not freed.
 /// </summary>
-internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _Last, std.kc* _Al, std._Scalar_ptr_iterator_tag category) { }
-internal unsafe static void DestroyConnectionPairValue(std.kk* _Ptr) { }
-internal unsafe static std.kp* ConstructConnectionInsertResultMoved(std.kp* self, std.jz* _Val1, bool* _Val2) { aun((std.kq*)(self), MoveConnectionIterator(_Val1), anh(_Val2)); return (self); }
-internal unsafe static std.jz* ForwardConnectionIterator(std.jz* _Arg) { return (_Arg); }
-internal unsafe static std.kh._Node* BuyConnectionHeadNode(std.ki* self) { std.kh._Node* node; node = (AllocateNodes((std.km*)((byte *)self + 12), 1u)); *NodeLeft(node) = *(std.kh._Node**)((byte *)self + 4); *NodeParent(node) = *(std.kh._Node**)((byte *)self + 4); *NodeRight(node) = *(std.kh._Node**)((byte *)self + 4); *NodeColor(node) = 0; *NodeIsNil(node) = 0; return (node); }
-internal unsafe static void AllocatorConstructConnectionPair(std.ke* _Alval, std.kk* _Pdest, std.kk* _Src) { CopyConnectionPair(_Pdest, ForwardConnectionPair(_Src)); }
-internal unsafe static std.jz* MoveConnectionIterator(std.jz* _Arg) { return (_Arg); }
-internal unsafe static std.kk* CopyConnectionPair(std.kk* self, std.kk* _Right) { ConstructConnectionPairBase((std.kn*)(self), MoveCounterValue((uint*)(_Right)), MoveConnection((CLogConnection**)((byte *)_Right + 4))); return (self); }
-internal unsafe static std.kn* ConstructConnectionPairBase(std.kn* self, uint* _Val1, CLogConnection** _Val2) { *(int *)self = *(int *)ForwardCounterValue(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardConnection(_Val2); return (self); }
+internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _Last, std.LogDataAllocator* _Al, std._Scalar_ptr_iterator_tag category) { }
+internal unsafe static void DestroyConnectionPairValue(std.ConnectionPair* _Ptr) { }
+internal unsafe static std.ConnectionInsertResult* ConstructConnectionInsertResultMoved(std.ConnectionInsertResult* self, std.ConnectionIterator* _Val1, bool* _Val2) { aun((std.ConnectionInsertResultBase*)(self), MoveConnectionIterator(_Val1), anh(_Val2)); return (self); }
+internal unsafe static std.ConnectionIterator* ForwardConnectionIterator(std.ConnectionIterator* _Arg) { return (_Arg); }
+internal unsafe static std.ConnectionTreeNodes._Node* BuyConnectionHeadNode(std.ConnectionTreeVal* self) { std.ConnectionTreeNodes._Node* node; node = (AllocateNodes((std.ConnectionNodeAllocator*)((byte *)self + 12), 1u)); *NodeLeft(node) = *(std.ConnectionTreeNodes._Node**)((byte *)self + 4); *NodeParent(node) = *(std.ConnectionTreeNodes._Node**)((byte *)self + 4); *NodeRight(node) = *(std.ConnectionTreeNodes._Node**)((byte *)self + 4); *NodeColor(node) = 0; *NodeIsNil(node) = 0; return (node); }
+internal unsafe static void AllocatorConstructConnectionPair(std.ConnectionPairAllocator* _Alval, std.ConnectionPair* _Pdest, std.ConnectionPair* _Src) { CopyConnectionPair(_Pdest, ForwardConnectionPair(_Src)); }
+internal unsafe static std.ConnectionIterator* MoveConnectionIterator(std.ConnectionIterator* _Arg) { return (_Arg); }
+internal unsafe static std.ConnectionPair* CopyConnectionPair(std.ConnectionPair* self, std.ConnectionPair* _Right) { ConstructConnectionPairBase((std.ConnectionPairBase*)(self), MoveCounterValue((uint*)(_Right)), MoveConnection((CLogConnection**)((byte *)_Right + 4))); return (self); }
+internal unsafe static std.ConnectionPairBase* ConstructConnectionPairBase(std.ConnectionPairBase* self, uint* _Val1, CLogConnection** _Val2) { *(int *)self = *(int *)ForwardCounterValue(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardConnection(_Val2); return (self); }
 internal unsafe static CLogConnection** MoveConnection(CLogConnection** _Arg) { return (_Arg); }
 internal unsafe static CLogData* AddressOfLogData(CLogData* self) { return (self); }
 internal unsafe static tm* LocalTimeOf(long* _Time) { tm* time = _localtime64(_Time); return (time); }
-internal unsafe static void DestroyCounterMap(std.lc* self) { avj((std.ld*)(self)); }
+internal unsafe static void DestroyCounterMap(std.CounterMap* self) { avj((std.CounterTree*)(self)); }
 /// <summary>
 /// Appends one pointer. When _Val points into this vector's own storage, its index is taken before
 /// any reserve. Growing can reallocate the block, so the element is then re-read through the index
 /// and never through the old _Val address.
 /// </summary>
-internal unsafe static void LogDataVectorPushBack(std.ka* self, CLogData** _Val) { if (LogDataVectorInside(self, AddressOfLogDataPointer(_Val))) { uint index = (uint)(AddressOfLogDataPointer(_Val) - *(CLogData***)self); if (*(int *)((byte *)self + 4) == *(int *)((byte *)self + 8)) LogDataVectorReserve(self, 1u); LogDataVectorOrphanRange(self, *(CLogData***)((byte *)self + 4), *(CLogData***)((byte *)self + 4)); ConstructLogDataPointer((std.kc*)((byte *)self + 12), *(CLogData***)((byte *)self + 4), *(CLogData***)self + index); *(CLogData***)((byte *)self + 4) += 1; } else { if (*(int *)((byte *)self + 4) == *(int *)((byte *)self + 8)) LogDataVectorReserve(self, 1u); LogDataVectorOrphanRange(self, *(CLogData***)((byte *)self + 4), *(CLogData***)((byte *)self + 4)); ConstructLogDataPointerMoved((std.kc*)((byte *)self + 12), *(CLogData***)((byte *)self + 4), _Val); *(CLogData***)((byte *)self + 4) += 1; } }
+internal unsafe static void LogDataVectorPushBack(std.LogDataVector* self, CLogData** _Val) { if (LogDataVectorInside(self, AddressOfLogDataPointer(_Val))) { uint index = (uint)(AddressOfLogDataPointer(_Val) - *(CLogData***)self); if (*(int *)((byte *)self + 4) == *(int *)((byte *)self + 8)) LogDataVectorReserve(self, 1u); LogDataVectorOrphanRange(self, *(CLogData***)((byte *)self + 4), *(CLogData***)((byte *)self + 4)); ConstructLogDataPointer((std.LogDataAllocator*)((byte *)self + 12), *(CLogData***)((byte *)self + 4), *(CLogData***)self + index); *(CLogData***)((byte *)self + 4) += 1; } else { if (*(int *)((byte *)self + 4) == *(int *)((byte *)self + 8)) LogDataVectorReserve(self, 1u); LogDataVectorOrphanRange(self, *(CLogData***)((byte *)self + 4), *(CLogData***)((byte *)self + 4)); ConstructLogDataPointerMoved((std.LogDataAllocator*)((byte *)self + 12), *(CLogData***)((byte *)self + 4), _Val); *(CLogData***)((byte *)self + 4) += 1; } }
 /// <summary>
 /// True only when _Ptr lies in the half-open range from the start up to the current end. A pointer
 /// in the spare capacity past the end counts as outside.
 /// </summary>
 [return: MarshalAs(UnmanagedType.U1)]
-internal unsafe static bool LogDataVectorInside(std.ka* self, CLogData** _Ptr) { int inside = (_Ptr < *(CLogData***)((byte *)self + 4) && *(CLogData***)self <= _Ptr) ? 1 : 0; return (inside != 0); }
+internal unsafe static bool LogDataVectorInside(std.LogDataVector* self, CLogData** _Ptr) { int inside = (_Ptr < *(CLogData***)((byte *)self + 4) && *(CLogData***)self <= _Ptr) ? 1 : 0; return (inside != 0); }
 /// <summary>
 /// The size check subtracts from the maximum instead of adding to size, so the test itself cannot
 /// wrap. Capacity changes only when size plus _Count would exceed it.
 /// </summary>
-internal unsafe static void LogDataVectorReserve(std.ka* self, uint _Count) { uint size = VectorSize((std.ka*)(self)); if (LogDataVectorMaxSize(self) - _Count < size) awc(self); else { size += _Count; if (LogDataVectorCapacity(self) < size) avy(self, LogDataVectorGrowTo(self, size)); } }
-internal unsafe static void LogDataVectorOrphanRange(std.ka* self, CLogData** first, CLogData** last) { }
-internal unsafe static std.lh* CounterTreeEnd(std.ld* self, std.lh* result) { ConstructCounterIterator(result, *(std.lj._Node**)((byte *)self + 4), (std.li*)(self)); return (result); }
-internal unsafe static std.lh* CounterTreeLowerBound(std.ld* self, std.lh* result, uint* _Keyval) { ConstructCounterIterator(result, CounterTreeLowerBoundNode(self, _Keyval), (std.li*)(self)); return (result); }
-internal unsafe static void FreeCounterHeadNode(std.li* self) { DeallocateCounterNode((std.lm*)((byte *)self + 12), *(std.lj._Node**)((byte *)self + 4), 1u); }
-internal unsafe static uint* CounterNodeKey(std.lj._Node* _Pnode) { return (CounterPairKey(CounterNodeValue(_Pnode))); }
-internal unsafe static std.le* ConstructCounterAllocator(std.le* self) { return (self); }
-internal unsafe static std.lk* CounterIteratorValue(std.lh* self) { std.lk* value = CounterConstIteratorValue((std.lb*)(self)); return (value); }
+internal unsafe static void LogDataVectorReserve(std.LogDataVector* self, uint _Count) { uint size = VectorSize((std.LogDataVector*)(self)); if (LogDataVectorMaxSize(self) - _Count < size) awc(self); else { size += _Count; if (LogDataVectorCapacity(self) < size) avy(self, LogDataVectorGrowTo(self, size)); } }
+internal unsafe static void LogDataVectorOrphanRange(std.LogDataVector* self, CLogData** first, CLogData** last) { }
+internal unsafe static std.CounterIterator* CounterTreeEnd(std.CounterTree* self, std.CounterIterator* result) { ConstructCounterIterator(result, *(std.CounterTreeNodes._Node**)((byte *)self + 4), (std.CounterTreeVal*)(self)); return (result); }
+internal unsafe static std.CounterIterator* CounterTreeLowerBound(std.CounterTree* self, std.CounterIterator* result, uint* _Keyval) { ConstructCounterIterator(result, CounterTreeLowerBoundNode(self, _Keyval), (std.CounterTreeVal*)(self)); return (result); }
+internal unsafe static void FreeCounterHeadNode(std.CounterTreeVal* self) { DeallocateCounterNode((std.CounterNodeAllocator*)((byte *)self + 12), *(std.CounterTreeNodes._Node**)((byte *)self + 4), 1u); }
+internal unsafe static uint* CounterNodeKey(std.CounterTreeNodes._Node* _Pnode) { return (CounterPairKey(CounterNodeValue(_Pnode))); }
+internal unsafe static std.CounterPairAllocator* ConstructCounterAllocator(std.CounterPairAllocator* self) { return (self); }
+internal unsafe static std.CounterPair* CounterIteratorValue(std.CounterIterator* self) { std.CounterPair* value = CounterConstIteratorValue((std.CounterConstIterator*)(self)); return (value); }
 [return: MarshalAs(UnmanagedType.U1)]
-internal unsafe static bool CounterIteratorEquals(std.lb* self, std.lb* _Right) { int equal = *(int *)self == *(int *)_Right ? 1 : 0; return (equal != 0); }
-internal unsafe static std.lj._Node* CounterIteratorNode(std.ll* self) { std.lj._Node* node = *(std.lj._Node**)self; return (node); }
-internal unsafe static std.lk* ConstructCounterPair(std.lk* self, uint* _Val1, uint* _Val2) { ConstructCounterPairBase((std.ln*)(self), _Val1, ForwardCounterValue(_Val2)); return (self); }
+internal unsafe static bool CounterIteratorEquals(std.CounterConstIterator* self, std.CounterConstIterator* _Right) { int equal = *(int *)self == *(int *)_Right ? 1 : 0; return (equal != 0); }
+internal unsafe static std.CounterTreeNodes._Node* CounterIteratorNode(std.CounterNodeIterator* self) { std.CounterTreeNodes._Node* node = *(std.CounterTreeNodes._Node**)self; return (node); }
+internal unsafe static std.CounterPair* ConstructCounterPair(std.CounterPair* self, uint* _Val1, uint* _Val2) { ConstructCounterPairBase((std.CounterPairBase*)(self), _Val1, ForwardCounterValue(_Val2)); return (self); }
 /// <summary>
 /// Capacity is counted in elements: the end-of-storage pointer at offset 8 minus the start pointer.
 /// </summary>
-internal unsafe static uint LogDataVectorCapacity(std.ka* self) { uint capacity = (uint)(*(CLogData***)((byte *)self + 8) - *(CLogData***)self); return (capacity); }
-internal unsafe static uint LogDataVectorMaxSize(std.ka* self) { uint maxCount = LogDataAllocatorMaxSize((std.kc*)((byte *)self + 12)); return (maxCount); }
+internal unsafe static uint LogDataVectorCapacity(std.LogDataVector* self) { uint capacity = (uint)(*(CLogData***)((byte *)self + 8) - *(CLogData***)self); return (capacity); }
+internal unsafe static uint LogDataVectorMaxSize(std.LogDataVector* self) { uint maxCount = LogDataAllocatorMaxSize((std.LogDataAllocator*)((byte *)self + 12)); return (maxCount); }
 /// <summary>
 /// Grows capacity by half, so 10 becomes 15 and 0 stays 0. When adding half would pass the maximum,
 /// the result drops to 0 first. Either way, any value below _Count is raised to _Count, so the
 /// result always covers the request.
 /// </summary>
-internal unsafe static uint LogDataVectorGrowTo(std.ka* self, uint _Count) { uint capacity = LogDataVectorCapacity(self); capacity = LogDataVectorMaxSize(self) - capacity / 2u < capacity ? 0u : capacity + capacity / 2u; if (capacity < _Count) capacity = _Count; return (capacity); }
-internal unsafe static std.lh* CounterTreeBegin(std.ld* self, std.lh* result) { ConstructCounterIterator(result, *CounterTreeLeftmost(self), (std.li*)(self)); return (result); }
+internal unsafe static uint LogDataVectorGrowTo(std.LogDataVector* self, uint _Count) { uint capacity = LogDataVectorCapacity(self); capacity = LogDataVectorMaxSize(self) - capacity / 2u < capacity ? 0u : capacity + capacity / 2u; if (capacity < _Count) capacity = _Count; return (capacity); }
+internal unsafe static std.CounterIterator* CounterTreeBegin(std.CounterTree* self, std.CounterIterator* result) { ConstructCounterIterator(result, *CounterTreeLeftmost(self), (std.CounterTreeVal*)(self)); return (result); }
 /// <summary>
 /// Lower bound: keeps the last node whose key did not compare before _Keyval while descending. It
 /// returns the head node when every key is smaller, which equals CounterTreeEnd.
 /// </summary>
-internal unsafe static std.lj._Node* CounterTreeLowerBoundNode(std.ld* self, uint* _Keyval) { std.lj._Node* node = *CounterTreeRoot(self); std.lj._Node* bound = *(std.lj._Node**)((byte *)self + 4); while (*CounterNodeIsNil(node) == 0) { if (ajy((std.af*)(self), CounterNodeKey(node), _Keyval)) node = *CounterNodeRight(node); else { bound = node; node = *CounterNodeLeft(node); } } return (bound); }
-internal unsafe static std.lk* CounterNodeValue(std.lj._Node* _Pnode) { std.lk* _Myval = (std.lk*)((byte *)_Pnode + 12); return (_Myval); }
-internal unsafe static std.le* ConstructCounterAllocator(std.le* self, std.le* other) { return (self); }
+internal unsafe static std.CounterTreeNodes._Node* CounterTreeLowerBoundNode(std.CounterTree* self, uint* _Keyval) { std.CounterTreeNodes._Node* node = *CounterTreeRoot(self); std.CounterTreeNodes._Node* bound = *(std.CounterTreeNodes._Node**)((byte *)self + 4); while (*CounterNodeIsNil(node) == 0) { if (ajy((std.UintLess*)(self), CounterNodeKey(node), _Keyval)) node = *CounterNodeRight(node); else { bound = node; node = *CounterNodeLeft(node); } } return (bound); }
+internal unsafe static std.CounterPair* CounterNodeValue(std.CounterTreeNodes._Node* _Pnode) { std.CounterPair* _Myval = (std.CounterPair*)((byte *)_Pnode + 12); return (_Myval); }
+internal unsafe static std.CounterPairAllocator* ConstructCounterAllocator(std.CounterPairAllocator* self, std.CounterPairAllocator* other) { return (self); }
 /// <summary>
 /// count is not used; exactly one node block is released per call.
 /// </summary>
-internal unsafe static void DeallocateCounterNode(std.lm* self, std.lj._Node* _Ptr, uint count) { delete((void*)_Ptr); }
-internal unsafe static std.lh* ConstructCounterIterator(std.lh* self, std.lj._Node* _Pnode, std.li* _Plist) { ConstructCounterConstIterator((std.lb*)(self), _Pnode, _Plist); return (self); }
-internal unsafe static std.lk* CounterConstIteratorValue(std.lb* self) { std.lk* value = CounterNodeValue(*(std.lj._Node**)self); return (value); }
-internal unsafe static std.ln* ConstructCounterPairBase(std.ln* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)_Val1; *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
-internal unsafe static CLogData** AllocateLogData(std.kc* self, uint _Count) { CLogData** block = axr(_Count, 0); return (block); }
+internal unsafe static void DeallocateCounterNode(std.CounterNodeAllocator* self, std.CounterTreeNodes._Node* _Ptr, uint count) { delete((void*)_Ptr); }
+internal unsafe static std.CounterIterator* ConstructCounterIterator(std.CounterIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { ConstructCounterConstIterator((std.CounterConstIterator*)(self), _Pnode, _Plist); return (self); }
+internal unsafe static std.CounterPair* CounterConstIteratorValue(std.CounterConstIterator* self) { std.CounterPair* value = CounterNodeValue(*(std.CounterTreeNodes._Node**)self); return (value); }
+internal unsafe static std.CounterPairBase* ConstructCounterPairBase(std.CounterPairBase* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)_Val1; *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
+internal unsafe static CLogData** AllocateLogData(std.LogDataAllocator* self, uint _Count) { CLogData** block = axr(_Count, 0); return (block); }
 /// <summary>
 /// 1073741823 is uint.MaxValue / 4, one 4-byte pointer per slot of a 32-bit address range.
 /// </summary>
-internal unsafe static uint LogDataAllocatorMaxSize(std.kc* self) { uint maxCount = 1073741823; return (0u < maxCount ? maxCount : 1u); }
+internal unsafe static uint LogDataAllocatorMaxSize(std.LogDataAllocator* self) { uint maxCount = 1073741823; return (0u < maxCount ? maxCount : 1u); }
 /// <summary>
 /// After freeing every node, root, leftmost and rightmost all point back at the head node and the
 /// count at offset 8 is zeroed. This is the empty-tree state that begin == end relies on.
 /// </summary>
-internal unsafe static void CounterTreeEraseAll(std.ld* self) { CounterTreeErase(self, *CounterTreeRoot(self)); *CounterTreeRoot(self) = *(std.lj._Node**)((byte *)self + 4); *CounterTreeLeftmost(self) = *(std.lj._Node**)((byte *)self + 4); *CounterTreeRightmost(self) = *(std.lj._Node**)((byte *)self + 4); *(int *)((byte *)self + 8) = 0; }
-internal unsafe static std.lj._Node** CounterTreeLeftmost(std.ld* self) { std.lj._Node** leftmost = CounterNodeLeft(*(std.lj._Node**)((byte *)self + 4)); return (leftmost); }
-internal unsafe static std.lj._Node** CounterTreeRoot(std.ld* self) { std.lj._Node** root = CounterNodeParent(*(std.lj._Node**)((byte *)self + 4)); return (root); }
-internal unsafe static sbyte* CounterNodeColor(std.lj._Node* _Pnode) { sbyte* _Myval = (sbyte*)((byte *)_Pnode + 20); return (_Myval); }
-internal unsafe static sbyte* CounterNodeIsNil(std.lj._Node* _Pnode) { sbyte* _Isnil = (sbyte*)((byte *)_Pnode + 21); return (_Isnil); }
-internal unsafe static std.lj._Node** CounterNodeLeft(std.lj._Node* _Pnode) { std.lj._Node** _Prev = (std.lj._Node**)(_Pnode); return (_Prev); }
-internal unsafe static std.lj._Node** CounterNodeParent(std.lj._Node* _Pnode) { std.lj._Node** _Parent = (std.lj._Node**)((byte *)_Pnode + 4); return (_Parent); }
-internal unsafe static std.lj._Node** CounterNodeRight(std.lj._Node* _Pnode) { std.lj._Node** _Right = (std.lj._Node**)((byte *)_Pnode + 8); return (_Right); }
-internal unsafe static std.lj* ConstructCounterTreeNodes(std.lj* self, std.af* _Parg, std.le* _Al) { ConstructCounterTraits((std.lo*)(self), *_Parg); ConstructCounterNodeAllocator((std.lm*)((byte *)self + 12), _Al); ConstructCounterAllocator((std.le*)((byte *)self + 13), _Al); return (self); }
-internal unsafe static std.lj._Node* AllocateCounterNode(std.lm* self, uint _Count) { std.lj._Node* node = axv(_Count, 0); return (node); }
-internal unsafe static std.lb* ConstructCounterConstIterator(std.lb* self, std.lj._Node* _Pnode, std.li* _Plist) { ConstructCounterUncheckedIterator((std.ll*)(self), _Pnode, _Plist); return (self); }
+internal unsafe static void CounterTreeEraseAll(std.CounterTree* self) { CounterTreeErase(self, *CounterTreeRoot(self)); *CounterTreeRoot(self) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterTreeLeftmost(self) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterTreeRightmost(self) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *(int *)((byte *)self + 8) = 0; }
+internal unsafe static std.CounterTreeNodes._Node** CounterTreeLeftmost(std.CounterTree* self) { std.CounterTreeNodes._Node** leftmost = CounterNodeLeft(*(std.CounterTreeNodes._Node**)((byte *)self + 4)); return (leftmost); }
+internal unsafe static std.CounterTreeNodes._Node** CounterTreeRoot(std.CounterTree* self) { std.CounterTreeNodes._Node** root = CounterNodeParent(*(std.CounterTreeNodes._Node**)((byte *)self + 4)); return (root); }
+internal unsafe static sbyte* CounterNodeColor(std.CounterTreeNodes._Node* _Pnode) { sbyte* _Myval = (sbyte*)((byte *)_Pnode + 20); return (_Myval); }
+internal unsafe static sbyte* CounterNodeIsNil(std.CounterTreeNodes._Node* _Pnode) { sbyte* _Isnil = (sbyte*)((byte *)_Pnode + 21); return (_Isnil); }
+internal unsafe static std.CounterTreeNodes._Node** CounterNodeLeft(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Prev = (std.CounterTreeNodes._Node**)(_Pnode); return (_Prev); }
+internal unsafe static std.CounterTreeNodes._Node** CounterNodeParent(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Parent = (std.CounterTreeNodes._Node**)((byte *)_Pnode + 4); return (_Parent); }
+internal unsafe static std.CounterTreeNodes._Node** CounterNodeRight(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Right = (std.CounterTreeNodes._Node**)((byte *)_Pnode + 8); return (_Right); }
+internal unsafe static std.CounterTreeNodes* ConstructCounterTreeNodes(std.CounterTreeNodes* self, std.UintLess* _Parg, std.CounterPairAllocator* _Al) { ConstructCounterTraits((std.CounterTreeTraits*)(self), *_Parg); ConstructCounterNodeAllocator((std.CounterNodeAllocator*)((byte *)self + 12), _Al); ConstructCounterAllocator((std.CounterPairAllocator*)((byte *)self + 13), _Al); return (self); }
+internal unsafe static std.CounterTreeNodes._Node* AllocateCounterNode(std.CounterNodeAllocator* self, uint _Count) { std.CounterTreeNodes._Node* node = axv(_Count, 0); return (node); }
+internal unsafe static std.CounterConstIterator* ConstructCounterConstIterator(std.CounterConstIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { ConstructCounterUncheckedIterator((std.CounterNodeIterator*)(self), _Pnode, _Plist); return (self); }
 [return: MarshalAs(UnmanagedType.U1)]
-internal unsafe static bool CounterIteratorNotEquals(std.lb* self, std.lb* _Right) { int differ = !CounterIteratorEquals(self, _Right) ? 1 : 0; return (differ != 0); }
+internal unsafe static bool CounterIteratorNotEquals(std.CounterConstIterator* self, std.CounterConstIterator* _Right) { int differ = !CounterIteratorEquals(self, _Right) ? 1 : 0; return (differ != 0); }
 /// <summary>
 /// Frees the right subtree recursively and walks the left spine in the loop. The left child is read
 /// before the current node is freed, so no freed node is ever dereferenced. Recursion depth follows
 /// the height of right subtrees only.
 /// </summary>
-internal unsafe static void CounterTreeErase(std.ld* self, std.lj._Node* _Rootnode) { for (std.lj._Node* node = (_Rootnode); *CounterNodeIsNil(node) == 0; _Rootnode = node) { CounterTreeErase(self, *CounterNodeRight(node)); node = *CounterNodeLeft(node); DestroyCounterPair((std.le*)((byte *)self + 13), AddressOfCounterPair(CounterNodeValue(_Rootnode))); DeallocateCounterNode((std.lm*)((byte *)self + 12), _Rootnode, 1u); } }
+internal unsafe static void CounterTreeErase(std.CounterTree* self, std.CounterTreeNodes._Node* _Rootnode) { for (std.CounterTreeNodes._Node* node = (_Rootnode); *CounterNodeIsNil(node) == 0; _Rootnode = node) { CounterTreeErase(self, *CounterNodeRight(node)); node = *CounterNodeLeft(node); DestroyCounterPair((std.CounterPairAllocator*)((byte *)self + 13), AddressOfCounterPair(CounterNodeValue(_Rootnode))); DeallocateCounterNode((std.CounterNodeAllocator*)((byte *)self + 12), _Rootnode, 1u); } }
 /// <summary>
 /// Left rotation: the right child takes _Wherenode's place, and its former left subtree becomes
 /// _Wherenode's right. Parent links are fixed first. Nil children keep their parent field untouched
 /// because the head node is shared by every leaf.
 /// </summary>
-internal unsafe static void CounterTreeRotateLeft(std.ld* self, std.lj._Node* _Wherenode) { std.lj._Node* pivot = *CounterNodeRight(_Wherenode); *CounterNodeRight(_Wherenode) = *CounterNodeLeft(pivot); if (*CounterNodeIsNil(*CounterNodeLeft(pivot)) == 0) *CounterNodeParent(*CounterNodeLeft(pivot)) = _Wherenode; *CounterNodeParent(pivot) = *CounterNodeParent(_Wherenode); if (_Wherenode == *CounterTreeRoot(self)) *CounterTreeRoot(self) = pivot; else if (_Wherenode == *CounterNodeLeft(*CounterNodeParent(_Wherenode))) *CounterNodeLeft(*CounterNodeParent(_Wherenode)) = pivot; else *CounterNodeRight(*CounterNodeParent(_Wherenode)) = pivot; *CounterNodeLeft(pivot) = _Wherenode; *CounterNodeParent(_Wherenode) = pivot; }
-internal unsafe static std.lj._Node** CounterTreeRightmost(std.ld* self) { std.lj._Node** rightmost = CounterNodeRight(*(std.lj._Node**)((byte *)self + 4)); return (rightmost); }
+internal unsafe static void CounterTreeRotateLeft(std.CounterTree* self, std.CounterTreeNodes._Node* _Wherenode) { std.CounterTreeNodes._Node* pivot = *CounterNodeRight(_Wherenode); *CounterNodeRight(_Wherenode) = *CounterNodeLeft(pivot); if (*CounterNodeIsNil(*CounterNodeLeft(pivot)) == 0) *CounterNodeParent(*CounterNodeLeft(pivot)) = _Wherenode; *CounterNodeParent(pivot) = *CounterNodeParent(_Wherenode); if (_Wherenode == *CounterTreeRoot(self)) *CounterTreeRoot(self) = pivot; else if (_Wherenode == *CounterNodeLeft(*CounterNodeParent(_Wherenode))) *CounterNodeLeft(*CounterNodeParent(_Wherenode)) = pivot; else *CounterNodeRight(*CounterNodeParent(_Wherenode)) = pivot; *CounterNodeLeft(pivot) = _Wherenode; *CounterNodeParent(_Wherenode) = pivot; }
+internal unsafe static std.CounterTreeNodes._Node** CounterTreeRightmost(std.CounterTree* self) { std.CounterTreeNodes._Node** rightmost = CounterNodeRight(*(std.CounterTreeNodes._Node**)((byte *)self + 4)); return (rightmost); }
 /// <summary>
 /// Mirror of CounterTreeRotateLeft with left and right swapped. The root pointer in the head is
 /// replaced when _Wherenode was the root.
 /// </summary>
-internal unsafe static void CounterTreeRotateRight(std.ld* self, std.lj._Node* _Wherenode) { std.lj._Node* pivot = *CounterNodeLeft(_Wherenode); *CounterNodeLeft(_Wherenode) = *CounterNodeRight(pivot); if (*CounterNodeIsNil(*CounterNodeRight(pivot)) == 0) *CounterNodeParent(*CounterNodeRight(pivot)) = _Wherenode; *CounterNodeParent(pivot) = *CounterNodeParent(_Wherenode); if (_Wherenode == *CounterTreeRoot(self)) *CounterTreeRoot(self) = pivot; else if (_Wherenode == *CounterNodeRight(*CounterNodeParent(_Wherenode))) *CounterNodeRight(*CounterNodeParent(_Wherenode)) = pivot; else *CounterNodeLeft(*CounterNodeParent(_Wherenode)) = pivot; *CounterNodeRight(pivot) = _Wherenode; *CounterNodeParent(_Wherenode) = pivot; }
-internal unsafe static std.lj._Node* CounterNodeMax(std.lj._Node* _Pnode) { while (*CounterNodeIsNil(*CounterNodeRight(_Pnode)) == 0) _Pnode = *CounterNodeRight(_Pnode); return (_Pnode); }
-internal unsafe static std.lj._Node* CounterNodeMin(std.lj._Node* _Pnode) { while (*CounterNodeIsNil(*CounterNodeLeft(_Pnode)) == 0) _Pnode = *CounterNodeLeft(_Pnode); return (_Pnode); }
-internal unsafe static std.lo* ConstructCounterTraits(std.lo* self, std.af _Parg) { return (self); }
-internal unsafe static std.lb* CounterConstIteratorIncrement(std.lb* self) { CounterUncheckedIteratorIncrement((std.ll*)(self)); return (self); }
-internal unsafe static std.ll* ConstructCounterUncheckedIterator(std.ll* self, std.lj._Node* _Pnode, std.li* _Plist) { *(std.lj._Node**)self = _Pnode; aht((std._Iterator_base0*)(self), (void*)_Plist); return (self); }
+internal unsafe static void CounterTreeRotateRight(std.CounterTree* self, std.CounterTreeNodes._Node* _Wherenode) { std.CounterTreeNodes._Node* pivot = *CounterNodeLeft(_Wherenode); *CounterNodeLeft(_Wherenode) = *CounterNodeRight(pivot); if (*CounterNodeIsNil(*CounterNodeRight(pivot)) == 0) *CounterNodeParent(*CounterNodeRight(pivot)) = _Wherenode; *CounterNodeParent(pivot) = *CounterNodeParent(_Wherenode); if (_Wherenode == *CounterTreeRoot(self)) *CounterTreeRoot(self) = pivot; else if (_Wherenode == *CounterNodeRight(*CounterNodeParent(_Wherenode))) *CounterNodeRight(*CounterNodeParent(_Wherenode)) = pivot; else *CounterNodeLeft(*CounterNodeParent(_Wherenode)) = pivot; *CounterNodeRight(pivot) = _Wherenode; *CounterNodeParent(_Wherenode) = pivot; }
+internal unsafe static std.CounterTreeNodes._Node* CounterNodeMax(std.CounterTreeNodes._Node* _Pnode) { while (*CounterNodeIsNil(*CounterNodeRight(_Pnode)) == 0) _Pnode = *CounterNodeRight(_Pnode); return (_Pnode); }
+internal unsafe static std.CounterTreeNodes._Node* CounterNodeMin(std.CounterTreeNodes._Node* _Pnode) { while (*CounterNodeIsNil(*CounterNodeLeft(_Pnode)) == 0) _Pnode = *CounterNodeLeft(_Pnode); return (_Pnode); }
+internal unsafe static std.CounterTreeTraits* ConstructCounterTraits(std.CounterTreeTraits* self, std.UintLess _Parg) { return (self); }
+internal unsafe static std.CounterConstIterator* CounterConstIteratorIncrement(std.CounterConstIterator* self) { CounterUncheckedIteratorIncrement((std.CounterNodeIterator*)(self)); return (self); }
+internal unsafe static std.CounterNodeIterator* ConstructCounterUncheckedIterator(std.CounterNodeIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { *(std.CounterTreeNodes._Node**)self = _Pnode; aht((std._Iterator_base0*)(self), (void*)_Plist); return (self); }
 /// <summary>
 /// Steps forward in order. A nil node, the end position, is left unchanged. A node with a right
 /// subtree goes to its minimum. Otherwise it climbs while it is a right child and lands on the
 /// first ancestor, which is the head node after the last element.
 /// </summary>
-internal unsafe static std.ll* CounterUncheckedIteratorIncrement(std.ll* self) { std.lj._Node** node = (std.lj._Node**)self; std.lj._Node* parent; if (*CounterNodeIsNil(*node) != 0) { } else if (*CounterNodeIsNil(*CounterNodeRight(*node)) == 0) { *node = CounterNodeMin(*CounterNodeRight(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeRight(parent)) break; *node = parent; } *node = parent; } return (self); }
+internal unsafe static std.CounterNodeIterator* CounterUncheckedIteratorIncrement(std.CounterNodeIterator* self) { std.CounterTreeNodes._Node** node = (std.CounterTreeNodes._Node**)self; std.CounterTreeNodes._Node* parent; if (*CounterNodeIsNil(*node) != 0) { } else if (*CounterNodeIsNil(*CounterNodeRight(*node)) == 0) { *node = CounterNodeMin(*CounterNodeRight(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeRight(parent)) break; *node = parent; } *node = parent; } return (self); }
 internal unsafe static CLogData** AddressOfLogDataPointer(CLogData** _Val) { return (_Val); }
-internal unsafe static void ConstructLogDataPointer(std.kc* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, ForwardLogDataPointer(_Src)); }
-internal unsafe static void ConstructLogDataPointerMoved(std.kc* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, MoveLogDataPointer(_Src)); }
-internal unsafe static std.lh* CounterTreeInsertHint(std.ld* self, std.lh* result, std.lb _Where, std.lk* _Val) { axx((std.ld*)(self), result, _Where, aym((std.li*)(self), ForwardCounterPair(_Val))); return (result); }
-internal unsafe static uint* CounterPairKey(std.lk* _Val) { return (uint*)(_Val); }
+internal unsafe static void ConstructLogDataPointer(std.LogDataAllocator* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, ForwardLogDataPointer(_Src)); }
+internal unsafe static void ConstructLogDataPointerMoved(std.LogDataAllocator* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, MoveLogDataPointer(_Src)); }
+internal unsafe static std.CounterIterator* CounterTreeInsertHint(std.CounterTree* self, std.CounterIterator* result, std.CounterConstIterator _Where, std.CounterPair* _Val) { axx((std.CounterTree*)(self), result, _Where, aym((std.CounterTreeVal*)(self), ForwardCounterPair(_Val))); return (result); }
+internal unsafe static uint* CounterPairKey(std.CounterPair* _Val) { return (uint*)(_Val); }
 internal unsafe static uint* ForwardCounterValue(uint* _Arg) { return (_Arg); }
 /// <summary>
 /// Moves raw pointers into uninitialized storage. No element constructors run, so the source range
 /// still holds the same pointers afterwards.
 /// </summary>
-internal unsafe static CLogData** LogDataVectorMoveRange(std.ka* self, CLogData** _First, CLogData** _Last, CLogData** _Ptr) { CLogData** end = UninitializedMoveLogData(_First, _Last, _Ptr, (std.kc*)((byte *)self + 12)); return (end); }
-internal unsafe static std.lk* AddressOfCounterPair(std.lk* _Val) { return (_Val); }
-internal unsafe static void DestroyCounterPair(std.le* _Alval, std.lk* _Pdest) { AllocatorDestroyCounterPair(_Alval, _Pdest); }
-internal unsafe static std.lm* ConstructCounterNodeAllocator(std.lm* self, std.le* other) { return (self); }
-internal unsafe static void AllocatorConstructLogDataPointer(std.kc* self, CLogData** _Ptr, CLogData** _Val) { ayo(_Ptr, _Val); }
-internal unsafe static void AllocatorDestroyCounterPair(std.le* self, std.lk* _Ptr) { DestroyCounterPairValue(_Ptr); }
+internal unsafe static CLogData** LogDataVectorMoveRange(std.LogDataVector* self, CLogData** _First, CLogData** _Last, CLogData** _Ptr) { CLogData** end = UninitializedMoveLogData(_First, _Last, _Ptr, (std.LogDataAllocator*)((byte *)self + 12)); return (end); }
+internal unsafe static std.CounterPair* AddressOfCounterPair(std.CounterPair* _Val) { return (_Val); }
+internal unsafe static void DestroyCounterPair(std.CounterPairAllocator* _Alval, std.CounterPair* _Pdest) { AllocatorDestroyCounterPair(_Alval, _Pdest); }
+internal unsafe static std.CounterNodeAllocator* ConstructCounterNodeAllocator(std.CounterNodeAllocator* self, std.CounterPairAllocator* other) { return (self); }
+internal unsafe static void AllocatorConstructLogDataPointer(std.LogDataAllocator* self, CLogData** _Ptr, CLogData** _Val) { ayo(_Ptr, _Val); }
+internal unsafe static void AllocatorDestroyCounterPair(std.CounterPairAllocator* self, std.CounterPair* _Ptr) { DestroyCounterPairValue(_Ptr); }
 /// <summary>
 /// The counter tree keeps its element count at offset 8, like the connection tree.
 /// </summary>
-internal unsafe static uint CounterTreeSize(std.ld* self) { uint size = (uint)(*(int *)((byte *)self + 8)); return (size); }
-internal unsafe static std.lb* ConstructCounterConstIterator(std.lb* self) { ConstructCounterUncheckedIterator((std.ll*)(self)); return (self); }
-internal unsafe static std.lb* CounterConstIteratorDecrement(std.lb* self) { CounterUncheckedIteratorDecrement((std.ll*)(self)); return (self); }
-internal unsafe static uint CounterTreeMaxSize(std.ld* self) { return (CounterAllocatorMaxSize((std.le*)((byte *)self + 13))); }
-internal unsafe static std.lh* CounterIteratorDecrement(std.lh* self) { CounterConstIteratorDecrement((std.lb*)(self)); return (self); }
-internal unsafe static std.ll* ConstructCounterUncheckedIterator(std.ll* self) { *(int *)self = 0; return (self); }
+internal unsafe static uint CounterTreeSize(std.CounterTree* self) { uint size = (uint)(*(int *)((byte *)self + 8)); return (size); }
+internal unsafe static std.CounterConstIterator* ConstructCounterConstIterator(std.CounterConstIterator* self) { ConstructCounterUncheckedIterator((std.CounterNodeIterator*)(self)); return (self); }
+internal unsafe static std.CounterConstIterator* CounterConstIteratorDecrement(std.CounterConstIterator* self) { CounterUncheckedIteratorDecrement((std.CounterNodeIterator*)(self)); return (self); }
+internal unsafe static uint CounterTreeMaxSize(std.CounterTree* self) { return (CounterAllocatorMaxSize((std.CounterPairAllocator*)((byte *)self + 13))); }
+internal unsafe static std.CounterIterator* CounterIteratorDecrement(std.CounterIterator* self) { CounterConstIteratorDecrement((std.CounterConstIterator*)(self)); return (self); }
+internal unsafe static std.CounterNodeIterator* ConstructCounterUncheckedIterator(std.CounterNodeIterator* self) { *(int *)self = 0; return (self); }
 /// <summary>
 /// Steps back. From end, the head node, it moves to the head's right link, the rightmost node. When
 /// the climb reaches the head node from the first element, the position stays where it is rather
 /// than moving to the head.
 /// </summary>
-internal unsafe static std.ll* CounterUncheckedIteratorDecrement(std.ll* self) { std.lj._Node** node = (std.lj._Node**)self; std.lj._Node* parent; if (*CounterNodeIsNil(*node) != 0) { *node = *CounterNodeRight(*node); } else if (*CounterNodeIsNil(*CounterNodeLeft(*node)) == 0) { *node = CounterNodeMax(*CounterNodeLeft(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeLeft(parent)) break; *node = parent; } if (*CounterNodeIsNil(*node) == 0) *node = parent; } return (self); }
-internal unsafe static std.lp* ConstructCounterInsertResult(std.lp* self, std.lh* _Val1, bool* _Val2) { ayh((std.lq*)(self), ForwardCounterIterator(_Val1), anc(_Val2)); return (self); }
+internal unsafe static std.CounterNodeIterator* CounterUncheckedIteratorDecrement(std.CounterNodeIterator* self) { std.CounterTreeNodes._Node** node = (std.CounterTreeNodes._Node**)self; std.CounterTreeNodes._Node* parent; if (*CounterNodeIsNil(*node) != 0) { *node = *CounterNodeRight(*node); } else if (*CounterNodeIsNil(*CounterNodeLeft(*node)) == 0) { *node = CounterNodeMax(*CounterNodeLeft(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeLeft(parent)) break; *node = parent; } if (*CounterNodeIsNil(*node) == 0) *node = parent; } return (self); }
+internal unsafe static std.CounterInsertResult* ConstructCounterInsertResult(std.CounterInsertResult* self, std.CounterIterator* _Val1, bool* _Val2) { ayh((std.CounterInsertResultBase*)(self), ForwardCounterIterator(_Val1), anc(_Val2)); return (self); }
 /// <summary>
 /// Same limit as ConnectionAllocatorMaxSize, uint.MaxValue / 8.
 /// </summary>
-internal unsafe static uint CounterAllocatorMaxSize(std.le* self) { uint maxCount = 536870911; return (0u < maxCount ? maxCount : 1u); }
+internal unsafe static uint CounterAllocatorMaxSize(std.CounterPairAllocator* self) { uint maxCount = 536870911; return (0u < maxCount ? maxCount : 1u); }
 internal unsafe static CLogData** ForwardLogDataPointer(CLogData** _Arg) { return (_Arg); }
 internal unsafe static CLogData** MoveLogDataPointer(CLogData** _Arg) { return (_Arg); }
-internal unsafe static std.lk* ForwardCounterPair(std.lk* _Arg) { return (_Arg); }
-internal unsafe static CLogData** UninitializedMoveLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.kc* _Al) { CLogData** end; std._Scalar_ptr_iterator_tag category = LogDataPointerCategory(_First, _Dest); end = UninitializedMoveLogDataScalar(_First, _Last, _Dest, _Al, LogDataValueTypeTag(_First), category); return (end); }
-internal unsafe static void DestroyCounterPairValue(std.lk* _Ptr) { }
-internal unsafe static std.lp* ConstructCounterInsertResultMoved(std.lp* self, std.lh* _Val1, bool* _Val2) { ayx((std.lq*)(self), MoveCounterIterator(_Val1), anh(_Val2)); return (self); }
-internal unsafe static std.lh* ForwardCounterIterator(std.lh* _Arg) { return (_Arg); }
+internal unsafe static std.CounterPair* ForwardCounterPair(std.CounterPair* _Arg) { return (_Arg); }
+internal unsafe static CLogData** UninitializedMoveLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.LogDataAllocator* _Al) { CLogData** end; std._Scalar_ptr_iterator_tag category = LogDataPointerCategory(_First, _Dest); end = UninitializedMoveLogDataScalar(_First, _Last, _Dest, _Al, LogDataValueTypeTag(_First), category); return (end); }
+internal unsafe static void DestroyCounterPairValue(std.CounterPair* _Ptr) { }
+internal unsafe static std.CounterInsertResult* ConstructCounterInsertResultMoved(std.CounterInsertResult* self, std.CounterIterator* _Val1, bool* _Val2) { ayx((std.CounterInsertResultBase*)(self), MoveCounterIterator(_Val1), anh(_Val2)); return (self); }
+internal unsafe static std.CounterIterator* ForwardCounterIterator(std.CounterIterator* _Arg) { return (_Arg); }
 /// <summary>
 /// The new node's three links copy the value currently held at offset 4 of self, and color and flag
 /// are zeroed before it is returned.
 /// </summary>
-internal unsafe static std.lj._Node* BuyCounterHeadNode(std.li* self) { std.lj._Node* node; node = (AllocateCounterNode((std.lm*)((byte *)self + 12), 1u)); *CounterNodeLeft(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeParent(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeRight(node) = *(std.lj._Node**)((byte *)self + 4); *CounterNodeColor(node) = 0; *CounterNodeIsNil(node) = 0; return (node); }
-internal unsafe static void AllocatorConstructCounterPair(std.le* _Alval, std.lk* _Pdest, std.lk* _Src) { CopyCounterPair(_Pdest, ForwardCounterPair(_Src)); }
+internal unsafe static std.CounterTreeNodes._Node* BuyCounterHeadNode(std.CounterTreeVal* self) { std.CounterTreeNodes._Node* node; node = (AllocateCounterNode((std.CounterNodeAllocator*)((byte *)self + 12), 1u)); *CounterNodeLeft(node) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterNodeParent(node) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterNodeRight(node) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterNodeColor(node) = 0; *CounterNodeIsNil(node) = 0; return (node); }
+internal unsafe static void AllocatorConstructCounterPair(std.CounterPairAllocator* _Alval, std.CounterPair* _Pdest, std.CounterPair* _Src) { CopyCounterPair(_Pdest, ForwardCounterPair(_Src)); }
 internal unsafe static CLogData** LogDataValueTypeTag(CLogData** first) { CLogData** _P = null; return (_P); }
 /// <summary>
 /// Same 4-byte-per-pointer copy as CopyLogData. The returned end is the destination plus the byte
 /// count, so 5 pointers give _Dest + 20 bytes, which is _Dest + 5 elements.
 /// </summary>
-internal unsafe static CLogData** UninitializedMoveLogDataScalar(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.kc* allocator, CLogData** valueTag, std._Scalar_ptr_iterator_tag category) { uint count = (uint)(_Last - _First); return ((CLogData**)((byte *)memmove((void*)(_Dest), (void*)(_First), count * 4u) + (int)(count * 4u))); }
-internal unsafe static std.lh* MoveCounterIterator(std.lh* _Arg) { return (_Arg); }
-internal unsafe static std.lk* CopyCounterPair(std.lk* self, std.lk* _Right) { CopyCounterPairBase((std.ln*)(self), MoveCounterValue((uint*)(_Right)), MoveCounterValue((uint*)((byte *)_Right + 4))); return (self); }
-internal unsafe static std.ln* CopyCounterPairBase(std.ln* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)ForwardCounterValue(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
+internal unsafe static CLogData** UninitializedMoveLogDataScalar(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.LogDataAllocator* allocator, CLogData** valueTag, std._Scalar_ptr_iterator_tag category) { uint count = (uint)(_Last - _First); return ((CLogData**)((byte *)memmove((void*)(_Dest), (void*)(_First), count * 4u) + (int)(count * 4u))); }
+internal unsafe static std.CounterIterator* MoveCounterIterator(std.CounterIterator* _Arg) { return (_Arg); }
+internal unsafe static std.CounterPair* CopyCounterPair(std.CounterPair* self, std.CounterPair* _Right) { CopyCounterPairBase((std.CounterPairBase*)(self), MoveCounterValue((uint*)(_Right)), MoveCounterValue((uint*)((byte *)_Right + 4))); return (self); }
+internal unsafe static std.CounterPairBase* CopyCounterPairBase(std.CounterPairBase* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)ForwardCounterValue(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
 internal unsafe static uint* MoveCounterValue(uint* _Arg) { return (_Arg); }
 /// <summary>
 /// Bit 16 is the directory attribute. uint.MaxValue is what GetFileAttributesA returns when the
@@ -282,7 +282,7 @@ internal unsafe static void* DeleteStream(CPSLSICPStream* self, uint flags) { bb
 /// reset twice does not free twice.
 /// </summary>
 internal unsafe static void StreamReset(CPSLSICPStream* self) { if (*(int *)((byte *)self + 32) != 0) free(*(void**)((byte *)self + 32)); *(int *)((byte *)self + 44) = 0; *(int *)((byte *)self + 40) = 0; *(int *)((byte *)self + 32) = 0; *(int *)((byte *)self + 48) = 0; *(int *)((byte *)self + 68) = 0; }
-internal unsafe static int GetFrameCount(CPSLSICPStream* self) { int count = (int)bda((std.ns*)((byte *)self + 52)); return (count); }
+internal unsafe static int GetFrameCount(CPSLSICPStream* self) { int count = (int)bda((std.FrameVector*)((byte *)self + 52)); return (count); }
 /// <summary>
 /// Each output pointer may be null and is then skipped. nBaseFrame is not read, and the status is
 /// always 0.
@@ -299,27 +299,27 @@ internal unsafe static ushort GetSessionNumber(CPSLSICPStream* self) { ushort nu
 internal unsafe static int GetServerHandle(CPSLSICPStream* self) { int handle; XMitSession* session = *(XMitSession**)((byte *)self + 32); if (session == null) handle = 0; else handle = *(int *)((byte *)session + 12); return (handle); }
 internal unsafe static bool* anc(bool* _Arg) { return (_Arg); }
 internal unsafe static bool* anh(bool* _Arg) { return (_Arg); }
-internal unsafe static std.kq* aud(std.kq* self, std.jz* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
-internal unsafe static std.kq* aun(std.kq* self, std.jz* _Val1, bool* _Val2) { return (aud(self, _Val1, _Val2)); }
-internal unsafe static std.lq* ayh(std.lq* self, std.lh* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
-internal unsafe static std.lq* ayx(std.lq* self, std.lh* _Val1, bool* _Val2) { return (ayh(self, _Val1, _Val2)); }
+internal unsafe static std.ConnectionInsertResultBase* aud(std.ConnectionInsertResultBase* self, std.ConnectionIterator* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
+internal unsafe static std.ConnectionInsertResultBase* aun(std.ConnectionInsertResultBase* self, std.ConnectionIterator* _Val1, bool* _Val2) { return (aud(self, _Val1, _Val2)); }
+internal unsafe static std.CounterInsertResultBase* ayh(std.CounterInsertResultBase* self, std.CounterIterator* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
+internal unsafe static std.CounterInsertResultBase* ayx(std.CounterInsertResultBase* self, std.CounterIterator* _Val1, bool* _Val2) { return (ayh(self, _Val1, _Val2)); }
 /// <summary>
 /// A new red, non-nil node linked to the head, holding a copy of _Val.
 /// </summary>
-internal unsafe static std.kh._Node* auf(std.ki* self, std.kk* _Val) { std.kh._Node* node = BuyConnectionHeadNode(self); AllocatorConstructConnectionPair(&self->_Alval, NodeValue(node), _Val); return (node); }
-internal unsafe static std.lj._Node* aym(std.li* self, std.lk* _Val) { std.lj._Node* node = BuyCounterHeadNode(self); AllocatorConstructCounterPair((std.le*)((byte *)self + 13), CounterNodeValue(node), _Val); return (node); }
+internal unsafe static std.ConnectionTreeNodes._Node* auf(std.ConnectionTreeVal* self, std.ConnectionPair* _Val) { std.ConnectionTreeNodes._Node* node = BuyConnectionHeadNode(self); AllocatorConstructConnectionPair(&self->_Alval, NodeValue(node), _Val); return (node); }
+internal unsafe static std.CounterTreeNodes._Node* aym(std.CounterTreeVal* self, std.CounterPair* _Val) { std.CounterTreeNodes._Node* node = BuyCounterHeadNode(self); AllocatorConstructCounterPair((std.CounterPairAllocator*)((byte *)self + 13), CounterNodeValue(node), _Val); return (node); }
 /// <summary>
 /// The counter tree has the connection tree's node layout, so the connection insert serves it.
 /// </summary>
-internal unsafe static std.lh* axx(std.ld* self, std.lh* result, std.lb _Where, std.lj._Node* _Newnode) { att((std.jy*)(self), (std.jz*)(result), *(std.jv*)&_Where, (std.kh._Node*)(_Newnode)); return (result); }
-internal unsafe static void avj(std.ld* self) { CounterTreeEraseAll(self); FreeCounterHeadNode((std.li*)(self)); }
-internal unsafe static void awc(std.ka* self) { bea((std.ns*)(self)); }
+internal unsafe static std.CounterIterator* axx(std.CounterTree* self, std.CounterIterator* result, std.CounterConstIterator _Where, std.CounterTreeNodes._Node* _Newnode) { att((std.ConnectionTree*)(self), (std.ConnectionIterator*)(result), *(std.ConnectionConstIterator*)&_Where, (std.ConnectionTreeNodes._Node*)(_Newnode)); return (result); }
+internal unsafe static void avj(std.CounterTree* self) { CounterTreeEraseAll(self); FreeCounterHeadNode((std.CounterTreeVal*)(self)); }
+internal unsafe static void awc(std.LogDataVector* self) { bea((std.FrameVector*)(self)); }
 /// <summary>
 /// The log data vector has the frame vector's layout, so the frame vector's reallocation serves it.
 /// </summary>
-internal unsafe static void avy(std.ka* self, uint _Count) { bdw((std.ns*)(self), _Count); }
+internal unsafe static void avy(std.LogDataVector* self, uint _Count) { bdw((std.FrameVector*)(self), _Count); }
 internal unsafe static CLogData** axr(uint _Count, int _Ptr) { return ((CLogData**)bem(_Count, null)); }
-internal unsafe static std.lj._Node* axv(uint _Count, int _Ptr) { return ((std.lj._Node*)ats(_Count, null)); }
+internal unsafe static std.CounterTreeNodes._Node* axv(uint _Count, int _Ptr) { return ((std.CounterTreeNodes._Node*)ats(_Count, null)); }
 internal unsafe static void ayo(CLogData** _Ptr, CLogData** _Val) { *_Ptr = *_Val; }
 /// <summary>
 /// A frame owns nothing through its fields, so its destructor releases nothing.
@@ -328,5 +328,5 @@ internal unsafe static void bbi(CPSLSICPFrame* self) { }
 /// <summary>
 /// Resets the session, deletes each frame of the vector at offset 52, then frees the vector.
 /// </summary>
-internal unsafe static void bbl(CPSLSICPStream* self) { std.ns* frames = (std.ns*)((byte *)self + 52); StreamReset(self); for (uint i = 0; i < bda(frames); i++) DeleteFrame(*bdc(frames, i), 1u); bdn(frames); }
+internal unsafe static void bbl(CPSLSICPStream* self) { std.FrameVector* frames = (std.FrameVector*)((byte *)self + 52); StreamReset(self); for (uint i = 0; i < bda(frames); i++) DeleteFrame(*bdc(frames, i), 1u); bdn(frames); }
 }

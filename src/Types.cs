@@ -22,7 +22,7 @@ namespace ConnectAL
     }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal class Progress
     {
@@ -34,74 +34,74 @@ namespace std
 {
     // Connection map (key uint, value CLogConnection*): comparator at 0, head node at 4, size at 8,
     // node allocator at 12, value allocator at 13.
-    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct jx { [FieldOffset(0)] internal af af; [FieldOffset(4)] internal kh._Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal km _Alnod; [FieldOffset(13)] internal ke _Alval; }
-    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct jy { [FieldOffset(0)] internal af af; [FieldOffset(4)] internal kh._Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal km _Alnod; [FieldOffset(13)] internal ke _Alval; }
-    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct ki { [FieldOffset(0)] internal af af; [FieldOffset(4)] internal kh._Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal km _Alnod; [FieldOffset(13)] internal ke _Alval; }
-    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct kh
+    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct ConnectionMap { [FieldOffset(0)] internal UintLess comp; [FieldOffset(4)] internal ConnectionTreeNodes._Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal ConnectionNodeAllocator _Alnod; [FieldOffset(13)] internal ConnectionPairAllocator _Alval; }
+    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct ConnectionTree { [FieldOffset(0)] internal UintLess comp; [FieldOffset(4)] internal ConnectionTreeNodes._Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal ConnectionNodeAllocator _Alnod; [FieldOffset(13)] internal ConnectionPairAllocator _Alval; }
+    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct ConnectionTreeVal { [FieldOffset(0)] internal UintLess comp; [FieldOffset(4)] internal ConnectionTreeNodes._Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal ConnectionNodeAllocator _Alnod; [FieldOffset(13)] internal ConnectionPairAllocator _Alval; }
+    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct ConnectionTreeNodes
     {
-        [FieldOffset(0)] internal af af; [FieldOffset(4)] internal _Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal km _Alnod; [FieldOffset(13)] internal ke _Alval;
+        [FieldOffset(0)] internal UintLess comp; [FieldOffset(4)] internal _Node* _Myhead; [FieldOffset(8)] internal uint _Mysize; [FieldOffset(12)] internal ConnectionNodeAllocator _Alnod; [FieldOffset(13)] internal ConnectionPairAllocator _Alval;
         // Left 0, parent 4, right 8, value 12, colour 20, is-nil 21.
         [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct _Node { }
     }
-    internal unsafe struct kk { internal uint first; internal CLogConnection* second; }
-    internal unsafe struct kn { internal uint first; internal CLogConnection* second; }
-    internal unsafe struct jv { internal kh._Node* _Ptr; }
-    internal unsafe struct jz { internal kh._Node* _Ptr; }
-    internal unsafe struct kl { internal kh._Node* _Ptr; }
-    internal struct kp { internal jz first; internal bool second; }
-    internal struct kq { internal jz first; internal bool second; }
+    internal unsafe struct ConnectionPair { internal uint first; internal CLogConnection* second; }
+    internal unsafe struct ConnectionPairBase { internal uint first; internal CLogConnection* second; }
+    internal unsafe struct ConnectionConstIterator { internal ConnectionTreeNodes._Node* _Ptr; }
+    internal unsafe struct ConnectionIterator { internal ConnectionTreeNodes._Node* _Ptr; }
+    internal unsafe struct ConnectionNodeIterator { internal ConnectionTreeNodes._Node* _Ptr; }
+    internal struct ConnectionInsertResult { internal ConnectionIterator first; internal bool second; }
+    internal struct ConnectionInsertResultBase { internal ConnectionIterator first; internal bool second; }
 
     // Counter map (key uint, value uint), the same layouts.
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct lc { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ld { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct li { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct lj
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct CounterMap { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct CounterTree { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct CounterTreeVal { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct CounterTreeNodes
     {
         [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct _Node { }
     }
-    internal struct lk { internal uint first; internal uint second; }
-    internal struct ln { internal uint first; internal uint second; }
-    internal unsafe struct lb { internal lj._Node* _Ptr; }
-    internal unsafe struct lh { internal lj._Node* _Ptr; }
-    internal unsafe struct ll { internal lj._Node* _Ptr; }
-    internal struct lp { internal lh first; internal bool second; }
-    internal struct lq { internal lh first; internal bool second; }
+    internal struct CounterPair { internal uint first; internal uint second; }
+    internal struct CounterPairBase { internal uint first; internal uint second; }
+    internal unsafe struct CounterConstIterator { internal CounterTreeNodes._Node* _Ptr; }
+    internal unsafe struct CounterIterator { internal CounterTreeNodes._Node* _Ptr; }
+    internal unsafe struct CounterNodeIterator { internal CounterTreeNodes._Node* _Ptr; }
+    internal struct CounterInsertResult { internal CounterIterator first; internal bool second; }
+    internal struct CounterInsertResultBase { internal CounterIterator first; internal bool second; }
 
     // Vector of log data pointers: first, last and end at 0, 4, 8, allocator at 12.
-    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct ka { [FieldOffset(0)] internal CLogData** _Myfirst; [FieldOffset(4)] internal CLogData** _Mylast; [FieldOffset(8)] internal CLogData** _Myend; [FieldOffset(12)] internal kc _Alval; }
-    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct kj { [FieldOffset(0)] internal CLogData** _Myfirst; [FieldOffset(4)] internal CLogData** _Mylast; [FieldOffset(8)] internal CLogData** _Myend; [FieldOffset(12)] internal kc _Alval; }
-    internal unsafe struct jw { internal CLogData** _Ptr; }
-    internal unsafe struct kb { internal CLogData** _Ptr; }
+    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct LogDataVector { [FieldOffset(0)] internal CLogData** _Myfirst; [FieldOffset(4)] internal CLogData** _Mylast; [FieldOffset(8)] internal CLogData** _Myend; [FieldOffset(12)] internal LogDataAllocator _Alval; }
+    [StructLayout(LayoutKind.Explicit, Size = 16)] internal unsafe struct LogDataVectorVal { [FieldOffset(0)] internal CLogData** _Myfirst; [FieldOffset(4)] internal CLogData** _Mylast; [FieldOffset(8)] internal CLogData** _Myend; [FieldOffset(12)] internal LogDataAllocator _Alval; }
+    internal unsafe struct LogDataConstIterator { internal CLogData** _Ptr; }
+    internal unsafe struct LogDataIterator { internal CLogData** _Ptr; }
 
     // Vector of frame pointers, the same layout.
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ns { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct nw { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct nt { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct nr { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct FrameVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct FrameVectorValue { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct FrameVectorIterator { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct FrameVectorConstIterator { }
 
     // The map of ConnectAL/Module1.cs, the same layouts.
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct pg { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ph { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct pn { }
-    internal struct pm
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct TreeMap { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct Tree { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct TreeValue { }
+    internal struct TreeNodes
     {
         [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct _Node { }
     }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct pi { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct pd { }
-    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct pr { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct TreeIterator { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct TreeConstIterator { }
+    [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct TreeIteratorBase { }
 
-    internal struct af { }
-    internal struct ke { }
-    internal struct km { }
-    internal struct kc { }
-    internal struct le { }
-    internal struct lm { }
-    internal struct nu { }
-    internal struct pq { }
-    internal struct pj { }
-    internal struct ko { }
-    internal struct lo { }
+    internal struct UintLess { }
+    internal struct ConnectionPairAllocator { }
+    internal struct ConnectionNodeAllocator { }
+    internal struct LogDataAllocator { }
+    internal struct CounterPairAllocator { }
+    internal struct CounterNodeAllocator { }
+    internal struct FrameAllocator { }
+    internal struct TreeNodeAllocator { }
+    internal struct TreeValueAllocator { }
+    internal struct ConnectionTreeTraits { }
+    internal struct CounterTreeTraits { }
     internal struct exception { }
     internal struct locale { internal struct facet { } }
     internal struct _Container_base0 { }

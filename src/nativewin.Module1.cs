@@ -15,22 +15,22 @@ internal partial class Module1
 	internal static int Initialized;
 
 	[FixedAddressValueType]
-	internal static b.Progress.State InitializedVtables;
+	internal static CrtImplementationDetails.Progress.State InitializedVtables;
 
 	[FixedAddressValueType]
 	internal static bool IsDefaultDomain;
 
 	[FixedAddressValueType]
-	internal static b.Progress.State InitializedNative;
+	internal static CrtImplementationDetails.Progress.State InitializedNative;
 
 	[FixedAddressValueType]
 	internal static int Uninitialized;
 
 	[FixedAddressValueType]
-	internal static b.Progress.State InitializedPerProcess;
+	internal static CrtImplementationDetails.Progress.State InitializedPerProcess;
 
 	[FixedAddressValueType]
-	internal static b.Progress.State InitializedPerAppDomain;
+	internal static CrtImplementationDetails.Progress.State InitializedPerAppDomain;
 
 	/// <summary>
 	/// This is the start of the process-wide exit list. It holds encoded pointers, so test it

@@ -38,7 +38,7 @@ public unsafe class ContainerTests : TestEnv
     [Fact]
     public void LogDataVector()
     {
-        var v = (ka*)Zeroed(16);
+        var v = (LogDataVector*)Zeroed(16);
         uint[] caps = { 1, 2, 3, 4, 6, 6, 9, 9, 9 };
         for (uint i = 0; i < 9; i++)
         {
@@ -62,17 +62,17 @@ public unsafe class ContainerTests : TestEnv
     [Fact]
     public void ConnectionMap()
     {
-        var m = (jy*)Map(); jz r; jv w = default;
-        kh._Node* n30 = null;
+        var m = (ConnectionTree*)Map(); ConnectionIterator r; ConnectionConstIterator w = default;
+        ConnectionTreeNodes._Node* n30 = null;
         foreach (uint k in new uint[] { 50, 60, 70, 10, 90, 20, 40, 25, 80, 30 })
         {
-            var p = new kk { first = k, second = (CLogConnection*)(k * 16) };
+            var p = new ConnectionPair { first = k, second = (CLogConnection*)(k * 16) };
             ConnectionTreeInsertHint(m, &r, w, &p);
             Assert.Equal(k, MapIteratorValue(&r)->first);
             if (k == 30) n30 = r._Ptr;
             Rb(m);
         }
-        var dup = new kk { first = 30, second = (CLogConnection*)7 };
+        var dup = new ConnectionPair { first = 30, second = (CLogConnection*)7 };
         ConnectionTreeInsertHint(m, &r, w, &dup);
         Assert.True(r._Ptr == n30);
         Assert.Equal(480u, (uint)MapIteratorValue(&r)->second);
@@ -80,11 +80,11 @@ public unsafe class ContainerTests : TestEnv
         Rb(m);
 
         var keys = new uint[] { 10, 20, 25, 30, 40, 50, 60, 70, 80, 90 };
-        jz b, e; MapBegin(m, &b); MapEnd(m, &e);
+        ConnectionIterator b, e; MapBegin(m, &b); MapEnd(m, &e);
         var got = new List<uint>();
-        for (; b._Ptr != e._Ptr; IncrementMapIterator((jv*)&b)) got.Add(MapIteratorValue(&b)->first);
+        for (; b._Ptr != e._Ptr; IncrementMapIterator((ConnectionConstIterator*)&b)) got.Add(MapIteratorValue(&b)->first);
         Assert.Equal(keys, got);
-        IncrementMapIterator((jv*)&b);
+        IncrementMapIterator((ConnectionConstIterator*)&b);
         Assert.True(b._Ptr == e._Ptr);
 
         uint key = 30; MapLowerBound(m, &r, &key);
@@ -95,42 +95,42 @@ public unsafe class ContainerTests : TestEnv
         Assert.True(r._Ptr == e._Ptr);
 
         got.Clear();
-        jz d = e;
+        ConnectionIterator d = e;
         for (int i = 0; i < 10; i++) got.Add(MapIteratorValue(ConnectionIteratorDecrement(&d))->first);
         Assert.Equal(keys.Reverse(), got);
-        MapBegin(m, &d); IncrementMapIterator((jv*)&d); ConnectionIteratorDecrement(&d);
+        MapBegin(m, &d); IncrementMapIterator((ConnectionConstIterator*)&d); ConnectionIteratorDecrement(&d);
         Assert.Equal(10u, MapIteratorValue(&d)->first);
-        ReleaseLogMap((jx*)m);
+        ReleaseLogMap((ConnectionMap*)m);
 
-        var m2 = (jy*)Map();
-        foreach (uint k in new uint[] { 3, 1, 2 }) { var p = new kk { first = k }; ConnectionTreeInsertHint(m2, &r, w, &p); }
+        var m2 = (ConnectionTree*)Map();
+        foreach (uint k in new uint[] { 3, 1, 2 }) { var p = new ConnectionPair { first = k }; ConnectionTreeInsertHint(m2, &r, w, &p); }
         MapTidy(m2);
         MapBegin(m2, &b); MapEnd(m2, &e);
         Assert.Equal(0u, m2->_Mysize);
         Assert.True(b._Ptr == e._Ptr && b._Ptr == m2->_Myhead);
         Assert.True(*MapRoot(m2) == m2->_Myhead && *MapRightmost(m2) == m2->_Myhead);
-        FreeMapHead((ki*)m2);
+        FreeMapHead((ConnectionTreeVal*)m2);
     }
 
     // Counter map: insert with a duplicate, lower bound, ordered iteration, destroy.
     [Fact]
     public void CounterMap()
     {
-        var c = (ld*)Map(); lh r; lb w = default;
+        var c = (CounterTree*)Map(); CounterIterator r; CounterConstIterator w = default;
         foreach (uint k in new uint[] { 5, 3, 8, 1, 4, 9, 7 })
         {
-            var p = new lk { first = k, second = k * 10 };
+            var p = new CounterPair { first = k, second = k * 10 };
             CounterTreeInsertHint(c, &r, w, &p);
             Assert.Equal(k * 10, CounterIteratorValue(&r)->second);
         }
-        var dup = new lk { first = 4, second = 1 };
+        var dup = new CounterPair { first = 4, second = 1 };
         CounterTreeInsertHint(c, &r, w, &dup);
         Assert.Equal(4u, CounterIteratorValue(&r)->first);
         Assert.Equal(40u, CounterIteratorValue(&r)->second);
         Assert.Equal(7u, CounterTreeSize(c));
         Rb(c);
 
-        lh e; CounterTreeEnd(c, &e);
+        CounterIterator e; CounterTreeEnd(c, &e);
         uint key = 8; CounterTreeLowerBound(c, &r, &key);
         Assert.Equal(80u, CounterIteratorValue(&r)->second);
         key = 6; CounterTreeLowerBound(c, &r, &key);
@@ -139,9 +139,9 @@ public unsafe class ContainerTests : TestEnv
         Assert.True(r._Ptr == e._Ptr);
 
         var got = new List<uint>();
-        lh b; CounterTreeBegin(c, &b);
-        for (; b._Ptr != e._Ptr; CounterConstIteratorIncrement((lb*)&b)) got.Add(CounterIteratorValue(&b)->first * 100 + CounterIteratorValue(&b)->second);
+        CounterIterator b; CounterTreeBegin(c, &b);
+        for (; b._Ptr != e._Ptr; CounterConstIteratorIncrement((CounterConstIterator*)&b)) got.Add(CounterIteratorValue(&b)->first * 100 + CounterIteratorValue(&b)->second);
         Assert.Equal(new uint[] { 110, 330, 440, 550, 770, 880, 990 }, got);
-        DestroyCounterMap((lc*)c);
+        DestroyCounterMap((CounterMap*)c);
     }
 }

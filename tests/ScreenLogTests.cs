@@ -151,7 +151,7 @@ public unsafe class ScreenLogTests : TestEnv
     {
         var s = (CPSLSICPStream*)Zeroed(sizeof(CPSLSICPStream));
         *(int*)((byte*)s + 36) = 1;
-        var v = (std.ns*)((byte*)s + 52);
+        var v = (std.FrameVector*)((byte*)s + 52);
         var f = new CPSLSICPFrame*[7];
         for (int i = 0; i < 7; i++)
         {
@@ -188,7 +188,7 @@ public unsafe class ScreenLogTests : TestEnv
     [Fact]
     public void PushOwnElementWhenFull()
     {
-        var v = (std.ns*)Zeroed(16);
+        var v = (std.FrameVector*)Zeroed(16);
         for (int i = 1; i <= 6; i++)
         {
             var x = (CPSLSICPFrame*)i;

@@ -3,20 +3,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
 using std;
-using FrameVector = std.ns;
-using FrameVectorValue = std.nw;
-using FrameVectorIterator = std.nt;
-using FrameVectorConstIterator = std.nr;
-using FrameAllocator = std.nu;
-using TreeMap = std.pg;
-using Tree = std.ph;
-using TreeIterator = std.pi;
-using TreeConstIterator = std.pd;
-using TreeNode = std.pm._Node;
-using TreeValue = std.pn;
-using TreeNodeAllocator = std.pq;
-using TreeValueAllocator = std.pj;
-using TreeIteratorBase = std.pr;
+using TreeNode = std.TreeNodes._Node;
 
 internal partial class Module1
 {
