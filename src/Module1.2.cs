@@ -330,12 +330,12 @@ unsafe partial class Module1
 
     internal static void ReleaseLogMap(std.ConnectionMap* p)
     {
-        ard((std.ConnectionTree*)p);
+        DestroyConnectionTree((std.ConnectionTree*)p);
     }
 
 
 
-    internal static void ard(std.ConnectionTree* p)
+    internal static void DestroyConnectionTree(std.ConnectionTree* p)
     {
         MapTidy(p);
         FreeMapHead((std.ConnectionTreeVal*)p);

@@ -79,18 +79,18 @@ unsafe partial class Module1
             MapErase(p, *NodeRight(pNode));
             // The left child is saved before the node is freed.
             pNode = *NodeLeft(pNode);
-            DestroyConnectionPair(&p->_Alval, atm(NodeValue(_Rootnode)));
+            DestroyConnectionPair(&p->_Alval, AddressOfConnectionPair(NodeValue(_Rootnode)));
             DeallocateNode(&p->_Alnod, _Rootnode, 1);
             _Rootnode = pNode;
         }
     }
 
-    internal static bool ajy(std.UintLess* p, uint* _Left, uint* _Right)
+    internal static bool UintLessCompare(std.UintLess* p, uint* _Left, uint* _Right)
     {
         return *_Left < *_Right;
     }
 
-    internal static std.ConnectionPair* atm(std.ConnectionPair* _Val)
+    internal static std.ConnectionPair* AddressOfConnectionPair(std.ConnectionPair* _Val)
     {
         return _Val;
     }
@@ -99,7 +99,7 @@ unsafe partial class Module1
     /// Inserts _Newnode by key and rebalances the red-black tree; the hint is not used. An equal
     /// key frees the new node and yields the existing one.
     /// </summary>
-    internal static std.ConnectionIterator* att(std.ConnectionTree* p, std.ConnectionIterator* result, std.ConnectionConstIterator _Where, std.ConnectionTreeNodes._Node* _Newnode)
+    internal static std.ConnectionIterator* ConnectionTreeInsert(std.ConnectionTree* p, std.ConnectionIterator* result, std.ConnectionConstIterator _Where, std.ConnectionTreeNodes._Node* _Newnode)
     {
         std.ConnectionTreeNodes._Node* pParent = p->_Myhead;
         std.ConnectionTreeNodes._Node* pNode = *MapRoot(p);
@@ -108,8 +108,8 @@ unsafe partial class Module1
         while (*NodeIsNil(pNode) == 0)
         {
             pParent = pNode;
-            bAddLeft = ajy((std.UintLess*)p, NodeKey(_Newnode), NodeKey(pNode));
-            if (!bAddLeft && !ajy((std.UintLess*)p, NodeKey(pNode), NodeKey(_Newnode)))
+            bAddLeft = UintLessCompare((std.UintLess*)p, NodeKey(_Newnode), NodeKey(pNode));
+            if (!bAddLeft && !UintLessCompare((std.UintLess*)p, NodeKey(pNode), NodeKey(_Newnode)))
             {
                 DestroyConnectionPair(&p->_Alval, NodeValue(_Newnode));
                 DeallocateNode(&p->_Alnod, _Newnode, 1);
@@ -198,7 +198,7 @@ unsafe partial class Module1
         // head (end) is returned.
         while (*NodeIsNil(pNode) == 0)
         {
-            if (ajy((std.UintLess*)p, NodeKey(pNode), _Keyval))
+            if (UintLessCompare((std.UintLess*)p, NodeKey(pNode), _Keyval))
             {
                 pNode = *NodeRight(pNode);
             }
@@ -341,19 +341,19 @@ unsafe partial class Module1
         return pResult;
     }
 
-    internal static void DeallocateNode(std.ConnectionNodeAllocator* p, std.ConnectionTreeNodes._Node* _Ptr, uint __unnamed001)
+    internal static void DeallocateNode(std.ConnectionNodeAllocator* p, std.ConnectionTreeNodes._Node* _Ptr, uint _Count)
     {
         delete(_Ptr);
     }
 
-    internal static std.ConnectionTreeNodes._Node* ats(uint _Count, std.ConnectionTreeNodes._Node* _Ptr)
+    internal static std.ConnectionTreeNodes._Node* AllocateNodeBlock(uint _Count, std.ConnectionTreeNodes._Node* _Ptr)
     {
         return (std.ConnectionTreeNodes._Node*)@new(_Count * 24);
     }
 
     internal static std.ConnectionTreeNodes._Node* AllocateNodes(std.ConnectionNodeAllocator* p, uint _Count)
     {
-        std.ConnectionTreeNodes._Node* pResult = ats(_Count, null);
+        std.ConnectionTreeNodes._Node* pResult = AllocateNodeBlock(_Count, null);
         return pResult;
     }
 
@@ -416,7 +416,7 @@ unsafe partial class Module1
     internal static std.ConnectionNodeIterator* InitNodeIterator(std.ConnectionNodeIterator* p, std.ConnectionTreeNodes._Node* _Pnode, std.ConnectionTreeVal* _Plist)
     {
         p->_Ptr = _Pnode;
-        aht((std._Iterator_base0*)p, _Plist);
+        AdoptIterator((std._Iterator_base0*)p, _Plist);
         return p;
     }
 
@@ -444,7 +444,7 @@ unsafe partial class Module1
         return p;
     }
 
-    internal static void aht(std._Iterator_base0* p, void* _Parent)
+    internal static void AdoptIterator(std._Iterator_base0* p, void* _Parent)
     {
         // Iterators are not tracked in this build, so there is nothing to record.
     }
@@ -504,19 +504,19 @@ unsafe partial class Module1
 
     internal static CLogData** VectorAt(std.LogDataVector* p, uint _Pos)
     {
-        // An out-of-range index is passed to arz first; the pointer below is still computed from
+        // An out-of-range index is passed to LogDataVectorRangeError first; the pointer below is still computed from
         // _Pos.
         if (VectorSize(p) <= _Pos)
         {
-            arz(p);
+            LogDataVectorRangeError(p);
         }
         CLogData** pResult = p->_Myfirst + _Pos;
         return pResult;
     }
 
-    internal static void arz(std.LogDataVector* p)
+    internal static void LogDataVectorRangeError(std.LogDataVector* p)
     {
-        bdo((std.FrameVector*)p);
+        FrameVectorRangeError((std.FrameVector*)p);
     }
 
     internal static void VectorDestroyRange(std.LogDataVector* p, CLogData** _First, CLogData** _Last)
@@ -564,7 +564,7 @@ unsafe partial class Module1
         return p;
     }
 
-    internal static void DeallocateLogData(std.LogDataAllocator* p, CLogData** _Ptr, uint __unnamed001)
+    internal static void DeallocateLogData(std.LogDataAllocator* p, CLogData** _Ptr, uint _Count)
     {
         delete(_Ptr);
     }
@@ -578,7 +578,7 @@ unsafe partial class Module1
     internal static std.LogDataConstIterator* InitVectorConstIterator(std.LogDataConstIterator* p, CLogData** _Parg, std._Container_base0* _Pvector)
     {
         p->_Ptr = _Parg;
-        aht((std._Iterator_base0*)p, _Pvector);
+        AdoptIterator((std._Iterator_base0*)p, _Pvector);
         return p;
     }
 }

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-internal unsafe static std.ConnectionIterator* ConnectionTreeInsertHint(std.ConnectionTree* self, std.ConnectionIterator* result, std.ConnectionConstIterator _Where, std.ConnectionPair* _Val) { att(self, result, _Where, auf((std.ConnectionTreeVal*)self, ForwardConnectionPair(_Val))); return (result); }
+internal unsafe static std.ConnectionIterator* ConnectionTreeInsertHint(std.ConnectionTree* self, std.ConnectionIterator* result, std.ConnectionConstIterator _Where, std.ConnectionPair* _Val) { ConnectionTreeInsert(self, result, _Where, BuyConnectionNode((std.ConnectionTreeVal*)self, ForwardConnectionPair(_Val))); return (result); }
 internal unsafe static CLogData** CopyLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest) { std._Scalar_ptr_iterator_tag category = (LogDataPointerCategory(_First, _Dest)); return (CopyLogData(_First, _Last, _Dest, category)); }
 internal unsafe static std.ConnectionPair* MoveConnectionPair(std.ConnectionPair* _Val) { return (_Val); }
 internal unsafe static void DestroyConnectionPair(std.ConnectionPairAllocator* _Alval, std.ConnectionPair* _Pdest) { AllocatorDestroyConnectionPair(_Alval, _Pdest); }
@@ -25,7 +25,7 @@ internal unsafe static std.ConnectionIterator* ConnectionIteratorDecrement(std.C
 /// at the first ancestor it is not the left child of.
 /// </summary>
 internal unsafe static std.ConnectionNodeIterator* ConnectionNodeIteratorDecrement(std.ConnectionNodeIterator* self) { std.ConnectionTreeNodes._Node** node = (std.ConnectionTreeNodes._Node**)self; std.ConnectionTreeNodes._Node* parent; if (*NodeIsNil(*node) != 0) { *node = *NodeRight(*node); } else if (*NodeIsNil(*NodeLeft(*node)) == 0) { *node = NodeMax(*NodeLeft(*node)); } else { while (true) { parent = *NodeParent(*node); if (*NodeIsNil(parent) != 0 || *node != *NodeLeft(parent)) break; *node = parent; } if (*NodeIsNil(*node) == 0) *node = parent; } return (self); }
-internal unsafe static std.ConnectionInsertResult* ConstructConnectionInsertResult(std.ConnectionInsertResult* self, std.ConnectionIterator* _Val1, bool* _Val2) { aud((std.ConnectionInsertResultBase*)(self), ForwardConnectionIterator(_Val1), anc(_Val2)); return (self); }
+internal unsafe static std.ConnectionInsertResult* ConstructConnectionInsertResult(std.ConnectionInsertResult* self, std.ConnectionIterator* _Val1, bool* _Val2) { ConstructConnectionInsertResultBase((std.ConnectionInsertResultBase*)(self), ForwardConnectionIterator(_Val1), ForwardBool(_Val2)); return (self); }
 /// <summary>
 /// 536870911 is uint.MaxValue / 8 rounded down. The ternary never yields 1 here, because the
 /// constant is nonzero.
@@ -45,7 +45,7 @@ internal unsafe static CLogData** CopyLogData(CLogData** _First, CLogData** _Las
 /// </summary>
 internal unsafe static void DestroyLogDataRange(CLogData** _First, CLogData** _Last, std.LogDataAllocator* _Al, std._Scalar_ptr_iterator_tag category) { }
 internal unsafe static void DestroyConnectionPairValue(std.ConnectionPair* _Ptr) { }
-internal unsafe static std.ConnectionInsertResult* ConstructConnectionInsertResultMoved(std.ConnectionInsertResult* self, std.ConnectionIterator* _Val1, bool* _Val2) { aun((std.ConnectionInsertResultBase*)(self), MoveConnectionIterator(_Val1), anh(_Val2)); return (self); }
+internal unsafe static std.ConnectionInsertResult* ConstructConnectionInsertResultMoved(std.ConnectionInsertResult* self, std.ConnectionIterator* _Val1, bool* _Val2) { ConstructConnectionInsertResultBaseMoved((std.ConnectionInsertResultBase*)(self), MoveConnectionIterator(_Val1), MoveBool(_Val2)); return (self); }
 internal unsafe static std.ConnectionIterator* ForwardConnectionIterator(std.ConnectionIterator* _Arg) { return (_Arg); }
 internal unsafe static std.ConnectionTreeNodes._Node* BuyConnectionHeadNode(std.ConnectionTreeVal* self) { std.ConnectionTreeNodes._Node* node; node = (AllocateNodes((std.ConnectionNodeAllocator*)((byte *)self + 12), 1u)); *NodeLeft(node) = *(std.ConnectionTreeNodes._Node**)((byte *)self + 4); *NodeParent(node) = *(std.ConnectionTreeNodes._Node**)((byte *)self + 4); *NodeRight(node) = *(std.ConnectionTreeNodes._Node**)((byte *)self + 4); *NodeColor(node) = 0; *NodeIsNil(node) = 0; return (node); }
 internal unsafe static void AllocatorConstructConnectionPair(std.ConnectionPairAllocator* _Alval, std.ConnectionPair* _Pdest, std.ConnectionPair* _Src) { CopyConnectionPair(_Pdest, ForwardConnectionPair(_Src)); }
@@ -55,7 +55,7 @@ internal unsafe static std.ConnectionPairBase* ConstructConnectionPairBase(std.C
 internal unsafe static CLogConnection** MoveConnection(CLogConnection** _Arg) { return (_Arg); }
 internal unsafe static CLogData* AddressOfLogData(CLogData* self) { return (self); }
 internal unsafe static tm* LocalTimeOf(long* _Time) { tm* time = _localtime64(_Time); return (time); }
-internal unsafe static void DestroyCounterMap(std.CounterMap* self) { avj((std.CounterTree*)(self)); }
+internal unsafe static void DestroyCounterMap(std.CounterMap* self) { DestroyCounterTree((std.CounterTree*)(self)); }
 /// <summary>
 /// Appends one pointer. When _Val points into this vector's own storage, its index is taken before
 /// any reserve. Growing can reallocate the block, so the element is then re-read through the index
@@ -72,7 +72,7 @@ internal unsafe static bool LogDataVectorInside(std.LogDataVector* self, CLogDat
 /// The size check subtracts from the maximum instead of adding to size, so the test itself cannot
 /// wrap. Capacity changes only when size plus _Count would exceed it.
 /// </summary>
-internal unsafe static void LogDataVectorReserve(std.LogDataVector* self, uint _Count) { uint size = VectorSize((std.LogDataVector*)(self)); if (LogDataVectorMaxSize(self) - _Count < size) awc(self); else { size += _Count; if (LogDataVectorCapacity(self) < size) avy(self, LogDataVectorGrowTo(self, size)); } }
+internal unsafe static void LogDataVectorReserve(std.LogDataVector* self, uint _Count) { uint size = VectorSize((std.LogDataVector*)(self)); if (LogDataVectorMaxSize(self) - _Count < size) LogDataVectorLengthError(self); else { size += _Count; if (LogDataVectorCapacity(self) < size) LogDataVectorReallocate(self, LogDataVectorGrowTo(self, size)); } }
 internal unsafe static void LogDataVectorOrphanRange(std.LogDataVector* self, CLogData** first, CLogData** last) { }
 internal unsafe static std.CounterIterator* CounterTreeEnd(std.CounterTree* self, std.CounterIterator* result) { ConstructCounterIterator(result, *(std.CounterTreeNodes._Node**)((byte *)self + 4), (std.CounterTreeVal*)(self)); return (result); }
 internal unsafe static std.CounterIterator* CounterTreeLowerBound(std.CounterTree* self, std.CounterIterator* result, uint* _Keyval) { ConstructCounterIterator(result, CounterTreeLowerBoundNode(self, _Keyval), (std.CounterTreeVal*)(self)); return (result); }
@@ -100,7 +100,7 @@ internal unsafe static std.CounterIterator* CounterTreeBegin(std.CounterTree* se
 /// Lower bound: keeps the last node whose key did not compare before _Keyval while descending. It
 /// returns the head node when every key is smaller, which equals CounterTreeEnd.
 /// </summary>
-internal unsafe static std.CounterTreeNodes._Node* CounterTreeLowerBoundNode(std.CounterTree* self, uint* _Keyval) { std.CounterTreeNodes._Node* node = *CounterTreeRoot(self); std.CounterTreeNodes._Node* bound = *(std.CounterTreeNodes._Node**)((byte *)self + 4); while (*CounterNodeIsNil(node) == 0) { if (ajy((std.UintLess*)(self), CounterNodeKey(node), _Keyval)) node = *CounterNodeRight(node); else { bound = node; node = *CounterNodeLeft(node); } } return (bound); }
+internal unsafe static std.CounterTreeNodes._Node* CounterTreeLowerBoundNode(std.CounterTree* self, uint* _Keyval) { std.CounterTreeNodes._Node* node = *CounterTreeRoot(self); std.CounterTreeNodes._Node* bound = *(std.CounterTreeNodes._Node**)((byte *)self + 4); while (*CounterNodeIsNil(node) == 0) { if (UintLessCompare((std.UintLess*)(self), CounterNodeKey(node), _Keyval)) node = *CounterNodeRight(node); else { bound = node; node = *CounterNodeLeft(node); } } return (bound); }
 internal unsafe static std.CounterPair* CounterNodeValue(std.CounterTreeNodes._Node* _Pnode) { std.CounterPair* _Myval = (std.CounterPair*)((byte *)_Pnode + 12); return (_Myval); }
 internal unsafe static std.CounterPairAllocator* ConstructCounterAllocator(std.CounterPairAllocator* self, std.CounterPairAllocator* other) { return (self); }
 /// <summary>
@@ -110,7 +110,7 @@ internal unsafe static void DeallocateCounterNode(std.CounterNodeAllocator* self
 internal unsafe static std.CounterIterator* ConstructCounterIterator(std.CounterIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { ConstructCounterConstIterator((std.CounterConstIterator*)(self), _Pnode, _Plist); return (self); }
 internal unsafe static std.CounterPair* CounterConstIteratorValue(std.CounterConstIterator* self) { std.CounterPair* value = CounterNodeValue(*(std.CounterTreeNodes._Node**)self); return (value); }
 internal unsafe static std.CounterPairBase* ConstructCounterPairBase(std.CounterPairBase* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)_Val1; *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
-internal unsafe static CLogData** AllocateLogData(std.LogDataAllocator* self, uint _Count) { CLogData** block = axr(_Count, 0); return (block); }
+internal unsafe static CLogData** AllocateLogData(std.LogDataAllocator* self, uint _Count) { CLogData** block = AllocateLogDataBlock(_Count, 0); return (block); }
 /// <summary>
 /// 1073741823 is uint.MaxValue / 4, one 4-byte pointer per slot of a 32-bit address range.
 /// </summary>
@@ -128,7 +128,7 @@ internal unsafe static std.CounterTreeNodes._Node** CounterNodeLeft(std.CounterT
 internal unsafe static std.CounterTreeNodes._Node** CounterNodeParent(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Parent = (std.CounterTreeNodes._Node**)((byte *)_Pnode + 4); return (_Parent); }
 internal unsafe static std.CounterTreeNodes._Node** CounterNodeRight(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Right = (std.CounterTreeNodes._Node**)((byte *)_Pnode + 8); return (_Right); }
 internal unsafe static std.CounterTreeNodes* ConstructCounterTreeNodes(std.CounterTreeNodes* self, std.UintLess* _Parg, std.CounterPairAllocator* _Al) { ConstructCounterTraits((std.CounterTreeTraits*)(self), *_Parg); ConstructCounterNodeAllocator((std.CounterNodeAllocator*)((byte *)self + 12), _Al); ConstructCounterAllocator((std.CounterPairAllocator*)((byte *)self + 13), _Al); return (self); }
-internal unsafe static std.CounterTreeNodes._Node* AllocateCounterNode(std.CounterNodeAllocator* self, uint _Count) { std.CounterTreeNodes._Node* node = axv(_Count, 0); return (node); }
+internal unsafe static std.CounterTreeNodes._Node* AllocateCounterNode(std.CounterNodeAllocator* self, uint _Count) { std.CounterTreeNodes._Node* node = AllocateCounterNodeBlock(_Count, 0); return (node); }
 internal unsafe static std.CounterConstIterator* ConstructCounterConstIterator(std.CounterConstIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { ConstructCounterUncheckedIterator((std.CounterNodeIterator*)(self), _Pnode, _Plist); return (self); }
 [return: MarshalAs(UnmanagedType.U1)]
 internal unsafe static bool CounterIteratorNotEquals(std.CounterConstIterator* self, std.CounterConstIterator* _Right) { int differ = !CounterIteratorEquals(self, _Right) ? 1 : 0; return (differ != 0); }
@@ -154,7 +154,7 @@ internal unsafe static std.CounterTreeNodes._Node* CounterNodeMax(std.CounterTre
 internal unsafe static std.CounterTreeNodes._Node* CounterNodeMin(std.CounterTreeNodes._Node* _Pnode) { while (*CounterNodeIsNil(*CounterNodeLeft(_Pnode)) == 0) _Pnode = *CounterNodeLeft(_Pnode); return (_Pnode); }
 internal unsafe static std.CounterTreeTraits* ConstructCounterTraits(std.CounterTreeTraits* self, std.UintLess _Parg) { return (self); }
 internal unsafe static std.CounterConstIterator* CounterConstIteratorIncrement(std.CounterConstIterator* self) { CounterUncheckedIteratorIncrement((std.CounterNodeIterator*)(self)); return (self); }
-internal unsafe static std.CounterNodeIterator* ConstructCounterUncheckedIterator(std.CounterNodeIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { *(std.CounterTreeNodes._Node**)self = _Pnode; aht((std._Iterator_base0*)(self), (void*)_Plist); return (self); }
+internal unsafe static std.CounterNodeIterator* ConstructCounterUncheckedIterator(std.CounterNodeIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { *(std.CounterTreeNodes._Node**)self = _Pnode; AdoptIterator((std._Iterator_base0*)(self), (void*)_Plist); return (self); }
 /// <summary>
 /// Steps forward in order. A nil node, the end position, is left unchanged. A node with a right
 /// subtree goes to its minimum. Otherwise it climbs while it is a right child and lands on the
@@ -164,7 +164,7 @@ internal unsafe static std.CounterNodeIterator* CounterUncheckedIteratorIncremen
 internal unsafe static CLogData** AddressOfLogDataPointer(CLogData** _Val) { return (_Val); }
 internal unsafe static void ConstructLogDataPointer(std.LogDataAllocator* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, ForwardLogDataPointer(_Src)); }
 internal unsafe static void ConstructLogDataPointerMoved(std.LogDataAllocator* _Alval, CLogData** _Pdest, CLogData** _Src) { AllocatorConstructLogDataPointer(_Alval, _Pdest, MoveLogDataPointer(_Src)); }
-internal unsafe static std.CounterIterator* CounterTreeInsertHint(std.CounterTree* self, std.CounterIterator* result, std.CounterConstIterator _Where, std.CounterPair* _Val) { axx((std.CounterTree*)(self), result, _Where, aym((std.CounterTreeVal*)(self), ForwardCounterPair(_Val))); return (result); }
+internal unsafe static std.CounterIterator* CounterTreeInsertHint(std.CounterTree* self, std.CounterIterator* result, std.CounterConstIterator _Where, std.CounterPair* _Val) { CounterTreeInsert((std.CounterTree*)(self), result, _Where, BuyCounterNode((std.CounterTreeVal*)(self), ForwardCounterPair(_Val))); return (result); }
 internal unsafe static uint* CounterPairKey(std.CounterPair* _Val) { return (uint*)(_Val); }
 internal unsafe static uint* ForwardCounterValue(uint* _Arg) { return (_Arg); }
 /// <summary>
@@ -175,7 +175,7 @@ internal unsafe static CLogData** LogDataVectorMoveRange(std.LogDataVector* self
 internal unsafe static std.CounterPair* AddressOfCounterPair(std.CounterPair* _Val) { return (_Val); }
 internal unsafe static void DestroyCounterPair(std.CounterPairAllocator* _Alval, std.CounterPair* _Pdest) { AllocatorDestroyCounterPair(_Alval, _Pdest); }
 internal unsafe static std.CounterNodeAllocator* ConstructCounterNodeAllocator(std.CounterNodeAllocator* self, std.CounterPairAllocator* other) { return (self); }
-internal unsafe static void AllocatorConstructLogDataPointer(std.LogDataAllocator* self, CLogData** _Ptr, CLogData** _Val) { ayo(_Ptr, _Val); }
+internal unsafe static void AllocatorConstructLogDataPointer(std.LogDataAllocator* self, CLogData** _Ptr, CLogData** _Val) { StoreLogDataPointer(_Ptr, _Val); }
 internal unsafe static void AllocatorDestroyCounterPair(std.CounterPairAllocator* self, std.CounterPair* _Ptr) { DestroyCounterPairValue(_Ptr); }
 /// <summary>
 /// The counter tree keeps its element count at offset 8, like the connection tree.
@@ -192,7 +192,7 @@ internal unsafe static std.CounterNodeIterator* ConstructCounterUncheckedIterato
 /// than moving to the head.
 /// </summary>
 internal unsafe static std.CounterNodeIterator* CounterUncheckedIteratorDecrement(std.CounterNodeIterator* self) { std.CounterTreeNodes._Node** node = (std.CounterTreeNodes._Node**)self; std.CounterTreeNodes._Node* parent; if (*CounterNodeIsNil(*node) != 0) { *node = *CounterNodeRight(*node); } else if (*CounterNodeIsNil(*CounterNodeLeft(*node)) == 0) { *node = CounterNodeMax(*CounterNodeLeft(*node)); } else { while (true) { parent = *CounterNodeParent(*node); if (*CounterNodeIsNil(parent) != 0 || *node != *CounterNodeLeft(parent)) break; *node = parent; } if (*CounterNodeIsNil(*node) == 0) *node = parent; } return (self); }
-internal unsafe static std.CounterInsertResult* ConstructCounterInsertResult(std.CounterInsertResult* self, std.CounterIterator* _Val1, bool* _Val2) { ayh((std.CounterInsertResultBase*)(self), ForwardCounterIterator(_Val1), anc(_Val2)); return (self); }
+internal unsafe static std.CounterInsertResult* ConstructCounterInsertResult(std.CounterInsertResult* self, std.CounterIterator* _Val1, bool* _Val2) { ConstructCounterInsertResultBase((std.CounterInsertResultBase*)(self), ForwardCounterIterator(_Val1), ForwardBool(_Val2)); return (self); }
 /// <summary>
 /// Same limit as ConnectionAllocatorMaxSize, uint.MaxValue / 8.
 /// </summary>
@@ -202,7 +202,7 @@ internal unsafe static CLogData** MoveLogDataPointer(CLogData** _Arg) { return (
 internal unsafe static std.CounterPair* ForwardCounterPair(std.CounterPair* _Arg) { return (_Arg); }
 internal unsafe static CLogData** UninitializedMoveLogData(CLogData** _First, CLogData** _Last, CLogData** _Dest, std.LogDataAllocator* _Al) { CLogData** end; std._Scalar_ptr_iterator_tag category = LogDataPointerCategory(_First, _Dest); end = UninitializedMoveLogDataScalar(_First, _Last, _Dest, _Al, LogDataValueTypeTag(_First), category); return (end); }
 internal unsafe static void DestroyCounterPairValue(std.CounterPair* _Ptr) { }
-internal unsafe static std.CounterInsertResult* ConstructCounterInsertResultMoved(std.CounterInsertResult* self, std.CounterIterator* _Val1, bool* _Val2) { ayx((std.CounterInsertResultBase*)(self), MoveCounterIterator(_Val1), anh(_Val2)); return (self); }
+internal unsafe static std.CounterInsertResult* ConstructCounterInsertResultMoved(std.CounterInsertResult* self, std.CounterIterator* _Val1, bool* _Val2) { ConstructCounterInsertResultBaseMoved((std.CounterInsertResultBase*)(self), MoveCounterIterator(_Val1), MoveBool(_Val2)); return (self); }
 internal unsafe static std.CounterIterator* ForwardCounterIterator(std.CounterIterator* _Arg) { return (_Arg); }
 /// <summary>
 /// The new node's three links copy the value currently held at offset 4 of self, and color and flag
@@ -282,7 +282,7 @@ internal unsafe static void* DeleteStream(CPSLSICPStream* self, uint flags) { bb
 /// reset twice does not free twice.
 /// </summary>
 internal unsafe static void StreamReset(CPSLSICPStream* self) { if (*(int *)((byte *)self + 32) != 0) free(*(void**)((byte *)self + 32)); *(int *)((byte *)self + 44) = 0; *(int *)((byte *)self + 40) = 0; *(int *)((byte *)self + 32) = 0; *(int *)((byte *)self + 48) = 0; *(int *)((byte *)self + 68) = 0; }
-internal unsafe static int GetFrameCount(CPSLSICPStream* self) { int count = (int)bda((std.FrameVector*)((byte *)self + 52)); return (count); }
+internal unsafe static int GetFrameCount(CPSLSICPStream* self) { int count = (int)FrameVectorSize((std.FrameVector*)((byte *)self + 52)); return (count); }
 /// <summary>
 /// Each output pointer may be null and is then skipped. nBaseFrame is not read, and the status is
 /// always 0.
@@ -297,30 +297,30 @@ internal unsafe static ushort GetSessionNumber(CPSLSICPStream* self) { ushort nu
 /// A null session yields handle 0. Otherwise the int at offset 12 of the session is returned.
 /// </summary>
 internal unsafe static int GetServerHandle(CPSLSICPStream* self) { int handle; XMitSession* session = *(XMitSession**)((byte *)self + 32); if (session == null) handle = 0; else handle = *(int *)((byte *)session + 12); return (handle); }
-internal unsafe static bool* anc(bool* _Arg) { return (_Arg); }
-internal unsafe static bool* anh(bool* _Arg) { return (_Arg); }
-internal unsafe static std.ConnectionInsertResultBase* aud(std.ConnectionInsertResultBase* self, std.ConnectionIterator* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
-internal unsafe static std.ConnectionInsertResultBase* aun(std.ConnectionInsertResultBase* self, std.ConnectionIterator* _Val1, bool* _Val2) { return (aud(self, _Val1, _Val2)); }
-internal unsafe static std.CounterInsertResultBase* ayh(std.CounterInsertResultBase* self, std.CounterIterator* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
-internal unsafe static std.CounterInsertResultBase* ayx(std.CounterInsertResultBase* self, std.CounterIterator* _Val1, bool* _Val2) { return (ayh(self, _Val1, _Val2)); }
+internal unsafe static bool* ForwardBool(bool* _Arg) { return (_Arg); }
+internal unsafe static bool* MoveBool(bool* _Arg) { return (_Arg); }
+internal unsafe static std.ConnectionInsertResultBase* ConstructConnectionInsertResultBase(std.ConnectionInsertResultBase* self, std.ConnectionIterator* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
+internal unsafe static std.ConnectionInsertResultBase* ConstructConnectionInsertResultBaseMoved(std.ConnectionInsertResultBase* self, std.ConnectionIterator* _Val1, bool* _Val2) { return (ConstructConnectionInsertResultBase(self, _Val1, _Val2)); }
+internal unsafe static std.CounterInsertResultBase* ConstructCounterInsertResultBase(std.CounterInsertResultBase* self, std.CounterIterator* _Val1, bool* _Val2) { self->first = *_Val1; self->second = *_Val2; return (self); }
+internal unsafe static std.CounterInsertResultBase* ConstructCounterInsertResultBaseMoved(std.CounterInsertResultBase* self, std.CounterIterator* _Val1, bool* _Val2) { return (ConstructCounterInsertResultBase(self, _Val1, _Val2)); }
 /// <summary>
 /// A new red, non-nil node linked to the head, holding a copy of _Val.
 /// </summary>
-internal unsafe static std.ConnectionTreeNodes._Node* auf(std.ConnectionTreeVal* self, std.ConnectionPair* _Val) { std.ConnectionTreeNodes._Node* node = BuyConnectionHeadNode(self); AllocatorConstructConnectionPair(&self->_Alval, NodeValue(node), _Val); return (node); }
-internal unsafe static std.CounterTreeNodes._Node* aym(std.CounterTreeVal* self, std.CounterPair* _Val) { std.CounterTreeNodes._Node* node = BuyCounterHeadNode(self); AllocatorConstructCounterPair((std.CounterPairAllocator*)((byte *)self + 13), CounterNodeValue(node), _Val); return (node); }
+internal unsafe static std.ConnectionTreeNodes._Node* BuyConnectionNode(std.ConnectionTreeVal* self, std.ConnectionPair* _Val) { std.ConnectionTreeNodes._Node* node = BuyConnectionHeadNode(self); AllocatorConstructConnectionPair(&self->_Alval, NodeValue(node), _Val); return (node); }
+internal unsafe static std.CounterTreeNodes._Node* BuyCounterNode(std.CounterTreeVal* self, std.CounterPair* _Val) { std.CounterTreeNodes._Node* node = BuyCounterHeadNode(self); AllocatorConstructCounterPair((std.CounterPairAllocator*)((byte *)self + 13), CounterNodeValue(node), _Val); return (node); }
 /// <summary>
 /// The counter tree has the connection tree's node layout, so the connection insert serves it.
 /// </summary>
-internal unsafe static std.CounterIterator* axx(std.CounterTree* self, std.CounterIterator* result, std.CounterConstIterator _Where, std.CounterTreeNodes._Node* _Newnode) { att((std.ConnectionTree*)(self), (std.ConnectionIterator*)(result), *(std.ConnectionConstIterator*)&_Where, (std.ConnectionTreeNodes._Node*)(_Newnode)); return (result); }
-internal unsafe static void avj(std.CounterTree* self) { CounterTreeEraseAll(self); FreeCounterHeadNode((std.CounterTreeVal*)(self)); }
-internal unsafe static void awc(std.LogDataVector* self) { bea((std.FrameVector*)(self)); }
+internal unsafe static std.CounterIterator* CounterTreeInsert(std.CounterTree* self, std.CounterIterator* result, std.CounterConstIterator _Where, std.CounterTreeNodes._Node* _Newnode) { ConnectionTreeInsert((std.ConnectionTree*)(self), (std.ConnectionIterator*)(result), *(std.ConnectionConstIterator*)&_Where, (std.ConnectionTreeNodes._Node*)(_Newnode)); return (result); }
+internal unsafe static void DestroyCounterTree(std.CounterTree* self) { CounterTreeEraseAll(self); FreeCounterHeadNode((std.CounterTreeVal*)(self)); }
+internal unsafe static void LogDataVectorLengthError(std.LogDataVector* self) { FrameVectorLengthError((std.FrameVector*)(self)); }
 /// <summary>
 /// The log data vector has the frame vector's layout, so the frame vector's reallocation serves it.
 /// </summary>
-internal unsafe static void avy(std.LogDataVector* self, uint _Count) { bdw((std.FrameVector*)(self), _Count); }
-internal unsafe static CLogData** axr(uint _Count, int _Ptr) { return ((CLogData**)bem(_Count, null)); }
-internal unsafe static std.CounterTreeNodes._Node* axv(uint _Count, int _Ptr) { return ((std.CounterTreeNodes._Node*)ats(_Count, null)); }
-internal unsafe static void ayo(CLogData** _Ptr, CLogData** _Val) { *_Ptr = *_Val; }
+internal unsafe static void LogDataVectorReallocate(std.LogDataVector* self, uint _Count) { FrameVectorReallocate((std.FrameVector*)(self), _Count); }
+internal unsafe static CLogData** AllocateLogDataBlock(uint _Count, int _Ptr) { return ((CLogData**)AllocateFrameBlock(_Count, null)); }
+internal unsafe static std.CounterTreeNodes._Node* AllocateCounterNodeBlock(uint _Count, int _Ptr) { return ((std.CounterTreeNodes._Node*)AllocateNodeBlock(_Count, null)); }
+internal unsafe static void StoreLogDataPointer(CLogData** _Ptr, CLogData** _Val) { *_Ptr = *_Val; }
 /// <summary>
 /// A frame owns nothing through its fields, so its destructor releases nothing.
 /// </summary>
@@ -328,5 +328,5 @@ internal unsafe static void bbi(CPSLSICPFrame* self) { }
 /// <summary>
 /// Resets the session, deletes each frame of the vector at offset 52, then frees the vector.
 /// </summary>
-internal unsafe static void bbl(CPSLSICPStream* self) { std.FrameVector* frames = (std.FrameVector*)((byte *)self + 52); StreamReset(self); for (uint i = 0; i < bda(frames); i++) DeleteFrame(*bdc(frames, i), 1u); bdn(frames); }
+internal unsafe static void bbl(CPSLSICPStream* self) { std.FrameVector* frames = (std.FrameVector*)((byte *)self + 52); StreamReset(self); for (uint i = 0; i < FrameVectorSize(frames); i++) DeleteFrame(*FrameVectorAtUnchecked(frames, i), 1u); FrameVectorTidy(frames); }
 }

@@ -159,13 +159,13 @@ public unsafe class ScreenLogTests : TestEnv
             Module1.bch(f[i], i + 100, s);
             f[i]->nDataType = i + 13;
             CPSLSICPFrame* x = f[i];
-            Module1.bdd(v, &x);
+            Module1.FrameVectorPushBack(v, &x);
         }
         Assert.Equal(7, Module1.GetFrameCount(s));
         for (uint i = 0; i < 7; i++)
         {
-            Assert.True(*Module1.bdb(v, i) == f[i]);
-            Assert.True(*Module1.bdc(v, i) == f[i]);
+            Assert.True(*Module1.FrameVectorAt(v, i) == f[i]);
+            Assert.True(*Module1.FrameVectorAtUnchecked(v, i) == f[i]);
         }
         Assert.Equal(106, f[6]->nFrameID);
         Assert.True(f[6]->pParent == s);
@@ -192,15 +192,15 @@ public unsafe class ScreenLogTests : TestEnv
         for (int i = 1; i <= 6; i++)
         {
             var x = (CPSLSICPFrame*)i;
-            Module1.bdd(v, &x);
+            Module1.FrameVectorPushBack(v, &x);
         }
-        Assert.Equal(Module1.bda(v), Module1.bdx(v));
-        Module1.bdd(v, Module1.bdc(v, 0));
-        Assert.Equal(7u, Module1.bda(v));
-        Assert.True(*Module1.bdb(v, 6) == (CPSLSICPFrame*)1);
-        Assert.True(*Module1.bdb(v, 5) == (CPSLSICPFrame*)6);
-        Module1.bdn(v);
-        Assert.Equal(0u, Module1.bda(v));
+        Assert.Equal(Module1.FrameVectorSize(v), Module1.FrameVectorCapacity(v));
+        Module1.FrameVectorPushBack(v, Module1.FrameVectorAtUnchecked(v, 0));
+        Assert.Equal(7u, Module1.FrameVectorSize(v));
+        Assert.True(*Module1.FrameVectorAt(v, 6) == (CPSLSICPFrame*)1);
+        Assert.True(*Module1.FrameVectorAt(v, 5) == (CPSLSICPFrame*)6);
+        Module1.FrameVectorTidy(v);
+        Assert.Equal(0u, Module1.FrameVectorSize(v));
     }
 
     // Frame data sizes: size query, full call, too-small sizes and null pointers.

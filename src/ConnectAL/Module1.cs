@@ -105,236 +105,236 @@ internal partial class Module1
 		}
 	}
 	
-	internal static unsafe FrameVectorIterator* bcy(FrameVector* p, FrameVectorIterator* result)
+	internal static unsafe FrameVectorIterator* FrameVectorBegin(FrameVector* p, FrameVectorIterator* result)
 	{
-		bdf(result, *(CPSLSICPFrame***)(p), (_Container_base0*)p);
+		InitFrameVectorIterator(result, *(CPSLSICPFrame***)(p), (_Container_base0*)p);
 		return result;
 	}
 	
-	internal static unsafe FrameVectorIterator* bcz(FrameVector* p, FrameVectorIterator* result)
+	internal static unsafe FrameVectorIterator* FrameVectorEnd(FrameVector* p, FrameVectorIterator* result)
 	{
-		bdf(result, *(CPSLSICPFrame***)((nint)p + 4), (_Container_base0*)p);
+		InitFrameVectorIterator(result, *(CPSLSICPFrame***)((nint)p + 4), (_Container_base0*)p);
 		return result;
 	}
 	
-	internal static unsafe uint bda(FrameVector* p)
+	internal static unsafe uint FrameVectorSize(FrameVector* p)
 	{
 		// Element count is the byte span from begin (offset 0) to end (offset 4) divided by 4, one
 		// 32-bit pointer per slot; 3 stored pointers give a span of 12 bytes and a count of 3.
 		return (uint)((uint)(*(int*)((nint)p + 4) - *(int*)(p)) >> 2);
 	}
 	
-	internal static unsafe CPSLSICPFrame** bdb(FrameVector* p, uint _Pos)
+	internal static unsafe CPSLSICPFrame** FrameVectorAt(FrameVector* p, uint _Pos)
 	{
 		// Only this accessor checks the position. An index at or past the element count goes to
-		// the range-error path; bdc below does no check.
-		if (( bda(p) <= _Pos ))
+		// the range-error path; FrameVectorAtUnchecked below does no check.
+		if (( FrameVectorSize(p) <= _Pos ))
 		{
-			bdo(p);
+			FrameVectorRangeError(p);
 		}
 		return (CPSLSICPFrame**)(*(int*)(p) + ( _Pos * 4 ));
 	}
 	
-	internal static unsafe CPSLSICPFrame** bdc(FrameVector* p, uint _Pos)
+	internal static unsafe CPSLSICPFrame** FrameVectorAtUnchecked(FrameVector* p, uint _Pos)
 	{
 		return (CPSLSICPFrame**)(*(int*)(p) + ( _Pos * 4 ));
 	}
 	
-	internal static unsafe void bdd(FrameVector* p, CPSLSICPFrame** _Val)
+	internal static unsafe void FrameVectorPushBack(FrameVector* p, CPSLSICPFrame** _Val)
 	{
 		// The value to append may live inside this vector's own storage. Its slot index is saved
 		// first because growing the storage can move the elements and leave the raw pointer
 		// invalid.
-		if (( bdl(p, beg(_Val)) ))
+		if (( FrameVectorInside(p, AddressOfFramePointer(_Val)) ))
 		{
 			// The index is taken before the buffer can be reallocated and is turned back into an
 			// address in the new buffer further down.
-			uint offInMap = (uint)((uint)((nint)beg(_Val) - *(int*)(p)) >> 2);
+			uint offInMap = (uint)((uint)((nint)AddressOfFramePointer(_Val) - *(int*)(p)) >> 2);
 			// The vector is full when the used end equals the storage end. One more slot must then
 			// be reserved before writing at the used end.
 			if (( *(int*)((nint)p + 4) == *(int*)((nint)p + 8) ))
 			{
-				bdm(p, 1);
+				FrameVectorReserve(p, 1);
 			}
-			bdp(p, *(CPSLSICPFrame***)((nint)p + 4), *(CPSLSICPFrame***)((nint)p + 4));
-			beh((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)((nint)p + 4), (CPSLSICPFrame**)(*(int*)(p) + ( offInMap * 4 )));
+			FrameVectorOrphanRange(p, *(CPSLSICPFrame***)((nint)p + 4), *(CPSLSICPFrame***)((nint)p + 4));
+			ConstructFramePointer((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)((nint)p + 4), (CPSLSICPFrame**)(*(int*)(p) + ( offInMap * 4 )));
 			*(int*)((nint)p + 4) = *(int*)((nint)p + 4) + 4;
 		}
 		else
 		{
 			if (( *(int*)((nint)p + 4) == *(int*)((nint)p + 8) ))
 			{
-				bdm(p, 1);
+				FrameVectorReserve(p, 1);
 			}
-			bdp(p, *(CPSLSICPFrame***)((nint)p + 4), *(CPSLSICPFrame***)((nint)p + 4));
-			bei((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)((nint)p + 4), _Val);
+			FrameVectorOrphanRange(p, *(CPSLSICPFrame***)((nint)p + 4), *(CPSLSICPFrame***)((nint)p + 4));
+			ConstructFramePointerMoved((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)((nint)p + 4), _Val);
 			*(int*)((nint)p + 4) = *(int*)((nint)p + 4) + 4;
 		}
 	}
 	
-	internal static unsafe FrameVectorIterator* bdf(FrameVectorIterator* p)
+	internal static unsafe FrameVectorIterator* InitFrameVectorIterator(FrameVectorIterator* p)
 	{
-		bdt((FrameVectorConstIterator*)p);
+		InitFrameVectorConstIterator((FrameVectorConstIterator*)p);
 		return p;
 	}
 	
-	internal static unsafe CPSLSICPFrame** bdg(FrameVectorIterator* p)
+	internal static unsafe CPSLSICPFrame** FrameVectorIteratorValue(FrameVectorIterator* p)
 	{
-		return bdu((FrameVectorConstIterator*)p);
+		return FrameVectorConstIteratorValue((FrameVectorConstIterator*)p);
 	}
 	
-	internal static unsafe bool bdi(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
+	internal static unsafe bool FrameVectorIteratorNotEquals(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
 	{
-		return !bdv(p, _Right);
+		return !FrameVectorIteratorEquals(p, _Right);
 	}
 	
-	internal static unsafe void bdk(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last)
+	internal static unsafe void FrameVectorDestroyRange(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last)
 	{
-		bek(_First, _Last, (FrameAllocator*)((nint)p + 12));
+		DestroyFrameRange(_First, _Last, (FrameAllocator*)((nint)p + 12));
 	}
 	
-	internal static unsafe bool bdl(FrameVector* p, CPSLSICPFrame** _Ptr)
+	internal static unsafe bool FrameVectorInside(FrameVector* p, CPSLSICPFrame** _Ptr)
 	{
 		// The pointer counts as inside the vector when it lies in the half-open range from begin
 		// to used end. The end pointer itself is outside.
 		return ( (uint)(_Ptr) < (uint)(*(int*)((nint)p + 4)) ) && ( (uint)(*(int*)(p)) <= (uint)(_Ptr) );
 	}
 	
-	internal static unsafe void bdm(FrameVector* p, uint _Count)
+	internal static unsafe void FrameVectorReserve(FrameVector* p, uint _Count)
 	{
-		uint _Newsize = bda(p);
+		uint _Newsize = FrameVectorSize(p);
 		// Written this way so that count plus current size cannot overflow. A request that would
 		// pass the maximum size goes to the length-error path.
-		if (( bdy(p) - _Count < _Newsize ))
+		if (( FrameVectorMaxSize(p) - _Count < _Newsize ))
 		{
-			bea(p);
+			FrameVectorLengthError(p);
 		}
 		else
 		{
 			_Newsize = _Newsize + _Count;
-			if (( bdx(p) < _Newsize ))
+			if (( FrameVectorCapacity(p) < _Newsize ))
 			{
-				bdw(p, bdz(p, _Newsize));
+				FrameVectorReallocate(p, FrameVectorGrowTo(p, _Newsize));
 			}
 		}
 	}
 	
-	internal static unsafe void bdn(FrameVector* p)
+	internal static unsafe void FrameVectorTidy(FrameVector* p)
 	{
 		// A vector that never allocated keeps a null begin pointer, so there is nothing to destroy
 		// or free. All three pointers are still reset so the vector reads as empty.
 		if (( *(int*)(p) != 0 ))
 		{
 			OrphanContainer((_Container_base0*)p);
-			bdk(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4));
-			beb((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)(p), (uint)(*(int*)((nint)p + 8) - *(int*)(p) >> 2));
+			FrameVectorDestroyRange(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4));
+			DeallocateFramePointers((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)(p), (uint)(*(int*)((nint)p + 8) - *(int*)(p) >> 2));
 		}
 		*(int*)(p) = 0;
 		*(int*)((nint)p + 4) = 0;
 		*(int*)((nint)p + 8) = 0;
 	}
 	
-	internal static unsafe void bdo(FrameVector* p)
+	internal static unsafe void FrameVectorRangeError(FrameVector* p)
 	{
 		RaiseRangeError((sbyte*)Marshal.StringToHGlobalAnsi("invalid vector<T> subscript"));
 	}
 	
-	internal static unsafe void bea(FrameVector* p)
+	internal static unsafe void FrameVectorLengthError(FrameVector* p)
 	{
 		RaiseLengthError((sbyte*)Marshal.StringToHGlobalAnsi("vector<T> too long"));
 	}
 	
-	internal static unsafe void bdw(FrameVector* p, uint _Count)
+	internal static unsafe void FrameVectorReallocate(FrameVector* p, uint _Count)
 	{
 		// Moves the elements into a new block of exactly _Count slots and frees the old block.
-		uint _Size = bda(p);
-		CPSLSICPFrame** _Ptr = bee((FrameAllocator*)((nint)p + 12), _Count);
-		bel(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4), _Ptr);
+		uint _Size = FrameVectorSize(p);
+		CPSLSICPFrame** _Ptr = AllocateFramePointers((FrameAllocator*)((nint)p + 12), _Count);
+		FrameVectorMoveRange(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4), _Ptr);
 		if (( *(int*)(p) != 0 ))
 		{
-			bdk(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4));
-			beb((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)(p), bdx(p));
+			FrameVectorDestroyRange(p, *(CPSLSICPFrame***)(p), *(CPSLSICPFrame***)((nint)p + 4));
+			DeallocateFramePointers((FrameAllocator*)((nint)p + 12), *(CPSLSICPFrame***)(p), FrameVectorCapacity(p));
 		}
 		*(CPSLSICPFrame***)(p) = _Ptr;
 		*(CPSLSICPFrame***)((nint)p + 4) = _Ptr + _Size;
 		*(CPSLSICPFrame***)((nint)p + 8) = _Ptr + _Count;
 	}
 	
-	internal static unsafe void bdp(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last)
+	internal static unsafe void FrameVectorOrphanRange(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last)
 	{
 	}
 	
-	internal static unsafe FrameVectorValue* bdq(FrameVectorValue* p, FrameAllocator* _Al)
+	internal static unsafe FrameVectorValue* InitFrameVectorValue(FrameVectorValue* p, FrameAllocator* _Al)
 	{
-		bds((FrameAllocator*)((nint)p + 12), _Al);
+		InitFrameAllocator((FrameAllocator*)((nint)p + 12), _Al);
 		*(int*)(p) = 0;
 		*(int*)((nint)p + 4) = 0;
 		*(int*)((nint)p + 8) = 0;
 		return p;
 	}
 	
-	internal static unsafe void bdr(FrameVectorValue* p)
+	internal static unsafe void DestroyFrameVectorValue(FrameVectorValue* p)
 	{
 	}
 	
-	internal static unsafe FrameAllocator* bds(FrameAllocator* p)
-	{
-		return p;
-	}
-	
-	internal static unsafe FrameAllocator* bds(FrameAllocator* p, FrameAllocator* _Right)
+	internal static unsafe FrameAllocator* InitFrameAllocator(FrameAllocator* p)
 	{
 		return p;
 	}
 	
-	internal static unsafe FrameVectorIterator* bdf(FrameVectorIterator* p, CPSLSICPFrame** _Parg, _Container_base0* _Pvector)
+	internal static unsafe FrameAllocator* InitFrameAllocator(FrameAllocator* p, FrameAllocator* _Right)
 	{
-		bdt((FrameVectorConstIterator*)p, _Parg, _Pvector);
 		return p;
 	}
 	
-	internal static unsafe FrameVectorIterator* bdh(FrameVectorIterator* p)
+	internal static unsafe FrameVectorIterator* InitFrameVectorIterator(FrameVectorIterator* p, CPSLSICPFrame** _Parg, _Container_base0* _Pvector)
 	{
-		bec((FrameVectorConstIterator*)p);
+		InitFrameVectorConstIterator((FrameVectorConstIterator*)p, _Parg, _Pvector);
 		return p;
 	}
 	
-	internal static unsafe FrameVectorConstIterator* bdt(FrameVectorConstIterator* p)
+	internal static unsafe FrameVectorIterator* IncrementFrameVectorIterator(FrameVectorIterator* p)
+	{
+		IncrementFrameVectorConstIterator((FrameVectorConstIterator*)p);
+		return p;
+	}
+	
+	internal static unsafe FrameVectorConstIterator* InitFrameVectorConstIterator(FrameVectorConstIterator* p)
 	{
 		*(int*)(p) = 0;
 		return p;
 	}
 	
-	internal static unsafe CPSLSICPFrame** bdu(FrameVectorConstIterator* p)
+	internal static unsafe CPSLSICPFrame** FrameVectorConstIteratorValue(FrameVectorConstIterator* p)
 	{
 		return *(CPSLSICPFrame***)(p);
 	}
 	
-	internal static unsafe bool bdv(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
+	internal static unsafe bool FrameVectorIteratorEquals(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
 	{
-		bed(p, _Right);
+		CheckFrameIteratorsCompatible(p, _Right);
 		return ( *(int*)(p) == *(int*)(_Right) );
 	}
 	
-	internal static unsafe uint bdx(FrameVector* p)
+	internal static unsafe uint FrameVectorCapacity(FrameVector* p)
 	{
 		// Capacity uses the storage end at offset 8 instead of the used end at offset 4, so it is
 		// never below the element count.
 		return (uint)((uint)(*(int*)((nint)p + 8) - *(int*)(p)) >> 2);
 	}
 	
-	internal static unsafe uint bdy(FrameVector* p)
+	internal static unsafe uint FrameVectorMaxSize(FrameVector* p)
 	{
-		return bef((FrameAllocator*)((nint)p + 12));
+		return FrameAllocatorMaxSize((FrameAllocator*)((nint)p + 12));
 	}
 	
-	internal static unsafe uint bdz(FrameVector* p, uint _Count)
+	internal static unsafe uint FrameVectorGrowTo(FrameVector* p, uint _Count)
 	{
-		uint _Grow = bdx(p);
+		uint _Grow = FrameVectorCapacity(p);
 		// Growth is by half of the current capacity; a capacity of 8 becomes 12. When that step
 		// would pass the maximum size, the grown value is dropped and the requested count is used
 		// instead.
-		if (( bdy(p) - ( _Grow / 2 ) < _Grow ))
+		if (( FrameVectorMaxSize(p) - ( _Grow / 2 ) < _Grow ))
 		{
 			_Grow = (uint)(0);
 		}
@@ -351,39 +351,39 @@ internal partial class Module1
 		return _Grow;
 	}
 	
-	internal static unsafe void beb(FrameAllocator* p, CPSLSICPFrame** _Ptr, uint _Count)
+	internal static unsafe void DeallocateFramePointers(FrameAllocator* p, CPSLSICPFrame** _Ptr, uint _Count)
 	{
 		delete(_Ptr);
 	}
 	
-	internal static unsafe FrameVectorConstIterator* bdt(FrameVectorConstIterator* p, CPSLSICPFrame** _Parg, _Container_base0* _Pvector)
+	internal static unsafe FrameVectorConstIterator* InitFrameVectorConstIterator(FrameVectorConstIterator* p, CPSLSICPFrame** _Parg, _Container_base0* _Pvector)
 	{
 		*(CPSLSICPFrame***)(p) = _Parg;
-		aht((_Iterator_base0*)p, _Pvector);
+		AdoptIterator((_Iterator_base0*)p, _Pvector);
 		return p;
 	}
 	
-	internal static unsafe FrameVectorConstIterator* bec(FrameVectorConstIterator* p)
+	internal static unsafe FrameVectorConstIterator* IncrementFrameVectorConstIterator(FrameVectorConstIterator* p)
 	{
 		*(int*)(p) = *(int*)(p) + 4;
 		return p;
 	}
 	
-	internal static unsafe void bed(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
+	internal static unsafe void CheckFrameIteratorsCompatible(FrameVectorConstIterator* p, FrameVectorConstIterator* _Right)
 	{
 	}
 	
-	internal static unsafe CPSLSICPFrame** bee(FrameAllocator* p, uint _Count)
+	internal static unsafe CPSLSICPFrame** AllocateFramePointers(FrameAllocator* p, uint _Count)
 	{
-		return bem(_Count, null);
+		return AllocateFrameBlock(_Count, null);
 	}
 	
-	internal static unsafe CPSLSICPFrame** bem(uint _Count, CPSLSICPFrame** _Ptr)
+	internal static unsafe CPSLSICPFrame** AllocateFrameBlock(uint _Count, CPSLSICPFrame** _Ptr)
 	{
 		return (CPSLSICPFrame**)@new(_Count * 4);
 	}
 	
-	internal static unsafe uint bef(FrameAllocator* p)
+	internal static unsafe uint FrameAllocatorMaxSize(FrameAllocator* p)
 	{
 		// The maximum element count is the 32-bit address space divided by the 4-byte pointer
 		// size, which gives 0x3FFFFFFF.
@@ -391,69 +391,69 @@ internal partial class Module1
 		return (uint)(( 0 < _Count ) ? _Count : 1);
 	}
 	
-	internal static unsafe CPSLSICPFrame** beg(CPSLSICPFrame** _Val)
+	internal static unsafe CPSLSICPFrame** AddressOfFramePointer(CPSLSICPFrame** _Val)
 	{
 		return _Val;
 	}
 	
-	internal static unsafe void beh(FrameAllocator* _Alval, CPSLSICPFrame** _Pdest, CPSLSICPFrame** _Src)
+	internal static unsafe void ConstructFramePointer(FrameAllocator* _Alval, CPSLSICPFrame** _Pdest, CPSLSICPFrame** _Src)
 	{
-		bep(_Alval, _Pdest, beo(_Src));
+		AllocatorConstructFramePointer(_Alval, _Pdest, ForwardFramePointer(_Src));
 	}
 	
-	internal static unsafe void bei(FrameAllocator* _Alval, CPSLSICPFrame** _Pdest, CPSLSICPFrame** _Src)
+	internal static unsafe void ConstructFramePointerMoved(FrameAllocator* _Alval, CPSLSICPFrame** _Pdest, CPSLSICPFrame** _Src)
 	{
-		ben(_Alval, _Pdest, beq(_Src));
+		AllocatorConstructFramePointerMoved(_Alval, _Pdest, MoveFramePointer(_Src));
 	}
 	
-	internal static unsafe CPSLSICPFrame** bej(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest)
+	internal static unsafe CPSLSICPFrame** CopyFrames(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest)
 	{
-		return bej(_First, _Last, _Dest, ber(_First, _Dest));
+		return CopyFrames(_First, _Last, _Dest, FramePointerCategory(_First, _Dest));
 	}
 	
-	internal static unsafe void bek(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, FrameAllocator* _Al)
+	internal static unsafe void DestroyFrameRange(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, FrameAllocator* _Al)
 	{
-		bek(_First, _Last, _Al, ber(_First, _Last));
+		DestroyFrameRange(_First, _Last, _Al, FramePointerCategory(_First, _Last));
 	}
 	
-	internal static unsafe CPSLSICPFrame** bel(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Ptr)
+	internal static unsafe CPSLSICPFrame** FrameVectorMoveRange(FrameVector* p, CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Ptr)
 	{
-		return bes(_First, _Last, _Ptr, (FrameAllocator*)((nint)p + 12));
+		return UninitializedMoveFrames(_First, _Last, _Ptr, (FrameAllocator*)((nint)p + 12));
 	}
 	
-	internal static unsafe void ben(FrameAllocator* p, CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
+	internal static unsafe void AllocatorConstructFramePointerMoved(FrameAllocator* p, CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
 	{
-		bet(_Ptr, _Val);
+		StoreFramePointer(_Ptr, _Val);
 	}
 	
-	internal static unsafe void bep(FrameAllocator* p, CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
+	internal static unsafe void AllocatorConstructFramePointer(FrameAllocator* p, CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
 	{
-		bet(_Ptr, _Val);
+		StoreFramePointer(_Ptr, _Val);
 	}
 	
-	internal static unsafe void bet(CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
+	internal static unsafe void StoreFramePointer(CPSLSICPFrame** _Ptr, CPSLSICPFrame** _Val)
 	{
 		*_Ptr = *_Val;
 	}
 	
-	internal static unsafe CPSLSICPFrame** beo(CPSLSICPFrame** _Arg)
+	internal static unsafe CPSLSICPFrame** ForwardFramePointer(CPSLSICPFrame** _Arg)
 	{
 		return _Arg;
 	}
 	
-	internal static unsafe CPSLSICPFrame** beq(CPSLSICPFrame** _Arg)
+	internal static unsafe CPSLSICPFrame** MoveFramePointer(CPSLSICPFrame** _Arg)
 	{
 		return _Arg;
 	}
 	
-	internal static unsafe _Scalar_ptr_iterator_tag ber(CPSLSICPFrame** _First, CPSLSICPFrame** _Dest)
+	internal static unsafe _Scalar_ptr_iterator_tag FramePointerCategory(CPSLSICPFrame** _First, CPSLSICPFrame** _Dest)
 	{
 		_Scalar_ptr_iterator_tag tag = default(_Scalar_ptr_iterator_tag);
 		
 		return tag;
 	}
 	
-	internal static unsafe CPSLSICPFrame** bej(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest,
+	internal static unsafe CPSLSICPFrame** CopyFrames(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest,
 										 _Scalar_ptr_iterator_tag _Tag)
 	{
 		// The copy is a raw memmove of pointer-sized slots, which allows overlapping source and
@@ -463,29 +463,29 @@ internal partial class Module1
 		return (CPSLSICPFrame**)((nint)_Dest + ( _Count * 4 )) ;
 	}
 	
-	internal static unsafe void bek(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, FrameAllocator* _Al,
+	internal static unsafe void DestroyFrameRange(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, FrameAllocator* _Al,
 										 _Scalar_ptr_iterator_tag _Tag)
 	{
 	}
 	
-	internal static unsafe CPSLSICPFrame** bes(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest, FrameAllocator* _Al)
+	internal static unsafe CPSLSICPFrame** UninitializedMoveFrames(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest, FrameAllocator* _Al)
 	{
-		return bev(_First, _Last, _Dest, _Al, beu(_First), ber(_First, _Dest));
+		return UninitializedMoveFramesScalar(_First, _Last, _Dest, _Al, FrameValueTypeTag(_First), FramePointerCategory(_First, _Dest));
 	}
 	
-	internal static unsafe CPSLSICPFrame** beu(CPSLSICPFrame** _Ptr)
+	internal static unsafe CPSLSICPFrame** FrameValueTypeTag(CPSLSICPFrame** _Ptr)
 	{
 		return (CPSLSICPFrame**)(0);
 	}
 	
-	internal static unsafe CPSLSICPFrame** bev(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest,
+	internal static unsafe CPSLSICPFrame** UninitializedMoveFramesScalar(CPSLSICPFrame** _First, CPSLSICPFrame** _Last, CPSLSICPFrame** _Dest,
 										 FrameAllocator* _Al, CPSLSICPFrame** _ValType, _Scalar_ptr_iterator_tag _Tag)
 	{
 		uint _Count = (uint)((nint)_Last - (nint)_First >> 2);
 		return (CPSLSICPFrame**)((CPSLSICPFrame**)( (sbyte*)( memmove(_Dest, _First, _Count * 4) ) + ( _Count * 4 )) ) ;
 	}
 	
-	internal static ushort bez(uint w32DeviceId)
+	internal static ushort ResetDevice(uint w32DeviceId)
 	{
 		return SYSTEM_DeviceReset(w32DeviceId);
 	}
@@ -644,7 +644,7 @@ internal partial class Module1
 		int dwResult = (int)(0);
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(bez(p -> m_u32DevId));
+			dwResult = (int)(ResetDevice(p -> m_u32DevId));
 		}
 		return dwResult;
 	}
@@ -812,9 +812,9 @@ internal partial class Module1
 	}
 	
 
-	internal static unsafe void bhg(TreeMap* p)
+	internal static unsafe void DestroyTreeMap(TreeMap* p)
 	{
-		bil((Tree*)(p));
+		DestroyTree((Tree*)(p));
 	}
 	
 	internal static unsafe void* bhi(TXNLAYER_Interface* p, uint flags)
@@ -1014,86 +1014,86 @@ internal partial class Module1
 	}
 	
 
-	internal static unsafe void bil(Tree* p)
+	internal static unsafe void DestroyTree(Tree* p)
 	{
-		bir(p);
-		biu((TreeValue*)(p));
+		TreeEraseAll(p);
+		FreeTreeHeadNode((TreeValue*)(p));
 	}
 	
-	internal static unsafe TreeIterator* bim(Tree* p, TreeIterator* result)
+	internal static unsafe TreeIterator* TreeBegin(Tree* p, TreeIterator* result)
 	{
-		bip(result, *bis(p), (TreeValue*)(p));
+		InitTreeIterator(result, *TreeLeftmost(p), (TreeValue*)(p));
 		return result;
 	}
 	
-	internal static unsafe TreeIterator* bin(Tree* p, TreeIterator* result)
+	internal static unsafe TreeIterator* TreeEnd(Tree* p, TreeIterator* result)
 	{
-		bip(result, *(TreeNode**)((nint)p + 4), (TreeValue*)(p));
+		InitTreeIterator(result, *(TreeNode**)((nint)p + 4), (TreeValue*)(p));
 		return result;
 	}
 	
-	internal static unsafe TreeIterator* bip(TreeIterator* p)
+	internal static unsafe TreeIterator* InitTreeIterator(TreeIterator* p)
 	{
-		biw((TreeConstIterator*)p);
+		InitTreeConstIterator((TreeConstIterator*)p);
 		return p;
 	}
 	
-	internal static unsafe void bir(Tree* p)
+	internal static unsafe void TreeEraseAll(Tree* p)
 	{
 		// After all nodes are freed, the root, leftmost and rightmost links point back to the head
 		// node, and the size at offset 8 is set to 0, which marks the tree as empty.
-		bja(p, *(TreeNode**)(bjd(p)));
-		*(int*)bjd(p) = *(int*)((nint)p + 4);
-		*(int*)bis(p) = *(int*)((nint)p + 4);
-		*(int*)bjc(p) = *(int*)((nint)p + 4);
+		TreeErase(p, *(TreeNode**)(TreeRoot(p)));
+		*(int*)TreeRoot(p) = *(int*)((nint)p + 4);
+		*(int*)TreeLeftmost(p) = *(int*)((nint)p + 4);
+		*(int*)TreeRightmost(p) = *(int*)((nint)p + 4);
 		*(int*)((nint)p + 8) = 0;
 	}
 	
-	internal static unsafe TreeNode** bis(Tree* p)
+	internal static unsafe TreeNode** TreeLeftmost(Tree* p)
 	{
-		return bji(*(TreeNode**)((nint)p + 4));
+		return TreeNodeLeft(*(TreeNode**)((nint)p + 4));
 	}
 	
-	internal static unsafe void biu(TreeValue* p)
+	internal static unsafe void FreeTreeHeadNode(TreeValue* p)
 	{
-		bjo((TreeNodeAllocator*)((nint)p + 12), *(TreeNode**)((nint)p + 4), 1);
+		DeallocateTreeNode((TreeNodeAllocator*)((nint)p + 12), *(TreeNode**)((nint)p + 4), 1);
 	}
 	
-	internal static unsafe TreeValueAllocator* biv(TreeValueAllocator* p)
+	internal static unsafe TreeValueAllocator* InitTreeValueAllocator(TreeValueAllocator* p)
 	{
 		return p;
 	}
 	
-	internal static unsafe TreeIterator* bip(TreeIterator* p, TreeNode* _Pnode, TreeValue* _Plist)
+	internal static unsafe TreeIterator* InitTreeIterator(TreeIterator* p, TreeNode* _Pnode, TreeValue* _Plist)
 	{
-		biw((TreeConstIterator*)p, _Pnode, _Plist);
+		InitTreeConstIterator((TreeConstIterator*)p, _Pnode, _Plist);
 		return p;
 	}
 	
-	internal static unsafe TreeConstIterator* biw(TreeConstIterator* p)
+	internal static unsafe TreeConstIterator* InitTreeConstIterator(TreeConstIterator* p)
 	{
-		bjp((TreeIteratorBase*)p);
+		InitTreeIteratorBase((TreeIteratorBase*)p);
 		return p;
 	}
 	
-	internal static unsafe TreeConstIterator* biw(TreeConstIterator* p, TreeNode* _Pnode, TreeValue* _Plist)
+	internal static unsafe TreeConstIterator* InitTreeConstIterator(TreeConstIterator* p, TreeNode* _Pnode, TreeValue* _Plist)
 	{
 		*(TreeNode**)(p) = _Pnode;
-		aht((_Iterator_base0*)p, _Plist);
+		AdoptIterator((_Iterator_base0*)p, _Plist);
 		return p;
 	}
 	
-	internal static unsafe bool biy(TreeConstIterator* p, TreeConstIterator* _Right)
+	internal static unsafe bool TreeIteratorEquals(TreeConstIterator* p, TreeConstIterator* _Right)
 	{
 		return ( *(int*)(p) == *(int*)(_Right) );
 	}
 	
-	internal static unsafe bool biz(TreeConstIterator* p, TreeConstIterator* _Right)
+	internal static unsafe bool TreeIteratorNotEquals(TreeConstIterator* p, TreeConstIterator* _Right)
 	{
-		return !biy(p, _Right);
+		return !TreeIteratorEquals(p, _Right);
 	}
 	
-	internal static unsafe void bja(Tree* p, TreeNode* _Rootnode)
+	internal static unsafe void TreeErase(Tree* p, TreeNode* _Rootnode)
 	{
 		TreeNode* _Pnode;
 		
@@ -1102,63 +1102,63 @@ internal partial class Module1
 		// iteratively, which keeps the recursion depth to the tree's right height.
 		for ( ; ; _Rootnode = _Pnode)
 		{
-			if (( *bjh(_Pnode) == 0 ))
+			if (( *TreeNodeIsNil(_Pnode) == 0 ))
 			{
-				bja(p, *(TreeNode**)(bjk(_Pnode)));
-				_Pnode = *(TreeNode**)(bji(_Pnode));
-				bjw((TreeValueAllocator*)((nint)p + 13), bjv(bjl(_Rootnode)));
-				bjo((TreeNodeAllocator*)((nint)p + 12), _Rootnode, 1);
+				TreeErase(p, *(TreeNode**)(TreeNodeRight(_Pnode)));
+				_Pnode = *(TreeNode**)(TreeNodeLeft(_Pnode));
+				DestroyTreeValue((TreeValueAllocator*)((nint)p + 13), AddressOfTreeValue(TreeNodeValue(_Rootnode)));
+				DeallocateTreeNode((TreeNodeAllocator*)((nint)p + 12), _Rootnode, 1);
 				continue;
 			}
 			break;
 		}
 	}
 	
-	internal static unsafe TreeNode** bjd(Tree* p)
+	internal static unsafe TreeNode** TreeRoot(Tree* p)
 	{
 		return (TreeNode**)(*(int*)((nint)p + 4) + 4);
 	}
 	
-	internal static unsafe TreeNode** bjc(Tree* p)
+	internal static unsafe TreeNode** TreeRightmost(Tree* p)
 	{
 		return (TreeNode**)(*(int*)((nint)p + 4) + 8);
 	}
 	
-	internal static unsafe TreeNode** bji(TreeNode* _Pnode)
+	internal static unsafe TreeNode** TreeNodeLeft(TreeNode* _Pnode)
 	{
 		return (TreeNode**)(_Pnode);
 	}
 	
-	internal static unsafe TreeNode** bjk(TreeNode* _Pnode)
+	internal static unsafe TreeNode** TreeNodeRight(TreeNode* _Pnode)
 	{
 		return (TreeNode**)((nint)_Pnode + 8);
 	}
 	
-	internal static unsafe sbyte* bjh(TreeNode* _Pnode)
+	internal static unsafe sbyte* TreeNodeIsNil(TreeNode* _Pnode)
 	{
 		return (sbyte*)((nint)_Pnode + 21);
 	}
 	
-	internal static unsafe void* bjl(TreeNode* _Pnode)
+	internal static unsafe void* TreeNodeValue(TreeNode* _Pnode)
 	{
 		return (void*)((nint)_Pnode + 12);
 	}
 	
-	internal static unsafe void* bjv(void* _Val)
+	internal static unsafe void* AddressOfTreeValue(void* _Val)
 	{
 		return _Val;
 	}
 	
-	internal static unsafe void bjw(TreeValueAllocator* p, void* _Ptr)
+	internal static unsafe void DestroyTreeValue(TreeValueAllocator* p, void* _Ptr)
 	{
 	}
 	
-	internal static unsafe void bjo(TreeNodeAllocator* p, TreeNode* _Ptr, uint _Count)
+	internal static unsafe void DeallocateTreeNode(TreeNodeAllocator* p, TreeNode* _Ptr, uint _Count)
 	{
 		delete(_Ptr);
 	}
 	
-	internal static unsafe void bjp(TreeIteratorBase* p)
+	internal static unsafe void InitTreeIteratorBase(TreeIteratorBase* p)
 	{
 		*(int*)(p) = 0;
 	}
