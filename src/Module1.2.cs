@@ -109,10 +109,10 @@ unsafe partial class Module1
             return ret;
         }
 
-        else if (p->baHconnection != 0)
+        else if (p->m_hConnection != 0)
         {
             // Offset 0 and length 0 are passed for the start offset and byte count.
-            ret = DownloadFileToDevice((uint)(p->baHconnection), cpszSourcePath, cpszDestPath, bOverwrite, 0, 0);
+            ret = DownloadFileToDevice((uint)(p->m_hConnection), cpszSourcePath, cpszDestPath, bOverwrite, 0, 0);
 
             // Known download results are mapped to ConnectAL codes; any other value, including 0,
             // is passed through unchanged.
@@ -132,7 +132,7 @@ unsafe partial class Module1
             }
         }
 
-        // With no connection (baHconnection == 0) nothing is copied, yet Success is still
+        // With no connection (m_hConnection == 0) nothing is copied, yet Success is still
         // returned.
         return (int)ConnectAL.ErrorCode.Success;
     }
@@ -156,9 +156,9 @@ unsafe partial class Module1
             return (int)(ConnectAL.ErrorCode.FileIO_CopyDirFailed);
         }
 
-        if (p->baHconnection != 0)
+        if (p->m_hConnection != 0)
         {
-            ret = aon(p, cpszSourcePath, cpszDestPath, bOverwrite);
+            ret = DownloadDirToDevice(p, cpszSourcePath, cpszDestPath, bOverwrite);
 
             // These download results become FileIO_CopyDirFailed; all other values pass through,
             // so 0 means success.
@@ -182,25 +182,25 @@ unsafe partial class Module1
         }
     }
     
-    internal static int aon(CFileBTILManager* p, sbyte* cpszSourcePath, sbyte* cpszDestPath, bool bOverwrite)
+    internal static int DownloadDirToDevice(CFileBTILManager* p, sbyte* cpszSourcePath, sbyte* cpszDestPath, bool bOverwrite)
     {
         // Creates the destination folder, copies each file of the PC folder into it and then each
         // subfolder the same way; the first non-zero device status stops the copy.
-        int ret = CreateDeviceDir((uint)(p->baHconnection), cpszDestPath);
+        int ret = CreateDeviceDir((uint)(p->m_hConnection), cpszDestPath);
         string sDest = new string(cpszDestPath);
         string sSource = new string(cpszSourcePath);
         foreach (string sFile in Directory.GetFiles(sSource))
         {
             if (ret != 0)
                 return ret;
-            ret = DownloadFileToDevice((uint)(p->baHconnection), (sbyte*)Marshal.StringToHGlobalAnsi(sFile),
+            ret = DownloadFileToDevice((uint)(p->m_hConnection), (sbyte*)Marshal.StringToHGlobalAnsi(sFile),
                 (sbyte*)Marshal.StringToHGlobalAnsi(sDest + "/" + Path.GetFileName(sFile)), bOverwrite, 0, 0);
         }
         foreach (string sDir in Directory.GetDirectories(sSource))
         {
             if (ret != 0)
                 return ret;
-            ret = aon(p, (sbyte*)Marshal.StringToHGlobalAnsi(sDir),
+            ret = DownloadDirToDevice(p, (sbyte*)Marshal.StringToHGlobalAnsi(sDir),
                 (sbyte*)Marshal.StringToHGlobalAnsi(sDest + "/" + Path.GetFileName(sDir)), bOverwrite);
         }
         return ret;
@@ -217,9 +217,9 @@ unsafe partial class Module1
             Result = 0;
         }
 
-        else if (p->baHconnection != 0)
+        else if (p->m_hConnection != 0)
         {
-            Result = DeviceFileExists((uint)(p->baHconnection), cpszDestFilePath, ret);
+            Result = DeviceFileExists((uint)(p->m_hConnection), cpszDestFilePath, ret);
         }
         else
         {
@@ -242,9 +242,9 @@ unsafe partial class Module1
             retVal = 0;
         }
 
-        else if (p->baHconnection != 0)
+        else if (p->m_hConnection != 0)
         {
-            retVal = DeviceDirExists((uint)(p->baHconnection), cpszDestDirPath, ret);
+            retVal = DeviceDirExists((uint)(p->m_hConnection), cpszDestDirPath, ret);
         }
         else
         {
@@ -341,7 +341,7 @@ unsafe partial class Module1
         FreeMapHead((std.ConnectionTreeVal*)p);
     }
 
-    internal static void aqr(CLogConnection* p, int i)
+    internal static void WriteLogEntry(CLogConnection* p, int i)
     {
         // Entry i is aLogDataArray1[i] bytes of text at the address in aLogDataArray[i].
         if (p->aLogDataArray[i] == 0 || p->aLogDataArray1[i] <= 0)
@@ -375,7 +375,7 @@ unsafe partial class Module1
                 //length will be inconsisent if 0 as that will not print the data. 
                 for (uint i = p->dwBufferCount; i <= p->dwBufferLen; i++)
                 {
-                    aqr(p, (int)i);
+                    WriteLogEntry(p, (int)i);
                 }
                 SetEvent(p->hEventOutStream);
             }
@@ -409,12 +409,12 @@ unsafe partial class Module1
         p->aDataBuf = 0;
     }
 
-    internal static void* DeleteLogData(CLogData* p, uint ba)
+    internal static void* DeleteLogData(CLogData* p, uint flags)
     {
         ReleaseLogData(p);
-        // Bit 0 of ba decides whether the object itself is freed; the buffer is always released,
+        // Bit 0 of flags decides whether the object itself is freed; the buffer is always released,
         // and p is returned either way.
-        if ((ba & 1) > 0)
+        if ((flags & 1) > 0)
             delete(p);
         return p;
     }

@@ -262,7 +262,7 @@ internal unsafe static IUnknown* AddressOfUnknown(IUnknown* self) { return (self
 /// Bit 0 of flags decides whether the memory is freed after cleanup. Without it only the cleanup
 /// runs and the object stays allocated.
 /// </summary>
-internal unsafe static void* DeleteFrame(CPSLSICPFrame* self, uint flags) { bbi(self); if ((flags & 1u) != 0u) { delete((void*)self); } return ((void*)self); }
+internal unsafe static void* DeleteFrame(CPSLSICPFrame* self, uint flags) { DestroyFrame(self); if ((flags & 1u) != 0u) { delete((void*)self); } return ((void*)self); }
 /// <summary>
 /// The reference count is the int at offset 36. The returned value is the count after incrementing.
 /// </summary>
@@ -276,7 +276,7 @@ internal unsafe static uint StreamRelease(CPSLSICPStream* self) { *(int *)((byte
 /// Same contract as DeleteFrame: cleanup always runs, and bit 0 of flags additionally frees the
 /// object.
 /// </summary>
-internal unsafe static void* DeleteStream(CPSLSICPStream* self, uint flags) { bbl(self); if ((flags & 1u) != 0u) { delete((void*)self); } return ((void*)self); }
+internal unsafe static void* DeleteStream(CPSLSICPStream* self, uint flags) { DestroyStream(self); if ((flags & 1u) != 0u) { delete((void*)self); } return ((void*)self); }
 /// <summary>
 /// Frees the buffer at offset 32 only when set, then zeroes it and the related fields, so calling
 /// reset twice does not free twice.
@@ -324,9 +324,9 @@ internal unsafe static void StoreLogDataPointer(CLogData** _Ptr, CLogData** _Val
 /// <summary>
 /// A frame owns nothing through its fields, so its destructor releases nothing.
 /// </summary>
-internal unsafe static void bbi(CPSLSICPFrame* self) { }
+internal unsafe static void DestroyFrame(CPSLSICPFrame* self) { }
 /// <summary>
 /// Resets the session, deletes each frame of the vector at offset 52, then frees the vector.
 /// </summary>
-internal unsafe static void bbl(CPSLSICPStream* self) { std.FrameVector* frames = (std.FrameVector*)((byte *)self + 52); StreamReset(self); for (uint i = 0; i < FrameVectorSize(frames); i++) DeleteFrame(*FrameVectorAtUnchecked(frames, i), 1u); FrameVectorTidy(frames); }
+internal unsafe static void DestroyStream(CPSLSICPStream* self) { std.FrameVector* frames = (std.FrameVector*)((byte *)self + 52); StreamReset(self); for (uint i = 0; i < FrameVectorSize(frames); i++) DeleteFrame(*FrameVectorAtUnchecked(frames, i), 1u); FrameVectorTidy(frames); }
 }

@@ -80,7 +80,7 @@ unsafe partial class Module1
                 if (*(int*)(btilHandle) == 0)
                     return ((int)(ConnectAL.ErrorCode.Conn_TargetBTILHandleNull));
 
-                anq();
+                InitializeSystem();
             }
             catch (Exception)
             {

@@ -138,7 +138,7 @@ internal unsafe struct CSICPConnector
 internal unsafe struct CBData { internal byte* pbCallbackResult; internal uint* puResponseResult; internal void* hEvent; internal int dwRef; }
 
 internal struct CShellBTILManager { internal uint m_u32DevId; }
-internal struct CFileBTILManager { internal int baHconnection; }
+internal struct CFileBTILManager { internal int m_hConnection; }
 internal struct CShellGWManager { }
 internal struct CFileGWManager { }
 internal struct CModuleBTILManager { }

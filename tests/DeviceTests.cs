@@ -7,7 +7,7 @@ public unsafe class DeviceTests : TestEnv
     static string PcDir(string n) => Directory.CreateDirectory(Path.Combine(Pc, "dvt", n)).FullName;
     static string DevDir(string n) { Directory.CreateDirectory(Path.Combine(Device7, "dvt", n)); return "dvt/" + n; }
     static string D7(string rel) => Path.Combine(Device7, rel);
-    static CFileBTILManager* Files(int c) { var p = (CFileBTILManager*)Zeroed(sizeof(CFileBTILManager)); p->baHconnection = c; return p; }
+    static CFileBTILManager* Files(int c) { var p = (CFileBTILManager*)Zeroed(sizeof(CFileBTILManager)); p->m_hConnection = c; return p; }
     static CShellBTILManager* Shell(uint d) { var p = (CShellBTILManager*)Zeroed(sizeof(CShellBTILManager)); p->m_u32DevId = d; return p; }
     static ConnectAL_RunningAppInfo* Info() => (ConnectAL_RunningAppInfo*)Zeroed(sizeof(ConnectAL_RunningAppInfo));
 
@@ -221,8 +221,8 @@ public unsafe class DeviceTests : TestEnv
         var p = Shell(7);
         var r = Info();
         uint c = 0x7E01;
-        Assert.Equal(0, Module1.bfm(p, c, S("-x"), 3));
-        Assert.Equal(0, Module1.bfv(p, c, r));
+        Assert.Equal(0, Module1.ShellStartApp(p, c, S("-x"), 3));
+        Assert.Equal(0, Module1.ShellGetRunningAppInfo(p, c, r));
         Assert.Equal(c, r->ClassId);
         Assert.Equal(1u, r->Running);
         Assert.Equal(1u, r->Foreground);
@@ -230,27 +230,27 @@ public unsafe class DeviceTests : TestEnv
         Assert.Equal(3u, r->StartFlags);
         Assert.Equal(0u, r->LastEvent);
         Assert.Equal(0u, r->LastEventParam);
-        Assert.Equal(0, Module1.bfw(p, c, 5, 9, 0));
-        Assert.Equal(0, Module1.bfv(p, c, r));
+        Assert.Equal(0, Module1.ShellPostEvent(p, c, 5, 9, 0));
+        Assert.Equal(0, Module1.ShellGetRunningAppInfo(p, c, r));
         Assert.Equal(5u, r->LastEvent);
         Assert.Equal(9u, r->LastEventParam);
-        Assert.Equal(0, Module1.bfs(p, c));
-        Assert.Equal(2, Module1.bfv(p, c, r));
+        Assert.Equal(0, Module1.ShellExitProgram(p, c));
+        Assert.Equal(2, Module1.ShellGetRunningAppInfo(p, c, r));
         Assert.Equal(new ConnectAL_RunningAppInfo(), *r);
-        Assert.Equal(2, Module1.bfw(p, c, 1, 1, 0));
+        Assert.Equal(2, Module1.ShellPostEvent(p, c, 1, 1, 0));
     }
 
-    // bfx resets the device: every app on it stops (device 8).
+    // ShellResetDevice resets the device: every app on it stops (device 8).
     [Fact]
     public void Shell_ResetStopsAll()
     {
         var p = Shell(8);
         var r = Info();
-        Assert.Equal(0, Module1.bfm(p, 0x7E21, null, 0));
-        Assert.Equal(0, Module1.bfm(p, 0x7E22, null, 0));
-        Assert.Equal(0, Module1.bfx(p));
-        Assert.Equal(2, Module1.bfv(p, 0x7E21, r));
-        Assert.Equal(2, Module1.bfv(p, 0x7E22, r));
+        Assert.Equal(0, Module1.ShellStartApp(p, 0x7E21, null, 0));
+        Assert.Equal(0, Module1.ShellStartApp(p, 0x7E22, null, 0));
+        Assert.Equal(0, Module1.ShellResetDevice(p));
+        Assert.Equal(2, Module1.ShellGetRunningAppInfo(p, 0x7E21, r));
+        Assert.Equal(2, Module1.ShellGetRunningAppInfo(p, 0x7E22, r));
     }
 
     // A shell manager with device id 0 returns 0 from every call and leaves device and record alone.
@@ -261,45 +261,45 @@ public unsafe class DeviceTests : TestEnv
         var p0 = Shell(0);
         var r = Info();
         uint c = 0x7E31;
-        Assert.Equal(0, Module1.bfm(p0, 0x7E32, null, 0));
-        Assert.Equal(2, Module1.bfv(p7, 0x7E32, r));
-        Assert.Equal(0, Module1.bfm(p7, c, null, 0));
-        Assert.Equal(0, Module1.bfw(p0, c, 5, 5, 0));
-        Assert.Equal(0, Module1.bfs(p0, c));
-        Assert.Equal(0, Module1.bfx(p0));
-        Assert.Equal(0, Module1.bfq(p0));
+        Assert.Equal(0, Module1.ShellStartApp(p0, 0x7E32, null, 0));
+        Assert.Equal(2, Module1.ShellGetRunningAppInfo(p7, 0x7E32, r));
+        Assert.Equal(0, Module1.ShellStartApp(p7, c, null, 0));
+        Assert.Equal(0, Module1.ShellPostEvent(p0, c, 5, 5, 0));
+        Assert.Equal(0, Module1.ShellExitProgram(p0, c));
+        Assert.Equal(0, Module1.ShellResetDevice(p0));
+        Assert.Equal(0, Module1.ShellResumeApp(p0));
         r->ClassId = 99;
-        Assert.Equal(0, Module1.bfv(p0, c, r));
+        Assert.Equal(0, Module1.ShellGetRunningAppInfo(p0, c, r));
         Assert.Equal(99u, r->ClassId);
-        Assert.Equal(0, Module1.bfv(p7, c, r));
+        Assert.Equal(0, Module1.ShellGetRunningAppInfo(p7, c, r));
         Assert.Equal(1u, r->Running);
         Assert.Equal(0u, r->LastEvent);
-        Assert.Equal(0, Module1.bfs(p7, c));
+        Assert.Equal(0, Module1.ShellExitProgram(p7, c));
     }
 
-    // Device wrappers: foreground (bfb), suspend (bfe), resume (bfq), stop (bfd).
+    // Device wrappers: foreground (GetForegroundAppId), suspend (SuspendApp), resume (ShellResumeApp), stop (StopApp).
     [Fact]
     public void Device_SuspendResumeForegroundStop()
     {
         var p = Shell(7);
         var r = Info();
         uint c = 0x7E41, id = 0;
-        Assert.Equal(0, Module1.bfm(p, c, null, 0));
-        Assert.Equal(0, Module1.bfb(7, &id));
+        Assert.Equal(0, Module1.ShellStartApp(p, c, null, 0));
+        Assert.Equal(0, Module1.GetForegroundAppId(7, &id));
         Assert.Equal(c, id);
         id = 0;
-        Assert.Equal(0, Module1.bfe(7, &id));
+        Assert.Equal(0, Module1.SuspendApp(7, &id));
         Assert.Equal(c, id);
-        Assert.Equal(0, Module1.bfv(p, c, r));
+        Assert.Equal(0, Module1.ShellGetRunningAppInfo(p, c, r));
         Assert.Equal(1u, r->Suspended);
-        Assert.Equal(0, Module1.bfq(p));
-        Assert.Equal(0, Module1.bfv(p, c, r));
+        Assert.Equal(0, Module1.ShellResumeApp(p));
+        Assert.Equal(0, Module1.ShellGetRunningAppInfo(p, c, r));
         Assert.Equal(0u, r->Suspended);
         id = 0;
-        Assert.Equal(0, Module1.bfd(7, c, &id));
+        Assert.Equal(0, Module1.StopApp(7, c, &id));
         Assert.Equal(c, id);
-        Assert.Equal(2, Module1.bfv(p, c, r));
-        Assert.Equal(2, Module1.bfd(7, c, &id));
+        Assert.Equal(2, Module1.ShellGetRunningAppInfo(p, c, r));
+        Assert.Equal(2, Module1.StopApp(7, c, &id));
     }
 
     // Unsupported shell calls answer fixed statuses: 211877918 (BTIL) and 211877922 (gateway).
@@ -315,7 +315,7 @@ public unsafe class DeviceTests : TestEnv
         Assert.Equal(211877922, Module1.bge(g, &c));
         Assert.Equal(211877922, Module1.bgf(g));
         Assert.Equal(211877922, Module1.bgj(g, &c));
-        Assert.Equal(211877922, Module1.bgk(g, 1, Info()));
-        Assert.Equal(211877922, Module1.bgl(g, 1, 1, 1, 0));
+        Assert.Equal(211877922, Module1.GatewayShellGetRunningAppInfo(g, 1, Info()));
+        Assert.Equal(211877922, Module1.GatewayShellPostEvent(g, 1, 1, 1, 0));
     }
 }

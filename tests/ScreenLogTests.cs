@@ -21,7 +21,7 @@ public unsafe class ScreenLogTests : TestEnv
     static uint Info(uint item)
     {
         uint v = 0xDEAD;
-        Assert.Equal(0, Module1.bfg(7, Cap, item, &v));
+        Assert.Equal(0, Module1.GetAppRunningInfo(7, Cap, item, &v));
         return v;
     }
 
@@ -30,29 +30,29 @@ public unsafe class ScreenLogTests : TestEnv
     public void CaptureSession()
     {
         var c = Conn();
-        Assert.Equal(1, Module1.bhc(c));
-        Assert.Equal(Fail, Module1.bhl(c));
-        Assert.Equal(Fail, Module1.bia(c, true));
-        Assert.Equal(Fail, Module1.bhk(c));
+        Assert.Equal(1, Module1.ConnectorStartUp(c));
+        Assert.Equal(Fail, Module1.ConnectorStartCapture(c));
+        Assert.Equal(Fail, Module1.ConnectorRequestUpdate(c, true));
+        Assert.Equal(Fail, Module1.ConnectorTerminateCallback(c));
         c->m_bCallbackInitialized = 1;
-        Assert.Equal(0, Module1.bhl(c));
+        Assert.Equal(0, Module1.ConnectorStartCapture(c));
         Assert.Equal(1u, Info(2));
-        Assert.Equal(0, Module1.bia(c, true));
+        Assert.Equal(0, Module1.ConnectorRequestUpdate(c, true));
         Assert.Equal(28672u, Info(6));
         Assert.Equal(1u, Info(7));
-        Assert.Equal(1, Module1.bhm(c));
+        Assert.Equal(1, Module1.ConnectorStopCapture(c));
         Assert.Equal(28673u, Info(6));
         Assert.Equal(0u, Info(7));
         // An unknown device: the app start fails (1) and the stop event is not sent (0).
         c->m_w32SrcDeviceId = 99;
-        Assert.Equal(1, Module1.bhl(c));
-        Assert.Equal(0, Module1.bhm(c));
+        Assert.Equal(1, Module1.ConnectorStartCapture(c));
+        Assert.Equal(0, Module1.ConnectorStopCapture(c));
         c->m_w32SrcDeviceId = 7;
         c->m_pRequestBuf = Zeroed(8);
-        Assert.Equal(0, Module1.bhk(c));
+        Assert.Equal(0, Module1.ConnectorTerminateCallback(c));
         Assert.Equal(0, c->m_bCallbackInitialized);
         Assert.True(c->m_pRequestBuf == null);
-        Module1.bhd(c);
+        Module1.ConnectorShutDown(c);
     }
 
     // Screen data kept from the connector's own device only; screen id; references and destructor.
@@ -63,20 +63,20 @@ public unsafe class ScreenLogTests : TestEnv
         c->m_bCallbackInitialized = 1;
         byte* pdu = (byte*)Zeroed(5);
         for (int i = 0; i < 5; i++) pdu[i] = (byte)(i + 10);
-        Module1.bie(7, 0, 0, 1, 0, pdu, 5, c);
+        Module1.ScreenDataCB(7, 0, 0, 1, 0, pdu, 5, c);
         byte* kept = (byte*)c->m_pRequestBuf;
         Assert.True(kept != null && kept != pdu);
         Assert.Equal(0, Module1.memcmp(kept, pdu, 5));
         byte* other = (byte*)Zeroed(5);
-        Module1.bie(8, 0, 0, 1, 0, other, 5, c);
-        Module1.bie(7, 0, 1, 1, 0, other, 5, c);
+        Module1.ScreenDataCB(8, 0, 0, 1, 0, other, 5, c);
+        Module1.ScreenDataCB(7, 0, 1, 1, 0, other, 5, c);
         Assert.True(c->m_pRequestBuf == kept);
         Assert.Equal(0, Module1.memcmp(kept, pdu, 5));
-        Assert.Equal(0, Module1.bii(c, 3));
+        Assert.Equal(0, Module1.ConnectorSetScreenID(c, 3));
         Assert.Equal(3u, c->m_screenID);
-        Assert.Equal(2u, Module1.bgz(c));
-        Assert.Equal(1u, Module1.bha(c));
-        Assert.Equal(0u, Module1.bha(c));
+        Assert.Equal(2u, Module1.ConnectorAddRef(c));
+        Assert.Equal(1u, Module1.ConnectorRelease(c));
+        Assert.Equal(0u, Module1.ConnectorRelease(c));
     }
 
     // Request/response: the callback delivers status and result from any thread and wakes the waiter.
@@ -87,26 +87,26 @@ public unsafe class ScreenLogTests : TestEnv
         uint r = 0;
         var d = (CBData*)Zeroed(sizeof(CBData));
         d->dwRef = 1;
-        Module1.bhq(d, &st, &r);
-        Assert.Equal(Fail, Module1.bhs(d, 50));
+        Module1.InitCBData(d, &st, &r);
+        Assert.Equal(Fail, Module1.CBDataWait(d, 50));
         byte* pl = (byte*)Zeroed(4);
         pl[0] = 1; pl[1] = 2; pl[2] = 3; pl[3] = 4;
-        Assert.Equal(2u, Module1.bht(d));
+        Assert.Equal(2u, Module1.CBDataAddRef(d));
         var t = new Thread(() => Module1.ReqRespCB(7, 0, 5, 1, pl, 4, d));
         t.Start();
-        Assert.Equal(0, Module1.bhs(d, 5000));
+        Assert.Equal(0, Module1.CBDataWait(d, 5000));
         t.Join();
         Assert.Equal(5, st);
         Assert.Equal(0x01020304u, r);
         Assert.Equal(1, d->dwRef);
-        Assert.Equal(2u, Module1.bht(d));
+        Assert.Equal(2u, Module1.CBDataAddRef(d));
         r = 77;
         Module1.ReqRespCB(7, 0, 0, 2, pl, 3, d);
         Assert.Equal(0, st);
         Assert.Equal(77u, r);
-        Assert.Equal(0, Module1.bhs(d, 0));
-        Assert.Equal(Fail, Module1.bhs(d, 50));
-        Assert.Equal(0u, Module1.bhu(d));
+        Assert.Equal(0, Module1.CBDataWait(d, 0));
+        Assert.Equal(Fail, Module1.CBDataWait(d, 50));
+        Assert.Equal(0u, Module1.CBDataRelease(d));
     }
 
     // Session header read into the stream, session reset; session number/handle and image format.
@@ -129,7 +129,7 @@ public unsafe class ScreenLogTests : TestEnv
         *(ushort*)(h + 2) = 0x8001;
         h[4] = 0xF0;
         *(ushort*)(h + 6) = 0xCAFE;
-        Assert.Equal(20u, Module1.bcf(s, h, 3));
+        Assert.Equal(20u, Module1.StreamReadSessionHeader(s, h, 3));
         Assert.Equal(0xBEEFu, s->w32XMitSrcID);
         Assert.Equal(0x8001u, s->w32XMitPayLoadTypeCode);
         Assert.Equal(0xF0u, s->w32XMitQnPriority);
@@ -156,7 +156,7 @@ public unsafe class ScreenLogTests : TestEnv
         for (int i = 0; i < 7; i++)
         {
             f[i] = (CPSLSICPFrame*)Zeroed(sizeof(CPSLSICPFrame));
-            Module1.bch(f[i], i + 100, s);
+            Module1.InitFrame(f[i], i + 100, s);
             f[i]->nDataType = i + 13;
             CPSLSICPFrame* x = f[i];
             Module1.FrameVectorPushBack(v, &x);
@@ -169,16 +169,16 @@ public unsafe class ScreenLogTests : TestEnv
         }
         Assert.Equal(106, f[6]->nFrameID);
         Assert.True(f[6]->pParent == s);
-        Assert.Equal(16u, Module1.bcq(f[3]));
+        Assert.Equal(16u, Module1.GetFrameDataType(f[3]));
         Assert.False(Module1.bcr(f[3]));
         Assert.True(Module1.bcr(f[2]) && Module1.bcr(f[4]));
         f[0]->nTimestamp = 1000;
         f[0]->nOriginalTicksDuration = 40;
         uint st = 0, du = 0;
-        Assert.Equal(0, Module1.bcp(f[0], &st, &du));
+        Assert.Equal(0, Module1.GetFrameTiming(f[0], &st, &du));
         Assert.Equal(1000u, st);
         Assert.Equal(40u, du);
-        Assert.Equal(0, Module1.bcp(f[0], null, null));
+        Assert.Equal(0, Module1.GetFrameTiming(f[0], null, null));
         Assert.Equal(2u, Module1.StreamAddRef(s));
         Assert.Equal(1u, Module1.StreamRelease(s));
         Assert.Equal(0u, Module1.StreamRelease(s));
@@ -212,32 +212,32 @@ public unsafe class ScreenLogTests : TestEnv
         void* pay = Zeroed(4);
         int ct = -1;
         uint sz = 9;
-        Assert.Equal(1, Module1.bcu(f, 640, 480, 16, 1280, 2, null, &ct, pay, &sz));
+        Assert.Equal(1, Module1.GetFrameBitmapSizes(f, 640, 480, 16, 1280, 2, null, &ct, pay, &sz));
         Assert.Equal(12, ct);
         Assert.Equal(9u, sz);
         ct = -1;
-        Assert.Equal(1, Module1.bcu(f, 640, 480, 15, 1280, 2, info, &ct, null, &sz));
+        Assert.Equal(1, Module1.GetFrameBitmapSizes(f, 640, 480, 15, 1280, 2, info, &ct, null, &sz));
         Assert.Equal(-1, ct);
         Assert.Equal(614400u, sz);
         foreach (int dep in new[] { 8, 14, 17, 24, 32 })
         {
             ct = -1;
-            Assert.Equal(1, Module1.bcu(f, 10, 3, dep, 40, 4, null, &ct, null, &sz));
+            Assert.Equal(1, Module1.GetFrameBitmapSizes(f, 10, 3, dep, 40, 4, null, &ct, null, &sz));
             Assert.Equal(0, ct);
             Assert.Equal(120u, sz);
         }
         ct = 12; sz = 120;
-        Assert.Equal(0, Module1.bcu(f, 10, 3, 15, 40, 2, info, &ct, pay, &sz));
+        Assert.Equal(0, Module1.GetFrameBitmapSizes(f, 10, 3, 15, 40, 2, info, &ct, pay, &sz));
         ct = 50; sz = 500;
-        Assert.Equal(0, Module1.bcu(f, 10, 3, 24, 40, 3, info, &ct, pay, &sz));
+        Assert.Equal(0, Module1.GetFrameBitmapSizes(f, 10, 3, 24, 40, 3, info, &ct, pay, &sz));
         Assert.Equal(0, ct);
         Assert.Equal(120u, sz);
         ct = 11; sz = 120;
-        Assert.Equal(Fail, Module1.bcu(f, 10, 3, 16, 40, 2, info, &ct, pay, &sz));
+        Assert.Equal(Fail, Module1.GetFrameBitmapSizes(f, 10, 3, 16, 40, 2, info, &ct, pay, &sz));
         ct = 12; sz = 119;
-        Assert.Equal(Fail, Module1.bcu(f, 10, 3, 16, 40, 2, info, &ct, pay, &sz));
-        Assert.Equal(Fail, Module1.bcu(f, 10, 3, 16, 40, 2, null, null, null, &sz));
-        Assert.Equal(Fail, Module1.bcu(f, 10, 3, 16, 40, 2, null, &ct, null, null));
+        Assert.Equal(Fail, Module1.GetFrameBitmapSizes(f, 10, 3, 16, 40, 2, info, &ct, pay, &sz));
+        Assert.Equal(Fail, Module1.GetFrameBitmapSizes(f, 10, 3, 16, 40, 2, null, null, null, &sz));
+        Assert.Equal(Fail, Module1.GetFrameBitmapSizes(f, 10, 3, 16, 40, 2, null, &ct, null, null));
     }
 
     // The log thread writes entries dwBufferCount..dwBufferLen when signalled, then sets the out event.

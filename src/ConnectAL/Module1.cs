@@ -7,7 +7,7 @@ using TreeNode = std.TreeNodes._Node;
 
 internal partial class Module1
 {
-	internal static unsafe uint bcf(CPSLSICPStream* p, byte* pBuf, uint dwBufSize)
+	internal static unsafe uint StreamReadSessionHeader(CPSLSICPStream* p, byte* pBuf, uint dwBufSize)
 	{
 		XMitSession* ptXMitSession;
 		
@@ -24,13 +24,13 @@ internal partial class Module1
 		return 20;
 	}
 	
-	internal static unsafe void bch(CPSLSICPFrame* p, int nID, CPSLSICPStream* pParent)
+	internal static unsafe void InitFrame(CPSLSICPFrame* p, int nID, CPSLSICPStream* pParent)
 	{
 		p -> nFrameID = nID;
 		p -> pParent = pParent;
 	}
 	
-	internal static unsafe int bcp(CPSLSICPFrame* p, uint* pdwStart, uint* pdwDuration)
+	internal static unsafe int GetFrameTiming(CPSLSICPFrame* p, uint* pdwStart, uint* pdwDuration)
 	{
 		if (( pdwStart != null ))
 		{
@@ -43,7 +43,7 @@ internal partial class Module1
 		return 0;
 	}
 	
-	internal static unsafe uint bcq(CPSLSICPFrame* p)
+	internal static unsafe uint GetFrameDataType(CPSLSICPFrame* p)
 	{
 		return (uint)(p -> nDataType);
 	}
@@ -54,7 +54,7 @@ internal partial class Module1
 		return ( p -> nDataType != 16 );
 	}
 	
-	internal static unsafe int bcu(CPSLSICPFrame* p, int dx, int dy, int nDepth, int nPitch, int nBPP,
+	internal static unsafe int GetFrameBitmapSizes(CPSLSICPFrame* p, int dx, int dy, int nDepth, int nPitch, int nBPP,
 										tagBITMAPINFO* pInfo, int* pnColorTabSize, void* pPayloadBuf, uint* pdwSize)
 	{
 		int nCTS;
@@ -490,55 +490,55 @@ internal partial class Module1
 		return SYSTEM_DeviceReset(w32DeviceId);
 	}
 	
-	internal static ushort bfa(uint w32DeviceId, uint w32ClassId, ushort w16Event, ushort w16Param, uint w32Param)
+	internal static ushort PostAppEvent(uint w32DeviceId, uint w32ClassId, ushort w16Event, ushort w16Param, uint w32Param)
 	{
 		return SYSTEM_PostEvent(w32DeviceId, w32ClassId, w16Event, w16Param, w32Param);
 	}
 	
-	internal static unsafe ushort bfb(uint w32DeviceId, uint* rw32FGAppId)
+	internal static unsafe ushort GetForegroundAppId(uint w32DeviceId, uint* rw32FGAppId)
 	{
 		return SYSTEM_GetForegroundAppId(w32DeviceId, rw32FGAppId);
 	}
 	
-	internal static unsafe ushort bfc(uint w32DeviceId, uint w32AppId, ushort w16Flags, sbyte* cpArgs)
+	internal static unsafe ushort StartApp(uint w32DeviceId, uint w32AppId, ushort w16Flags, sbyte* cpArgs)
 	{
 		return SYSTEM_StartApp(w32DeviceId, w32AppId, w16Flags, cpArgs);
 	}
 	
-	internal static unsafe ushort bfd(uint w32DeviceId, uint w32AppId, uint* rw32StoppedAppId)
+	internal static unsafe ushort StopApp(uint w32DeviceId, uint w32AppId, uint* rw32StoppedAppId)
 	{
 		return SYSTEM_StopApp(w32DeviceId, w32AppId, rw32StoppedAppId);
 	}
 	
-	internal static unsafe ushort bfe(uint w32DeviceId, uint* rw32SuspendedAppId)
+	internal static unsafe ushort SuspendApp(uint w32DeviceId, uint* rw32SuspendedAppId)
 	{
 		return SYSTEM_SuspendApp(w32DeviceId, rw32SuspendedAppId);
 	}
 	
-	internal static ushort bff(uint w32DeviceId)
+	internal static ushort ResumeApp(uint w32DeviceId)
 	{
 		return SYSTEM_ResumeApp(w32DeviceId);
 	}
 	
-	internal static unsafe ushort bfg(uint w32DeviceId, uint w32Clsid, uint w32AppItem, uint* rwAppInfo)
+	internal static unsafe ushort GetAppRunningInfo(uint w32DeviceId, uint w32Clsid, uint w32AppItem, uint* rwAppInfo)
 	{
 		return SYSTEM_GetAppRunningInfo(w32DeviceId, w32Clsid, w32AppItem, rwAppInfo);
 	}
 	
 
-	internal static ushort bfi(uint w32DeviceId, uint w32ProgramHandle, uint w32ExitCode)
+	internal static ushort ExitProgram(uint w32DeviceId, uint w32ProgramHandle, uint w32ExitCode)
 	{
 		return CSSYSTEM_ExitProgram(w32DeviceId, w32ProgramHandle, w32ExitCode);
 	}
 	
-	internal static unsafe int bfm(CShellBTILManager* p, uint clsID, sbyte* cpszArgs, uint dwFlags)
+	internal static unsafe int ShellStartApp(CShellBTILManager* p, uint clsID, sbyte* cpszArgs, uint dwFlags)
 	{
 		// With no device id set the call is skipped and 0 is returned, the same value as success.
 		// Sibling methods below follow the same pattern.
 		int dwResult = (int)(0);
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(bfc(p -> m_u32DevId, clsID, (ushort)(dwFlags), cpszArgs));
+			dwResult = (int)(StartApp(p -> m_u32DevId, clsID, (ushort)(dwFlags), cpszArgs));
 		}
 		return dwResult;
 	}
@@ -548,23 +548,23 @@ internal partial class Module1
 		return 211877918;
 	}
 	
-	internal static unsafe int bfq(CShellBTILManager* p)
+	internal static unsafe int ShellResumeApp(CShellBTILManager* p)
 	{
 		int dwResult = (int)(0);
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(bff(p -> m_u32DevId));
+			dwResult = (int)(ResumeApp(p -> m_u32DevId));
 		}
 		return dwResult;
 	}
 	
-	internal static unsafe int bfs(CShellBTILManager* p, uint dwCSProgramHandle)
+	internal static unsafe int ShellExitProgram(CShellBTILManager* p, uint dwCSProgramHandle)
 	{
 		int dwResult = (int)(0);
 		uint dwExitCode = (uint)(0);
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(bfi(p -> m_u32DevId, dwCSProgramHandle, dwExitCode));
+			dwResult = (int)(ExitProgram(p -> m_u32DevId, dwCSProgramHandle, dwExitCode));
 		}
 		return dwResult;
 	}
@@ -574,14 +574,14 @@ internal partial class Module1
 		return 211877918;
 	}
 	
-	internal static unsafe int bfv(CShellBTILManager* p, uint clsID, ConnectAL_RunningAppInfo* runningAppInfo)
+	internal static unsafe int ShellGetRunningAppInfo(CShellBTILManager* p, uint clsID, ConnectAL_RunningAppInfo* runningAppInfo)
 	{
 		int dwResult = (int)(0);
 		if (( p -> m_u32DevId != 0 ))
 		{
 			// Info items 1 to 7 fill the seven consecutive 4-byte fields of the 28-byte
 			// running-app record in order.
-			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(1), (uint*)(runningAppInfo)));
+			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(1), (uint*)(runningAppInfo)));
 			if (( dwResult != 0 ))
 			{
 				// If any item fails, the whole record is zeroed so the caller never sees a partly
@@ -589,37 +589,37 @@ internal partial class Module1
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(2), (uint*)((nint)runningAppInfo + 4)));
+			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(2), (uint*)((nint)runningAppInfo + 4)));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(3), (uint*)((nint)runningAppInfo + 8)));
+			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(3), (uint*)((nint)runningAppInfo + 8)));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(4), (uint*)((nint)runningAppInfo + 12)));
+			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(4), (uint*)((nint)runningAppInfo + 12)));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(5), (uint*)((nint)runningAppInfo + 16)));
+			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(5), (uint*)((nint)runningAppInfo + 16)));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(6), (uint*)((nint)runningAppInfo + 20)));
+			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(6), (uint*)((nint)runningAppInfo + 20)));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(bfg(p -> m_u32DevId, clsID, (uint)(7), (uint*)((nint)runningAppInfo + 24)));
+			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(7), (uint*)((nint)runningAppInfo + 24)));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
@@ -629,17 +629,17 @@ internal partial class Module1
 		return 0;
 	}
 	
-	internal static unsafe int bfw(CShellBTILManager* p, uint clsID, ushort w16Event, ushort w16Param, uint w32Param)
+	internal static unsafe int ShellPostEvent(CShellBTILManager* p, uint clsID, ushort w16Event, ushort w16Param, uint w32Param)
 	{
 		int dwResult = (int)(0);
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(bfa(p -> m_u32DevId, clsID, w16Event, w16Param, w32Param));
+			dwResult = (int)(PostAppEvent(p -> m_u32DevId, clsID, w16Event, w16Param, w32Param));
 		}
 		return dwResult;
 	}
 	
-	internal static unsafe int bfx(CShellBTILManager* p)
+	internal static unsafe int ShellResetDevice(CShellBTILManager* p)
 	{
 		int dwResult = (int)(0);
 		if (( p -> m_u32DevId != 0 ))
@@ -664,78 +664,78 @@ internal partial class Module1
 		return 211877922;
 	}
 	
-	internal static unsafe int bgk(CShellGWManager* p, uint clsID, ConnectAL_RunningAppInfo* runningAppInfo)
+	internal static unsafe int GatewayShellGetRunningAppInfo(CShellGWManager* p, uint clsID, ConnectAL_RunningAppInfo* runningAppInfo)
 	{
 		return 211877922;
 	}
 	
-	internal static unsafe int bgl(CShellGWManager* p, uint clsID, ushort w16Event, ushort w16Param, uint w32Param)
+	internal static unsafe int GatewayShellPostEvent(CShellGWManager* p, uint clsID, ushort w16Event, ushort w16Param, uint w32Param)
 	{
 		return 211877922;
 	}
 	
 
-	internal static int bgn()
+	internal static int CheckBTILVersion()
 	{
 		return (int)(( BTILVersionCheck(0, 0, 0) == 0 ) ? 1 : 0);
 	}
 	
-	internal static unsafe TXNLAYER_Interface* bgo(TXNLAYER_Interface* p)
+	internal static unsafe TXNLAYER_Interface* InitTxnLayerInterface(TXNLAYER_Interface* p)
 	{
 		*(int*)(p) = 0;
 		return p;
 	}
 	
-	internal static unsafe void bgq(TXNLAYER_Interface* p)
+	internal static unsafe void TerminateTxnLayer(TXNLAYER_Interface* p)
 	{
 		TXNLAYER_Terminate((void*)*(int*)(p));
 		*(int*)(p) = 0;
 	}
 	
-	internal static unsafe void bgr(TXNLAYER_Interface* p)
+	internal static unsafe void DestroyTxnLayerInterface(TXNLAYER_Interface* p)
 	{
-		bgq(p);
+		TerminateTxnLayer(p);
 	}
 	
-	internal static unsafe ushort bgu(TXNLAYER_Interface* p, uint w32DestDeviceId, uint w32DestExtnId,
+	internal static unsafe ushort TxnLayerCloseStream(TXNLAYER_Interface* p, uint w32DestDeviceId, uint w32DestExtnId,
 												ushort w16TxnId, byte* pPayloadPDU, ushort w16PDULength)
 	{
 		return TXNLAYER_CloseStream((void*)*(int*)(p), w32DestDeviceId, w32DestExtnId, w16TxnId, pPayloadPDU, w16PDULength);
 	}
 	
-	internal static unsafe SYSTEMExtension* bgv(SYSTEMExtension* p)
+	internal static unsafe SYSTEMExtension* InitSystemExtension(SYSTEMExtension* p)
 	{
 		return p;
 	}
 	
-	internal static ushort ano(uint w32DeviceId, uint w32ClassId, ushort w16Event, ushort w16Param, uint w32Param)
+	internal static ushort SendAppEvent(uint w32DeviceId, uint w32ClassId, ushort w16Event, ushort w16Param, uint w32Param)
 	{
 		return SYSTEM_SendEvent(w32DeviceId, w32ClassId, w16Event, w16Param, w32Param);
 	}
 	
-	internal static ushort anq()
+	internal static ushort InitializeSystem()
 	{
 		return SYSTEM_Initialize();
 	}
 	
-	internal static void bgw()
+	internal static void TerminateSystem()
 	{
 		SYSTEM_Terminate();
 	}
 	
-	internal static unsafe FILEExtension* bgx(FILEExtension* p)
+	internal static unsafe FILEExtension* InitFileExtension(FILEExtension* p)
 	{
 		return p;
 	}
 	
-	internal static unsafe uint bgz(CSICPConnector* p)
+	internal static unsafe uint ConnectorAddRef(CSICPConnector* p)
 	{
 		uint uiRef = (uint)(p -> m_iInterlockedRef + 1);
 		p -> m_iInterlockedRef = (int)(uiRef);
 		return uiRef;
 	}
 	
-	internal static unsafe uint bha(CSICPConnector* p)
+	internal static unsafe uint ConnectorRelease(CSICPConnector* p)
 	{
 		CSICPConnector* ps;
 		
@@ -750,16 +750,16 @@ internal partial class Module1
 		{
 			if (( ps != null ))
 			{
-				bhb(ps, 1);
+				DeleteConnector(ps, 1);
 			}
 			return (uint)(0);
 		}
 	}
 	
 
-	internal static unsafe void* bhb(CSICPConnector* p, uint flags)
+	internal static unsafe void* DeleteConnector(CSICPConnector* p, uint flags)
 	{
-		bhh(p);
+		DestroyConnector(p);
 		if (( ( flags & 1 ) != 0 ))
 		{
 			delete(p);
@@ -767,24 +767,24 @@ internal partial class Module1
 		return (CSICPConnector*)(p);
 	}
 	
-	internal static unsafe void bhh(CSICPConnector* p)
+	internal static unsafe void DestroyConnector(CSICPConnector* p)
 	{
 		if (( p -> m_bCallbackInitialized != 0 ))
 		{
-			bhk(p);
+			ConnectorTerminateCallback(p);
 		}
 		if (( p -> m_pInterface != null ))
 		{
-			bhi(p -> m_pInterface, 1);
+			DeleteTxnLayerInterface(p -> m_pInterface, 1);
 		}
 		CloseHandle(p -> m_hScreenCaptureRequestMutex);
 	}
 	
-	internal static unsafe int bhc(CSICPConnector* p)
+	internal static unsafe int ConnectorStartUp(CSICPConnector* p)
 	{
 		// Start-up stops at the first failing step and returns 0; 1 is returned only when every
 		// step succeeds.
-		if (( bgn() == 0 ))
+		if (( CheckBTILVersion() == 0 ))
 		{
 			return 0;
 		}
@@ -792,7 +792,7 @@ internal partial class Module1
 		{
 			return 0;
 		}
-		if (( anq() != 0 ))
+		if (( InitializeSystem() != 0 ))
 		{
 			return 0;
 		}
@@ -803,11 +803,11 @@ internal partial class Module1
 		return 1;
 	}
 	
-	internal static unsafe void bhd(CSICPConnector* p)
+	internal static unsafe void ConnectorShutDown(CSICPConnector* p)
 	{
-		// Shutdown runs in the reverse order of the start-up in bhc.
+		// Shutdown runs in the reverse order of the start-up in ConnectorStartUp.
 		TerminateFileSystem();
-		bgw();
+		TerminateSystem();
 		BTIL_Terminate();
 	}
 	
@@ -817,9 +817,9 @@ internal partial class Module1
 		DestroyTree((Tree*)(p));
 	}
 	
-	internal static unsafe void* bhi(TXNLAYER_Interface* p, uint flags)
+	internal static unsafe void* DeleteTxnLayerInterface(TXNLAYER_Interface* p, uint flags)
 	{
-		bgr(p);
+		DestroyTxnLayerInterface(p);
 		if (( ( flags & 1 ) != 0 ))
 		{
 			delete(p);
@@ -828,7 +828,7 @@ internal partial class Module1
 	}
 	
 
-	internal static unsafe int bhk(CSICPConnector* p)
+	internal static unsafe int ConnectorTerminateCallback(CSICPConnector* p)
 	{
 		if (( p -> m_bCallbackInitialized == 0 ))
 		{
@@ -836,18 +836,18 @@ internal partial class Module1
 		}
 		// The interface is terminated before the request buffer is freed, so no transaction should
 		// still be using that buffer.
-		bgq(p -> m_pInterface);
+		TerminateTxnLayer(p -> m_pInterface);
 		p -> m_bCallbackInitialized = 0;
 		free(p -> m_pRequestBuf);
 		p -> m_pRequestBuf = (void*)(0);
 		return 0;
 	}
 	
-	internal static unsafe int bhl(CSICPConnector* p)
+	internal static unsafe int ConnectorStartCapture(CSICPConnector* p)
 	{
 		if (( p -> m_bCallbackInitialized == 1 ))
 		{
-			if (( bfc(p -> m_w32SrcDeviceId, 17047461, 0, null) != 0 ))
+			if (( StartApp(p -> m_w32SrcDeviceId, 17047461, 0, null) != 0 ))
 			{
 				return 1;
 			}
@@ -856,16 +856,16 @@ internal partial class Module1
 		return -2147467259;
 	}
 	
-	internal static unsafe int bhm(CSICPConnector* p)
+	internal static unsafe int ConnectorStopCapture(CSICPConnector* p)
 	{
-		if (( ano(p -> m_w32SrcDeviceId, 17047461, 28673, 0, 0) != 0 ))
+		if (( SendAppEvent(p -> m_w32SrcDeviceId, 17047461, 28673, 0, 0) != 0 ))
 		{
 			return 0;
 		}
 		return 1;
 	}
 	
-	internal static unsafe CBData* bhq(CBData* p, byte* pbCallbackResult, uint* puResponseResult)
+	internal static unsafe CBData* InitCBData(CBData* p, byte* pbCallbackResult, uint* puResponseResult)
 	{
 		p -> pbCallbackResult = pbCallbackResult;
 		p -> puResponseResult = puResponseResult;
@@ -877,12 +877,12 @@ internal partial class Module1
 		return p;
 	}
 	
-	internal static unsafe void bhr(CBData* p)
+	internal static unsafe void DestroyCBData(CBData* p)
 	{
 		CloseHandle(p -> hEvent);
 	}
 	
-	internal static unsafe int bhs(CBData* p, uint w32TimeoutMilliSec)
+	internal static unsafe int CBDataWait(CBData* p, uint w32TimeoutMilliSec)
 	{
 		// Only a wait result of 0 (the object was signalled) counts as success; a timeout or a
 		// failed wait returns the generic failure code.
@@ -893,14 +893,14 @@ internal partial class Module1
 		return -2147467259;
 	}
 	
-	internal static unsafe uint bht(CBData* p)
+	internal static unsafe uint CBDataAddRef(CBData* p)
 	{
 		uint dwRef = (uint)(p -> dwRef + 1);
 		p -> dwRef = (int)(dwRef);
 		return dwRef;
 	}
 	
-	internal static unsafe uint bhu(CBData* p)
+	internal static unsafe uint CBDataRelease(CBData* p)
 	{
 		int dwRef = (int)(p -> dwRef - 1);
 		p -> dwRef = (int)(dwRef);
@@ -912,15 +912,15 @@ internal partial class Module1
 			pCBData = p;
 			if (( pCBData != null ))
 			{
-				bhv(pCBData, 1);
+				DeleteCBData(pCBData, 1);
 			}
 		}
 		return (uint)(dwRef);
 	}
 	
-	internal static unsafe void* bhv(CBData* p, uint flags)
+	internal static unsafe void* DeleteCBData(CBData* p, uint flags)
 	{
-		bhr(p);
+		DestroyCBData(p);
 		if (( ( flags & 1 ) != 0 ))
 		{
 			delete(p);
@@ -928,10 +928,10 @@ internal partial class Module1
 		return (CBData*)(p);
 	}
 	
-	internal static unsafe void bhp(CBData* p, byte w8Status, byte* pPayload, ushort w16Length)
+	internal static unsafe void DeliverCallbackResult(CBData* p, byte w8Status, byte* pPayload, ushort w16Length)
 	{
 		// The status always arrives; a payload of 4 bytes or more carries the result in network
-		// order. Setting the event wakes the waiter in bhs.
+		// order. Setting the event wakes the waiter in CBDataWait.
 		*p -> pbCallbackResult = w8Status;
 		if (( w16Length >= 4 ))
 		{
@@ -948,18 +948,18 @@ internal partial class Module1
 		pCBData = (CBData*)(pUserData);
 		// The result is delivered before the callback drops its reference. Releasing first could
 		// free the data while it is still needed.
-		bhp(pCBData, w8Status, cpPayloadPDU, w16PDULength);
-		bhu(pCBData);
+		DeliverCallbackResult(pCBData, w8Status, cpPayloadPDU, w16PDULength);
+		CBDataRelease(pCBData);
 	}
 	
-	internal static unsafe int bia(CSICPConnector* p, bool bFullUpdate)
+	internal static unsafe int ConnectorRequestUpdate(CSICPConnector* p, bool bFullUpdate)
 	{
 		ushort w16Flags;
 		
 		w16Flags = (ushort)(bFullUpdate ? 1 : 0);
 		if (( p -> m_bCallbackInitialized != 0 ))
 		{
-			if (( ano(p -> m_w32SrcDeviceId, 17047461, 28672, w16Flags, 0) != 0 ))
+			if (( SendAppEvent(p -> m_w32SrcDeviceId, 17047461, 28672, w16Flags, 0) != 0 ))
 			{
 				return -2147467259;
 			}
@@ -968,14 +968,14 @@ internal partial class Module1
 		return -2147467259;
 	}
 	
-	internal static unsafe void bib(CSICPConnector* p)
+	internal static unsafe void LockCaptureRequest(CSICPConnector* p)
 	{
 		// The wait has no timeout, so this blocks until the capture mutex is free. Each call must
-		// be paired with bic.
+		// be paired with UnlockCaptureRequest.
 		WaitForSingleObject(p -> m_hScreenCaptureRequestMutex, 4294967295);
 	}
 	
-	internal static unsafe void bic(CSICPConnector* p)
+	internal static unsafe void UnlockCaptureRequest(CSICPConnector* p)
 	{
 		ReleaseMutex(p -> m_hScreenCaptureRequestMutex);
 	}
@@ -985,29 +985,29 @@ internal partial class Module1
 	{
 	}
 	
-	internal static unsafe void bie(uint w32SrcDeviceId, uint w32SrcExtnId, byte w8Status, ushort w16TxnId, ushort w16Seq,
+	internal static unsafe void ScreenDataCB(uint w32SrcDeviceId, uint w32SrcExtnId, byte w8Status, ushort w16TxnId, ushort w16Seq,
 														byte* pPDU, ushort w16PDULength, void* pUserData)
 	{
 		CSICPConnector* p;
 		
 		p = (CSICPConnector*)(pUserData);
-		bif(p, w32SrcDeviceId, w8Status, pPDU, w16PDULength);
+		ConnectorKeepScreenData(p, w32SrcDeviceId, w8Status, pPDU, w16PDULength);
 	}
 	
-	internal static unsafe void bif(CSICPConnector* p, uint w32SrcDeviceId, byte w8Status, byte* pPDU, ushort w16PDULength)
+	internal static unsafe void ConnectorKeepScreenData(CSICPConnector* p, uint w32SrcDeviceId, byte w8Status, byte* pPDU, ushort w16PDULength)
 	{
 		// Only a successful PDU from the connector's own device replaces the kept screen data.
 		if (( w8Status != 0 || w32SrcDeviceId != p -> m_w32SrcDeviceId ))
 		{
 			return;
 		}
-		bib(p);
+		LockCaptureRequest(p);
 		p -> m_pRequestBuf = realloc(p -> m_pRequestBuf, w16PDULength);
 		memcpy(p -> m_pRequestBuf, pPDU, w16PDULength);
-		bic(p);
+		UnlockCaptureRequest(p);
 	}
 	
-	internal static unsafe int bii(CSICPConnector* p, uint screenID)
+	internal static unsafe int ConnectorSetScreenID(CSICPConnector* p, uint screenID)
 	{
 		p -> m_screenID = screenID;
 		return 0;
