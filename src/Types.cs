@@ -79,7 +79,7 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct FrameVectorIterator { }
     [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct FrameVectorConstIterator { }
 
-    // The map of ConnectAL/Module1.cs, the same layouts.
+    // The map of Module1.ScreenCaptureAndApps.cs, the same layouts.
     [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct TreeMap { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct Tree { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct TreeValue { }
