@@ -5,7 +5,7 @@ using System.Collections.Generic; // for list
 
 unsafe partial class Module1
 {
-    // Section 1 - Target Management
+    // Target Management
     // Description : EstablishConnection is implemented by invoking GetTarget() for the Target Management Core Class 
     // Conditions : Target should be present in the TargetList 
     internal static int ConnectAL_EstablishConnection(uint targetId)
@@ -50,7 +50,7 @@ unsafe partial class Module1
         // reported as an invalid pointer.
         try
         {
-            *(int*)(gatewayHandle) = (int)Target.GatewayHandle;
+            *gatewayHandle = Target.GatewayHandle;
         }
         catch (Exception)
         {
@@ -73,11 +73,11 @@ unsafe partial class Module1
         {
             try
             {
-                *(int*)(btilHandle) = (int)Target.BtilHandle;
+                *btilHandle = Target.BtilHandle;
 
                 // A zero handle counts as a failure: the value is still written out, but Success
                 // is not returned.
-                if (*(int*)(btilHandle) == 0)
+                if (*btilHandle == 0)
                     return ((int)(ConnectAL.ErrorCode.Conn_TargetBTILHandleNull));
 
                 InitializeSystem();
@@ -96,7 +96,6 @@ unsafe partial class Module1
     /// </summary>
     internal static int ConnectAL_GetDiagHandle(uint targetId, uint* diagHandle)
     {
-        ITarget Target = null;
         return ((int)(ConnectAL.ErrorCode.Conn_NotSupported));
     }
 
@@ -133,11 +132,11 @@ unsafe partial class Module1
         {
             // Size query: when the caller passes *pSize == 0, only the length is written and the
             // buffer is not touched, so targetIdentifier may be null here.
-            if (0 == *(int*)pSize)
+            if (0 == *pSize)
             {
                 //In order to find the number of characters in UniqueIdentifier, leave targetIdentifier NULL and set *size to 0. 
                 //The output parameter size will contain the number of characters in the string.
-                *(int*)pSize = ((int)Target.UniqueId.Length);
+                *pSize = (uint)Target.UniqueId.Length;
                 return ((int)ConnectAL.ErrorCode.Success);
             }
 
@@ -175,11 +174,11 @@ unsafe partial class Module1
         {
             // Same two-call pattern as the unique id: first call with *pSize == 0 to get the
             // length, then call again with a buffer and its size in *pSize.
-            if (0 == *(int*)pSize)
+            if (0 == *pSize)
             {
                 //In order to find the number of characters in the target name, leave targetName NULL and set *size to 0. 
                 //The output parameter size will contain the number of characters in the string.
-                *(int*)pSize = ((int)Target.Name.Length);
+                *pSize = (uint)Target.Name.Length;
                 return ((int)ConnectAL.ErrorCode.Success);
             }
 
@@ -292,11 +291,11 @@ unsafe partial class Module1
         {
             // Same size-query protocol as the target name: *pSize == 0 asks for the length only,
             // so targetInfo may be null on that call.
-            if (0 == *(int*)(pSize))
+            if (0 == *pSize)
             {
                 //In order to find the number of characters in version string, leave targetInfo NULL and set *pSize to 0. 
                 //The output parameter pSize will contain the number of characters in the string.
-                *(int*)(pSize) = ((int)(targetInfoString.Length));
+                *pSize = (uint)targetInfoString.Length;
                 return ((int)ConnectAL.ErrorCode.Success);
             }
 
@@ -317,8 +316,6 @@ unsafe partial class Module1
 
     internal static int ConnectAL_GetTargetHandleFromName(sbyte* targetName, uint* targetHandle)
     {
-        int i = 0;
-        ITarget Target = null;
         ITarget[] targetList = null;
         string name = null;
         // A null output pointer returns Conn_NoTargetId, not FileIO_InvalidPointer as in the other
@@ -330,15 +327,13 @@ unsafe partial class Module1
         name = new string(targetName);
         targetList = TargetManager.ListTargets();
 
-        foreach (ITarget i_loopVariable in targetList)
+        foreach (ITarget Target in targetList)
         {
-            i = i + 1;
-            Target = i_loopVariable;
             // The name match is exact and case-sensitive, and the first match in list order wins;
             // duplicate names after it are never returned.
             if (Target.Name == name)
             {
-                *(int*)(targetHandle) = (int)Target.TargetHandle;
+                *targetHandle = Target.TargetHandle;
                 return (int)ConnectAL.ErrorCode.Success;
             }
         }
@@ -349,8 +344,6 @@ unsafe partial class Module1
 
     internal static int ConnectAL_GetTargetHandleFromUniqueId(sbyte* uniqueId, uint* targetHandle)
     {
-        int i = 0;
-        ITarget Target = null;
         ITarget[] targetList = null;
         string name = null;
         if (targetHandle == null)
@@ -360,14 +353,12 @@ unsafe partial class Module1
         name = new string(uniqueId);
         targetList = TargetManager.ListTargets();
 
-        foreach (ITarget i_loopVariable in targetList)
+        foreach (ITarget Target in targetList)
         {
-            i = i + 1;
-            Target = i_loopVariable;
             // The match is exact and ordinal; the first target in list order with this id is used.
             if (Target.UniqueId == name)
             {
-                *(int*)(targetHandle) = (int)Target.TargetHandle;
+                *targetHandle = Target.TargetHandle;
                 return (int)ConnectAL.ErrorCode.Success;
             }
         }
