@@ -247,10 +247,10 @@ internal unsafe static long GetCurrentTime(long* _Time) { long time = _time64(_T
 /// All four library queries return the same fixed status without writing any output argument.
 /// Callers must not read count, size, bModExist or sverNo after them.
 /// </summary>
-internal unsafe static int GetCollections(CModuleBTILManager* self, byte* ptCollectionsbuffer_TLV, uint* count, uint* size) { int status = 211877918; return (status); }
-internal unsafe static int GetVolumes(CModuleBTILManager* self, byte* ptVolumesbuffer_TLV, uint* count, uint* size) { int status = 211877918; return (status); }
-internal unsafe static int ModuleExists(CModuleBTILManager* self, uint nTargetID, sbyte* cpszModuleName, sbyte* collection, bool* bModExist) { int status = 211877918; return (status); }
-internal unsafe static int GetModuleVersion(CModuleBTILManager* self, uint nTargetID, sbyte* cpszModuleName, sbyte* collection, sbyte* sverNo, uint* versionSize) { int status = 211877918; return (status); }
+internal unsafe static int GetCollections(CModuleBTILManager* self, byte* ptCollectionsbuffer_TLV, uint* count, uint* size) { return (int)ConnectAL.ErrorCode.Conn_NotSupported; }
+internal unsafe static int GetVolumes(CModuleBTILManager* self, byte* ptVolumesbuffer_TLV, uint* count, uint* size) { return (int)ConnectAL.ErrorCode.Conn_NotSupported; }
+internal unsafe static int ModuleExists(CModuleBTILManager* self, uint nTargetID, sbyte* cpszModuleName, sbyte* collection, bool* bModExist) { return (int)ConnectAL.ErrorCode.Conn_NotSupported; }
+internal unsafe static int GetModuleVersion(CModuleBTILManager* self, uint nTargetID, sbyte* cpszModuleName, sbyte* collection, sbyte* sverNo, uint* versionSize) { return (int)ConnectAL.ErrorCode.Conn_NotSupported; }
 /// <summary>
 /// Compares all 16 bytes of the GUID structure bytewise. It returns 1 on equal and 0 otherwise, not
 /// a bool.

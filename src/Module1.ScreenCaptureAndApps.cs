@@ -14,10 +14,10 @@ internal partial class Module1
 		// The buffer is read as a session header with 16- and 8-bit fields, each widened into the
 		// 32-bit stream fields.
 		ptXMitSession = (XMitSession*)(pBuf);
-		p -> w32XMitSrcID = (uint)(ptXMitSession ->w16XMitSrcID);
-		p -> w32XMitPayLoadTypeCode = (uint)(ptXMitSession ->w16XMitPayLoadTypeCode);
-		p -> w32XMitQnPriority = (uint)(ptXMitSession ->w8XMitQnPriority);
-		p -> w32XMitTxnOption = (uint)(ptXMitSession ->w16XMitOption);
+		p -> w32XMitSrcID = ptXMitSession ->w16XMitSrcID;
+		p -> w32XMitPayLoadTypeCode = ptXMitSession ->w16XMitPayLoadTypeCode;
+		p -> w32XMitQnPriority = ptXMitSession ->w8XMitQnPriority;
+		p -> w32XMitTxnOption = ptXMitSession ->w16XMitOption;
 		StreamReset(p);
 		// The return value is a fixed count of 20 consumed, whatever dwBufSize says; dwBufSize is
 		// never checked against it.
@@ -63,7 +63,7 @@ internal partial class Module1
 		{
 			if (( pnColorTabSize == null || pdwSize == null ))
 			{
-				return -2147467259;
+				return (int)ConnectAL.ErrorCode.GENERIC_FAILURE;
 			}
 			// Payload size is the row pitch times the height. For example, a pitch of 1280 and 480
 			// rows gives 614400 bytes. The width and bits-per-pixel arguments do not change the
@@ -94,7 +94,7 @@ internal partial class Module1
 			}
 			else if (( *pnColorTabSize < nCTS || (int)*pdwSize < dwSize ))
 			{
-				return -2147467259;
+				return (int)ConnectAL.ErrorCode.GENERIC_FAILURE;
 			}
 			else
 			{
@@ -336,17 +336,17 @@ internal partial class Module1
 		// instead.
 		if (( FrameVectorMaxSize(p) - ( _Grow / 2 ) < _Grow ))
 		{
-			_Grow = (uint)(0);
+			_Grow = 0;
 		}
 		else
 		{
-			_Grow = (uint)(_Grow + ( _Grow / 2 ));
+			_Grow = _Grow + ( _Grow / 2 );
 		}
 		// A request larger than the grown capacity wins, so a capacity of 0 asked for 1 becomes 1
 		// rather than staying 0.
 		if (( _Grow < _Count ))
 		{
-			_Grow = (uint)(_Count);
+			_Grow = _Count;
 		}
 		return _Grow;
 	}
@@ -535,53 +535,53 @@ internal partial class Module1
 	{
 		// With no device id set the call is skipped and 0 is returned, the same value as success.
 		// Sibling methods below follow the same pattern.
-		int dwResult = (int)(0);
+		int dwResult = 0;
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(StartApp(p -> m_u32DevId, clsID, (ushort)(dwFlags), cpszArgs));
+			dwResult = StartApp(p -> m_u32DevId, clsID, (ushort)(dwFlags), cpszArgs);
 		}
 		return dwResult;
 	}
 	
 	internal static unsafe int bfo(CShellBTILManager* p, uint clsID, bool* bStatus)
 	{
-		return 211877918;
+		return (int)ConnectAL.ErrorCode.Conn_NotSupported;
 	}
 	
 	internal static unsafe int ShellResumeApp(CShellBTILManager* p)
 	{
-		int dwResult = (int)(0);
+		int dwResult = 0;
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(ResumeApp(p -> m_u32DevId));
+			dwResult = ResumeApp(p -> m_u32DevId);
 		}
 		return dwResult;
 	}
 	
 	internal static unsafe int ShellExitProgram(CShellBTILManager* p, uint dwCSProgramHandle)
 	{
-		int dwResult = (int)(0);
-		uint dwExitCode = (uint)(0);
+		int dwResult = 0;
+		uint dwExitCode = 0;
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(ExitProgram(p -> m_u32DevId, dwCSProgramHandle, dwExitCode));
+			dwResult = ExitProgram(p -> m_u32DevId, dwCSProgramHandle, dwExitCode);
 		}
 		return dwResult;
 	}
 	
 	internal static unsafe int bft(CShellBTILManager* p, uint dwCSProgramHandle, bool* bStatus)
 	{
-		return 211877918;
+		return (int)ConnectAL.ErrorCode.Conn_NotSupported;
 	}
 	
 	internal static unsafe int ShellGetRunningAppInfo(CShellBTILManager* p, uint clsID, ConnectAL_RunningAppInfo* runningAppInfo)
 	{
-		int dwResult = (int)(0);
+		int dwResult = 0;
 		if (( p -> m_u32DevId != 0 ))
 		{
 			// Info items 1 to 7 fill the seven consecutive 4-byte fields of the 28-byte
 			// running-app record in order.
-			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(1), (uint*)(runningAppInfo)));
+			dwResult = GetAppRunningInfo(p -> m_u32DevId, clsID, 1, (uint*)(runningAppInfo));
 			if (( dwResult != 0 ))
 			{
 				// If any item fails, the whole record is zeroed so the caller never sees a partly
@@ -589,37 +589,37 @@ internal partial class Module1
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(2), (uint*)((nint)runningAppInfo + 4)));
+			dwResult = GetAppRunningInfo(p -> m_u32DevId, clsID, 2, (uint*)((nint)runningAppInfo + 4));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(3), (uint*)((nint)runningAppInfo + 8)));
+			dwResult = GetAppRunningInfo(p -> m_u32DevId, clsID, 3, (uint*)((nint)runningAppInfo + 8));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(4), (uint*)((nint)runningAppInfo + 12)));
+			dwResult = GetAppRunningInfo(p -> m_u32DevId, clsID, 4, (uint*)((nint)runningAppInfo + 12));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(5), (uint*)((nint)runningAppInfo + 16)));
+			dwResult = GetAppRunningInfo(p -> m_u32DevId, clsID, 5, (uint*)((nint)runningAppInfo + 16));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(6), (uint*)((nint)runningAppInfo + 20)));
+			dwResult = GetAppRunningInfo(p -> m_u32DevId, clsID, 6, (uint*)((nint)runningAppInfo + 20));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
 				return dwResult;
 			}
-			dwResult = (int)(GetAppRunningInfo(p -> m_u32DevId, clsID, (uint)(7), (uint*)((nint)runningAppInfo + 24)));
+			dwResult = GetAppRunningInfo(p -> m_u32DevId, clsID, 7, (uint*)((nint)runningAppInfo + 24));
 			if (( dwResult != 0 ))
 			{
 				memset(runningAppInfo, 0, 28);
@@ -631,20 +631,20 @@ internal partial class Module1
 	
 	internal static unsafe int ShellPostEvent(CShellBTILManager* p, uint clsID, ushort w16Event, ushort w16Param, uint w32Param)
 	{
-		int dwResult = (int)(0);
+		int dwResult = 0;
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(PostAppEvent(p -> m_u32DevId, clsID, w16Event, w16Param, w32Param));
+			dwResult = PostAppEvent(p -> m_u32DevId, clsID, w16Event, w16Param, w32Param);
 		}
 		return dwResult;
 	}
 	
 	internal static unsafe int ShellResetDevice(CShellBTILManager* p)
 	{
-		int dwResult = (int)(0);
+		int dwResult = 0;
 		if (( p -> m_u32DevId != 0 ))
 		{
-			dwResult = (int)(ResetDevice(p -> m_u32DevId));
+			dwResult = ResetDevice(p -> m_u32DevId);
 		}
 		return dwResult;
 	}
@@ -677,7 +677,7 @@ internal partial class Module1
 
 	internal static int CheckBTILVersion()
 	{
-		return (int)(( BTILVersionCheck(0, 0, 0) == 0 ) ? 1 : 0);
+		return ( BTILVersionCheck(0, 0, 0) == 0 ) ? 1 : 0;
 	}
 	
 	internal static unsafe TXNLAYER_Interface* InitTxnLayerInterface(TXNLAYER_Interface* p)
@@ -752,7 +752,7 @@ internal partial class Module1
 			{
 				DeleteConnector(ps, 1);
 			}
-			return (uint)(0);
+			return 0;
 		}
 	}
 	
@@ -764,7 +764,7 @@ internal partial class Module1
 		{
 			delete(p);
 		}
-		return (CSICPConnector*)(p);
+		return p;
 	}
 	
 	internal static unsafe void DestroyConnector(CSICPConnector* p)
@@ -824,7 +824,7 @@ internal partial class Module1
 		{
 			delete(p);
 		}
-		return (TXNLAYER_Interface*)(p);
+		return p;
 	}
 	
 
@@ -832,14 +832,14 @@ internal partial class Module1
 	{
 		if (( p -> m_bCallbackInitialized == 0 ))
 		{
-			return -2147467259;
+			return (int)ConnectAL.ErrorCode.GENERIC_FAILURE;
 		}
 		// The interface is terminated before the request buffer is freed, so no transaction should
 		// still be using that buffer.
 		TerminateTxnLayer(p -> m_pInterface);
 		p -> m_bCallbackInitialized = 0;
 		free(p -> m_pRequestBuf);
-		p -> m_pRequestBuf = (void*)(0);
+		p -> m_pRequestBuf = null;
 		return 0;
 	}
 	
@@ -853,7 +853,7 @@ internal partial class Module1
 			}
 			return 0;
 		}
-		return -2147467259;
+		return (int)ConnectAL.ErrorCode.GENERIC_FAILURE;
 	}
 	
 	internal static unsafe int ConnectorStopCapture(CSICPConnector* p)
@@ -890,7 +890,7 @@ internal partial class Module1
 		{
 			return 0;
 		}
-		return -2147467259;
+		return (int)ConnectAL.ErrorCode.GENERIC_FAILURE;
 	}
 	
 	internal static unsafe uint CBDataAddRef(CBData* p)
@@ -925,7 +925,7 @@ internal partial class Module1
 		{
 			delete(p);
 		}
-		return (CBData*)(p);
+		return p;
 	}
 	
 	internal static unsafe void DeliverCallbackResult(CBData* p, byte w8Status, byte* pPayload, ushort w16Length)
@@ -961,11 +961,11 @@ internal partial class Module1
 		{
 			if (( SendAppEvent(p -> m_w32SrcDeviceId, 17047461, 28672, w16Flags, 0) != 0 ))
 			{
-				return -2147467259;
+				return (int)ConnectAL.ErrorCode.GENERIC_FAILURE;
 			}
 			return 0;
 		}
-		return -2147467259;
+		return (int)ConnectAL.ErrorCode.GENERIC_FAILURE;
 	}
 	
 	internal static unsafe void LockCaptureRequest(CSICPConnector* p)
