@@ -47,20 +47,17 @@ unsafe partial class Module1
 
     internal static std.ConnectionTreeNodes._Node** MapLeftmost(std.ConnectionTree* p)
     {
-        std.ConnectionTreeNodes._Node** ppResult = NodeLeft(p->_Myhead);
-        return ppResult;
+        return NodeLeft(p->_Myhead);
     }
 
     internal static std.ConnectionTreeNodes._Node** MapRightmost(std.ConnectionTree* p)
     {
-        std.ConnectionTreeNodes._Node** ppResult = NodeRight(p->_Myhead);
-        return ppResult;
+        return NodeRight(p->_Myhead);
     }
 
     internal static std.ConnectionTreeNodes._Node** MapRoot(std.ConnectionTree* p)
     {
-        std.ConnectionTreeNodes._Node** ppResult = NodeParent(p->_Myhead);
-        return ppResult;
+        return NodeParent(p->_Myhead);
     }
 
     internal static void FreeMapHead(std.ConnectionTreeVal* p)
@@ -277,44 +274,37 @@ unsafe partial class Module1
     {
         // Fixed node layout: left at 0, parent at 4, right at 8, value at 12, color at 20, nil
         // flag at 21. These offsets assume 4-byte pointers.
-        sbyte* pResult = (sbyte*)((byte*)_Pnode + 20);
-        return pResult;
+        return (sbyte*)((byte*)_Pnode + 20);
     }
 
     internal static sbyte* NodeIsNil(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        sbyte* pResult = (sbyte*)((byte*)_Pnode + 21);
-        return pResult;
+        return (sbyte*)((byte*)_Pnode + 21);
     }
 
     internal static std.ConnectionTreeNodes._Node** NodeLeft(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.ConnectionTreeNodes._Node** ppResult = (std.ConnectionTreeNodes._Node**)_Pnode;
-        return ppResult;
+        return (std.ConnectionTreeNodes._Node**)_Pnode;
     }
 
     internal static std.ConnectionTreeNodes._Node** NodeParent(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.ConnectionTreeNodes._Node** ppResult = (std.ConnectionTreeNodes._Node**)((byte*)_Pnode + 4);
-        return ppResult;
+        return (std.ConnectionTreeNodes._Node**)((byte*)_Pnode + 4);
     }
 
     internal static std.ConnectionTreeNodes._Node** NodeRight(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.ConnectionTreeNodes._Node** ppResult = (std.ConnectionTreeNodes._Node**)((byte*)_Pnode + 8);
-        return ppResult;
+        return (std.ConnectionTreeNodes._Node**)((byte*)_Pnode + 8);
     }
 
     internal static std.ConnectionPair* NodeValue(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        std.ConnectionPair* pResult = (std.ConnectionPair*)((byte*)_Pnode + 12);
-        return pResult;
+        return (std.ConnectionPair*)((byte*)_Pnode + 12);
     }
 
     internal static uint* NodeKey(std.ConnectionTreeNodes._Node* _Pnode)
     {
-        uint* pResult = ConnectionPairKey(NodeValue(_Pnode));
-        return pResult;
+        return ConnectionPairKey(NodeValue(_Pnode));
     }
 
     internal static std.ConnectionTreeNodes._Node* NodeMax(std.ConnectionTreeNodes._Node* _Pnode)
@@ -326,8 +316,7 @@ unsafe partial class Module1
             _Pnode = *NodeRight(_Pnode);
         }
 
-        std.ConnectionTreeNodes._Node* pResult = _Pnode;
-        return pResult;
+        return _Pnode;
     }
 
     internal static std.ConnectionTreeNodes._Node* NodeMin(std.ConnectionTreeNodes._Node* _Pnode)
@@ -337,8 +326,7 @@ unsafe partial class Module1
             _Pnode = *NodeLeft(_Pnode);
         }
 
-        std.ConnectionTreeNodes._Node* pResult = _Pnode;
-        return pResult;
+        return _Pnode;
     }
 
     internal static void DeallocateNode(std.ConnectionNodeAllocator* p, std.ConnectionTreeNodes._Node* _Ptr, uint _Count)
@@ -353,16 +341,14 @@ unsafe partial class Module1
 
     internal static std.ConnectionTreeNodes._Node* AllocateNodes(std.ConnectionNodeAllocator* p, uint _Count)
     {
-        std.ConnectionTreeNodes._Node* pResult = AllocateNodeBlock(_Count, null);
-        return pResult;
+        return AllocateNodeBlock(_Count, null);
     }
 
     // Tree iterators
 
     internal static std.ConnectionPair* MapIteratorValue(std.ConnectionIterator* p)
     {
-        std.ConnectionPair* pResult = MapConstIteratorValue((std.ConnectionConstIterator*)p);
-        return pResult;
+        return MapConstIteratorValue((std.ConnectionConstIterator*)p);
     }
 
     internal static std.ConnectionConstIterator* InitMapConstIterator(std.ConnectionConstIterator* p)
@@ -385,26 +371,22 @@ unsafe partial class Module1
 
     internal static bool MapIteratorEquals(std.ConnectionConstIterator* p, std.ConnectionConstIterator* _Right)
     {
-        bool bResult = (p->_Ptr == _Right->_Ptr);
-        return bResult;
+        return (p->_Ptr == _Right->_Ptr);
     }
 
     internal static bool MapIteratorNotEquals(std.ConnectionConstIterator* p, std.ConnectionConstIterator* _Right)
     {
-        bool bResult = !MapIteratorEquals(p, _Right);
-        return bResult;
+        return !MapIteratorEquals(p, _Right);
     }
 
     internal static std.ConnectionPair* MapConstIteratorValue(std.ConnectionConstIterator* p)
     {
-        std.ConnectionPair* pResult = NodeValue(p->_Ptr);
-        return pResult;
+        return NodeValue(p->_Ptr);
     }
 
     internal static std.ConnectionTreeNodes._Node* GetIteratorNode(std.ConnectionNodeIterator* p)
     {
-        std.ConnectionTreeNodes._Node* pResult = p->_Ptr;
-        return pResult;
+        return p->_Ptr;
     }
 
     internal static std.ConnectionNodeIterator* InitNodeIterator(std.ConnectionNodeIterator* p)
@@ -498,8 +480,7 @@ unsafe partial class Module1
     internal static uint VectorSize(std.LogDataVector* p)
     {
         // Pointer subtraction counts elements, not bytes.
-        uint nResult = (uint)(p->_Mylast - p->_Myfirst);
-        return nResult;
+        return (uint)(p->_Mylast - p->_Myfirst);
     }
 
     internal static CLogData** VectorAt(std.LogDataVector* p, uint _Pos)
@@ -510,8 +491,7 @@ unsafe partial class Module1
         {
             LogDataVectorRangeError(p);
         }
-        CLogData** pResult = p->_Myfirst + _Pos;
-        return pResult;
+        return p->_Myfirst + _Pos;
     }
 
     internal static void LogDataVectorRangeError(std.LogDataVector* p)

@@ -10,8 +10,7 @@ unsafe partial class Module1
 {
     internal static ushort InitializeFileSystem()
     {
-        ushort ret = FILE_Initialize();
-        return ret;
+        return FILE_Initialize();
     }
 
     internal static void TerminateFileSystem()
@@ -21,80 +20,67 @@ unsafe partial class Module1
 
     internal static ushort CreateDeviceDir(uint w32DeviceId, sbyte* cszDirPath)
     {
-        ushort ret = FILE_CreateDir(w32DeviceId, cszDirPath);
-        return ret;
+        return FILE_CreateDir(w32DeviceId, cszDirPath);
     }
 
     internal static ushort RemoveDeviceDir(uint w32DeviceId, sbyte* cszDirPath)
     {
-        ushort ret = FILE_RemoveDir(w32DeviceId, cszDirPath);
-        return ret;
+        return FILE_RemoveDir(w32DeviceId, cszDirPath);
     }
 
     internal static ushort RemoveDeviceFile(uint w32DeviceId, sbyte* cszFilePath)
     {
-        ushort ret = FILE_RemoveFile(w32DeviceId, cszFilePath);
-        return ret;
+        return FILE_RemoveFile(w32DeviceId, cszFilePath);
     }
 
     internal static ushort RenameDeviceDir(uint w32DeviceId, sbyte* cszSrcDirPath, sbyte* cszDestDirPath)
     {
-        ushort ret = FILE_RenameDir(w32DeviceId, cszSrcDirPath, cszDestDirPath);
-        return ret;
+        return FILE_RenameDir(w32DeviceId, cszSrcDirPath, cszDestDirPath);
     }
 
     internal static ushort RenameDeviceFile(uint w32DeviceId, sbyte* cszSrcFilePath, sbyte* cszDestFilePath)
     {
-        ushort ret = FILE_RenameFile(w32DeviceId, cszSrcFilePath, cszDestFilePath);
-        return ret;
+        return FILE_RenameFile(w32DeviceId, cszSrcFilePath, cszDestFilePath);
     }
     
     internal static ushort GetDeviceFileAttribs(uint w32DeviceId, sbyte* cszFilePath, FILE_GetFileAttribsRspStruct_t* rAttribs)
     {
-        ushort ret = FILE_GetFileAttribs(w32DeviceId, cszFilePath, rAttribs);
-        return ret;
+        return FILE_GetFileAttribs(w32DeviceId, cszFilePath, rAttribs);
     }
 
     internal static ushort GetDeviceFileSize(uint w32DeviceId, sbyte* cszFilePath, uint* rw32FileSize)
     {
-        ushort ret = FILE_GetFileSize(w32DeviceId, cszFilePath, rw32FileSize);
-        return ret;
+        return FILE_GetFileSize(w32DeviceId, cszFilePath, rw32FileSize);
     }
 
     internal static ushort GetDeviceDirSize(uint w32DeviceId, sbyte* cszDirPath, uint* rw32DirSize)
     {
-        ushort ret = FILE_GetDirSize(w32DeviceId, cszDirPath, rw32DirSize);
-        return ret;
+        return FILE_GetDirSize(w32DeviceId, cszDirPath, rw32DirSize);
     }
 
     internal static ushort DeviceFileExists(uint w32DeviceId, sbyte* cszFilePath, bool* rbExists)
     {
-        ushort ret = FILE_FileExists(w32DeviceId, cszFilePath, rbExists);
-        return ret;
+        return FILE_FileExists(w32DeviceId, cszFilePath, rbExists);
     }
 
     internal static ushort DeviceDirExists(uint w32DeviceId, sbyte* cszDirPath, bool* rbExists)
     {
-        ushort ret = FILE_DirExists(w32DeviceId, cszDirPath, rbExists);
-        return ret;
+        return FILE_DirExists(w32DeviceId, cszDirPath, rbExists);
     }
 
     internal static ushort DownloadFileToDevice(uint w32DeviceId, sbyte* cszPCFilePath, sbyte* cszDeviceFilePath, [MarshalAs(UnmanagedType.U1)]bool bOverWrite, uint w32StartOffset, uint w32NumBytesToWrite)
     {
-        ushort ret = FILE_DownloadFile(w32DeviceId, cszPCFilePath, cszDeviceFilePath, bOverWrite, w32StartOffset, w32NumBytesToWrite);
-        return ret;
+        return FILE_DownloadFile(w32DeviceId, cszPCFilePath, cszDeviceFilePath, bOverWrite, w32StartOffset, w32NumBytesToWrite);
     }
 
     internal static ushort UploadFileFromDevice(uint w32DeviceId, sbyte* pDeviceFilePath, sbyte* pPCFilePath, [MarshalAs(UnmanagedType.U1)]bool bOverWrite, uint w32StartOffset, uint w32NumBytesToRead)
     {
-        ushort ret = FILE_UploadFile(w32DeviceId, pDeviceFilePath, pPCFilePath, bOverWrite, w32StartOffset, w32NumBytesToRead);
-        return ret;
+        return FILE_UploadFile(w32DeviceId, pDeviceFilePath, pPCFilePath, bOverWrite, w32StartOffset, w32NumBytesToRead);
     }
 
     internal static ushort CopyFileOnDevice(uint w32DeviceId, sbyte* cszSrcFilePath, sbyte* cszDestFilePath, [MarshalAs(UnmanagedType.U1)]bool bOverWrite)
     {
-        ushort ret = FILE_IntraDeviceCopy(w32DeviceId, cszSrcFilePath, cszDestFilePath, bOverWrite);
-        return ret;
+        return FILE_IntraDeviceCopy(w32DeviceId, cszSrcFilePath, cszDestFilePath, bOverWrite);
     }
     
     internal static int CopyFileToDevice(CFileBTILManager* p, sbyte* cpszSourcePath, sbyte* cpszDestPath, [MarshalAs(UnmanagedType.U1)]bool bOverwrite)
@@ -259,8 +245,7 @@ unsafe partial class Module1
     /// </summary>
     internal static int GetDirSizeInDevice(CFileGWManager* p, sbyte* cpszDesDirtPath, uint* nDirSize)
     {
-        int retVal = (int)ConnectAL.ErrorCode.FileIO_OperationNotSupported;
-        return retVal;
+        return (int)ConnectAL.ErrorCode.FileIO_OperationNotSupported;
     }
     
     

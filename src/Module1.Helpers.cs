@@ -32,7 +32,7 @@ internal unsafe static std.ConnectionInsertResult* ConstructConnectionInsertResu
 /// </summary>
 internal unsafe static uint ConnectionAllocatorMaxSize(std.ConnectionPairAllocator* self) { uint maxCount = 536870911; return (0u < maxCount ? maxCount : 1u); }
 internal unsafe static std.ConnectionPair* ForwardConnectionPair(std.ConnectionPair* _Arg) { return (_Arg); }
-internal unsafe static std._Scalar_ptr_iterator_tag LogDataPointerCategory(CLogData** first, CLogData** second) { std._Scalar_ptr_iterator_tag category = new std._Scalar_ptr_iterator_tag(); return (category); }
+internal unsafe static std._Scalar_ptr_iterator_tag LogDataPointerCategory(CLogData** first, CLogData** second) { return (new std._Scalar_ptr_iterator_tag()); }
 /// <summary>
 /// Pointer elements are 4 bytes each, so count * 4 is the byte length. For example, 3 pointers move
 /// 12 bytes. memmove keeps overlapping source and destination ranges correct. The return value is
@@ -54,7 +54,7 @@ internal unsafe static std.ConnectionPair* CopyConnectionPair(std.ConnectionPair
 internal unsafe static std.ConnectionPairBase* ConstructConnectionPairBase(std.ConnectionPairBase* self, uint* _Val1, CLogConnection** _Val2) { *(int *)self = *(int *)ForwardCounterValue(_Val1); *(int *)((byte *)self + 4) = *(int *)ForwardConnection(_Val2); return (self); }
 internal unsafe static CLogConnection** MoveConnection(CLogConnection** _Arg) { return (_Arg); }
 internal unsafe static CLogData* AddressOfLogData(CLogData* self) { return (self); }
-internal unsafe static tm* LocalTimeOf(long* _Time) { tm* time = _localtime64(_Time); return (time); }
+internal unsafe static tm* LocalTimeOf(long* _Time) { return (_localtime64(_Time)); }
 internal unsafe static void DestroyCounterMap(std.CounterMap* self) { DestroyCounterTree((std.CounterTree*)(self)); }
 /// <summary>
 /// Appends one pointer. When _Val points into this vector's own storage, its index is taken before
@@ -79,16 +79,16 @@ internal unsafe static std.CounterIterator* CounterTreeLowerBound(std.CounterTre
 internal unsafe static void FreeCounterHeadNode(std.CounterTreeVal* self) { DeallocateCounterNode((std.CounterNodeAllocator*)((byte *)self + 12), *(std.CounterTreeNodes._Node**)((byte *)self + 4), 1u); }
 internal unsafe static uint* CounterNodeKey(std.CounterTreeNodes._Node* _Pnode) { return (CounterPairKey(CounterNodeValue(_Pnode))); }
 internal unsafe static std.CounterPairAllocator* ConstructCounterAllocator(std.CounterPairAllocator* self) { return (self); }
-internal unsafe static std.CounterPair* CounterIteratorValue(std.CounterIterator* self) { std.CounterPair* value = CounterConstIteratorValue((std.CounterConstIterator*)(self)); return (value); }
+internal unsafe static std.CounterPair* CounterIteratorValue(std.CounterIterator* self) { return (CounterConstIteratorValue((std.CounterConstIterator*)(self))); }
 [return: MarshalAs(UnmanagedType.U1)]
 internal unsafe static bool CounterIteratorEquals(std.CounterConstIterator* self, std.CounterConstIterator* _Right) { int equal = *(int *)self == *(int *)_Right ? 1 : 0; return (equal != 0); }
-internal unsafe static std.CounterTreeNodes._Node* CounterIteratorNode(std.CounterNodeIterator* self) { std.CounterTreeNodes._Node* node = *(std.CounterTreeNodes._Node**)self; return (node); }
+internal unsafe static std.CounterTreeNodes._Node* CounterIteratorNode(std.CounterNodeIterator* self) { return (*(std.CounterTreeNodes._Node**)self); }
 internal unsafe static std.CounterPair* ConstructCounterPair(std.CounterPair* self, uint* _Val1, uint* _Val2) { ConstructCounterPairBase((std.CounterPairBase*)(self), _Val1, ForwardCounterValue(_Val2)); return (self); }
 /// <summary>
 /// Capacity is counted in elements: the end-of-storage pointer at offset 8 minus the start pointer.
 /// </summary>
-internal unsafe static uint LogDataVectorCapacity(std.LogDataVector* self) { uint capacity = (uint)(*(CLogData***)((byte *)self + 8) - *(CLogData***)self); return (capacity); }
-internal unsafe static uint LogDataVectorMaxSize(std.LogDataVector* self) { uint maxCount = LogDataAllocatorMaxSize((std.LogDataAllocator*)((byte *)self + 12)); return (maxCount); }
+internal unsafe static uint LogDataVectorCapacity(std.LogDataVector* self) { return ((uint)(*(CLogData***)((byte *)self + 8) - *(CLogData***)self)); }
+internal unsafe static uint LogDataVectorMaxSize(std.LogDataVector* self) { return (LogDataAllocatorMaxSize((std.LogDataAllocator*)((byte *)self + 12))); }
 /// <summary>
 /// Grows capacity by half, so 10 becomes 15 and 0 stays 0. When adding half would pass the maximum,
 /// the result drops to 0 first. Either way, any value below _Count is raised to _Count, so the
@@ -101,16 +101,16 @@ internal unsafe static std.CounterIterator* CounterTreeBegin(std.CounterTree* se
 /// returns the head node when every key is smaller, which equals CounterTreeEnd.
 /// </summary>
 internal unsafe static std.CounterTreeNodes._Node* CounterTreeLowerBoundNode(std.CounterTree* self, uint* _Keyval) { std.CounterTreeNodes._Node* node = *CounterTreeRoot(self); std.CounterTreeNodes._Node* bound = *(std.CounterTreeNodes._Node**)((byte *)self + 4); while (*CounterNodeIsNil(node) == 0) { if (UintLessCompare((std.UintLess*)(self), CounterNodeKey(node), _Keyval)) node = *CounterNodeRight(node); else { bound = node; node = *CounterNodeLeft(node); } } return (bound); }
-internal unsafe static std.CounterPair* CounterNodeValue(std.CounterTreeNodes._Node* _Pnode) { std.CounterPair* _Myval = (std.CounterPair*)((byte *)_Pnode + 12); return (_Myval); }
+internal unsafe static std.CounterPair* CounterNodeValue(std.CounterTreeNodes._Node* _Pnode) { return ((std.CounterPair*)((byte *)_Pnode + 12)); }
 internal unsafe static std.CounterPairAllocator* ConstructCounterAllocator(std.CounterPairAllocator* self, std.CounterPairAllocator* other) { return (self); }
 /// <summary>
 /// count is not used; exactly one node block is released per call.
 /// </summary>
 internal unsafe static void DeallocateCounterNode(std.CounterNodeAllocator* self, std.CounterTreeNodes._Node* _Ptr, uint count) { delete((void*)_Ptr); }
 internal unsafe static std.CounterIterator* ConstructCounterIterator(std.CounterIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { ConstructCounterConstIterator((std.CounterConstIterator*)(self), _Pnode, _Plist); return (self); }
-internal unsafe static std.CounterPair* CounterConstIteratorValue(std.CounterConstIterator* self) { std.CounterPair* value = CounterNodeValue(*(std.CounterTreeNodes._Node**)self); return (value); }
+internal unsafe static std.CounterPair* CounterConstIteratorValue(std.CounterConstIterator* self) { return (CounterNodeValue(*(std.CounterTreeNodes._Node**)self)); }
 internal unsafe static std.CounterPairBase* ConstructCounterPairBase(std.CounterPairBase* self, uint* _Val1, uint* _Val2) { *(int *)self = *(int *)_Val1; *(int *)((byte *)self + 4) = *(int *)ForwardCounterValue(_Val2); return (self); }
-internal unsafe static CLogData** AllocateLogData(std.LogDataAllocator* self, uint _Count) { CLogData** block = AllocateLogDataBlock(_Count, 0); return (block); }
+internal unsafe static CLogData** AllocateLogData(std.LogDataAllocator* self, uint _Count) { return (AllocateLogDataBlock(_Count, 0)); }
 /// <summary>
 /// 1073741823 is uint.MaxValue / 4, one 4-byte pointer per slot of a 32-bit address range.
 /// </summary>
@@ -120,15 +120,15 @@ internal unsafe static uint LogDataAllocatorMaxSize(std.LogDataAllocator* self) 
 /// count at offset 8 is zeroed. This is the empty-tree state that begin == end relies on.
 /// </summary>
 internal unsafe static void CounterTreeEraseAll(std.CounterTree* self) { CounterTreeErase(self, *CounterTreeRoot(self)); *CounterTreeRoot(self) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterTreeLeftmost(self) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterTreeRightmost(self) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *(int *)((byte *)self + 8) = 0; }
-internal unsafe static std.CounterTreeNodes._Node** CounterTreeLeftmost(std.CounterTree* self) { std.CounterTreeNodes._Node** leftmost = CounterNodeLeft(*(std.CounterTreeNodes._Node**)((byte *)self + 4)); return (leftmost); }
-internal unsafe static std.CounterTreeNodes._Node** CounterTreeRoot(std.CounterTree* self) { std.CounterTreeNodes._Node** root = CounterNodeParent(*(std.CounterTreeNodes._Node**)((byte *)self + 4)); return (root); }
-internal unsafe static sbyte* CounterNodeColor(std.CounterTreeNodes._Node* _Pnode) { sbyte* _Myval = (sbyte*)((byte *)_Pnode + 20); return (_Myval); }
-internal unsafe static sbyte* CounterNodeIsNil(std.CounterTreeNodes._Node* _Pnode) { sbyte* _Isnil = (sbyte*)((byte *)_Pnode + 21); return (_Isnil); }
-internal unsafe static std.CounterTreeNodes._Node** CounterNodeLeft(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Prev = (std.CounterTreeNodes._Node**)(_Pnode); return (_Prev); }
-internal unsafe static std.CounterTreeNodes._Node** CounterNodeParent(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Parent = (std.CounterTreeNodes._Node**)((byte *)_Pnode + 4); return (_Parent); }
-internal unsafe static std.CounterTreeNodes._Node** CounterNodeRight(std.CounterTreeNodes._Node* _Pnode) { std.CounterTreeNodes._Node** _Right = (std.CounterTreeNodes._Node**)((byte *)_Pnode + 8); return (_Right); }
+internal unsafe static std.CounterTreeNodes._Node** CounterTreeLeftmost(std.CounterTree* self) { return (CounterNodeLeft(*(std.CounterTreeNodes._Node**)((byte *)self + 4))); }
+internal unsafe static std.CounterTreeNodes._Node** CounterTreeRoot(std.CounterTree* self) { return (CounterNodeParent(*(std.CounterTreeNodes._Node**)((byte *)self + 4))); }
+internal unsafe static sbyte* CounterNodeColor(std.CounterTreeNodes._Node* _Pnode) { return ((sbyte*)((byte *)_Pnode + 20)); }
+internal unsafe static sbyte* CounterNodeIsNil(std.CounterTreeNodes._Node* _Pnode) { return ((sbyte*)((byte *)_Pnode + 21)); }
+internal unsafe static std.CounterTreeNodes._Node** CounterNodeLeft(std.CounterTreeNodes._Node* _Pnode) { return ((std.CounterTreeNodes._Node**)(_Pnode)); }
+internal unsafe static std.CounterTreeNodes._Node** CounterNodeParent(std.CounterTreeNodes._Node* _Pnode) { return ((std.CounterTreeNodes._Node**)((byte *)_Pnode + 4)); }
+internal unsafe static std.CounterTreeNodes._Node** CounterNodeRight(std.CounterTreeNodes._Node* _Pnode) { return ((std.CounterTreeNodes._Node**)((byte *)_Pnode + 8)); }
 internal unsafe static std.CounterTreeNodes* ConstructCounterTreeNodes(std.CounterTreeNodes* self, std.UintLess* _Parg, std.CounterPairAllocator* _Al) { ConstructCounterTraits((std.CounterTreeTraits*)(self), *_Parg); ConstructCounterNodeAllocator((std.CounterNodeAllocator*)((byte *)self + 12), _Al); ConstructCounterAllocator((std.CounterPairAllocator*)((byte *)self + 13), _Al); return (self); }
-internal unsafe static std.CounterTreeNodes._Node* AllocateCounterNode(std.CounterNodeAllocator* self, uint _Count) { std.CounterTreeNodes._Node* node = AllocateCounterNodeBlock(_Count, 0); return (node); }
+internal unsafe static std.CounterTreeNodes._Node* AllocateCounterNode(std.CounterNodeAllocator* self, uint _Count) { return (AllocateCounterNodeBlock(_Count, 0)); }
 internal unsafe static std.CounterConstIterator* ConstructCounterConstIterator(std.CounterConstIterator* self, std.CounterTreeNodes._Node* _Pnode, std.CounterTreeVal* _Plist) { ConstructCounterUncheckedIterator((std.CounterNodeIterator*)(self), _Pnode, _Plist); return (self); }
 [return: MarshalAs(UnmanagedType.U1)]
 internal unsafe static bool CounterIteratorNotEquals(std.CounterConstIterator* self, std.CounterConstIterator* _Right) { int differ = !CounterIteratorEquals(self, _Right) ? 1 : 0; return (differ != 0); }
@@ -144,7 +144,7 @@ internal unsafe static void CounterTreeErase(std.CounterTree* self, std.CounterT
 /// because the head node is shared by every leaf.
 /// </summary>
 internal unsafe static void CounterTreeRotateLeft(std.CounterTree* self, std.CounterTreeNodes._Node* _Wherenode) { std.CounterTreeNodes._Node* pivot = *CounterNodeRight(_Wherenode); *CounterNodeRight(_Wherenode) = *CounterNodeLeft(pivot); if (*CounterNodeIsNil(*CounterNodeLeft(pivot)) == 0) *CounterNodeParent(*CounterNodeLeft(pivot)) = _Wherenode; *CounterNodeParent(pivot) = *CounterNodeParent(_Wherenode); if (_Wherenode == *CounterTreeRoot(self)) *CounterTreeRoot(self) = pivot; else if (_Wherenode == *CounterNodeLeft(*CounterNodeParent(_Wherenode))) *CounterNodeLeft(*CounterNodeParent(_Wherenode)) = pivot; else *CounterNodeRight(*CounterNodeParent(_Wherenode)) = pivot; *CounterNodeLeft(pivot) = _Wherenode; *CounterNodeParent(_Wherenode) = pivot; }
-internal unsafe static std.CounterTreeNodes._Node** CounterTreeRightmost(std.CounterTree* self) { std.CounterTreeNodes._Node** rightmost = CounterNodeRight(*(std.CounterTreeNodes._Node**)((byte *)self + 4)); return (rightmost); }
+internal unsafe static std.CounterTreeNodes._Node** CounterTreeRightmost(std.CounterTree* self) { return (CounterNodeRight(*(std.CounterTreeNodes._Node**)((byte *)self + 4))); }
 /// <summary>
 /// Mirror of CounterTreeRotateLeft with left and right swapped. The root pointer in the head is
 /// replaced when _Wherenode was the root.
@@ -171,7 +171,7 @@ internal unsafe static uint* ForwardCounterValue(uint* _Arg) { return (_Arg); }
 /// Moves raw pointers into uninitialized storage. No element constructors run, so the source range
 /// still holds the same pointers afterwards.
 /// </summary>
-internal unsafe static CLogData** LogDataVectorMoveRange(std.LogDataVector* self, CLogData** _First, CLogData** _Last, CLogData** _Ptr) { CLogData** end = UninitializedMoveLogData(_First, _Last, _Ptr, (std.LogDataAllocator*)((byte *)self + 12)); return (end); }
+internal unsafe static CLogData** LogDataVectorMoveRange(std.LogDataVector* self, CLogData** _First, CLogData** _Last, CLogData** _Ptr) { return (UninitializedMoveLogData(_First, _Last, _Ptr, (std.LogDataAllocator*)((byte *)self + 12))); }
 internal unsafe static std.CounterPair* AddressOfCounterPair(std.CounterPair* _Val) { return (_Val); }
 internal unsafe static void DestroyCounterPair(std.CounterPairAllocator* _Alval, std.CounterPair* _Pdest) { AllocatorDestroyCounterPair(_Alval, _Pdest); }
 internal unsafe static std.CounterNodeAllocator* ConstructCounterNodeAllocator(std.CounterNodeAllocator* self, std.CounterPairAllocator* other) { return (self); }
@@ -180,7 +180,7 @@ internal unsafe static void AllocatorDestroyCounterPair(std.CounterPairAllocator
 /// <summary>
 /// The counter tree keeps its element count at offset 8, like the connection tree.
 /// </summary>
-internal unsafe static uint CounterTreeSize(std.CounterTree* self) { uint size = (uint)(*(int *)((byte *)self + 8)); return (size); }
+internal unsafe static uint CounterTreeSize(std.CounterTree* self) { return ((uint)(*(int *)((byte *)self + 8))); }
 internal unsafe static std.CounterConstIterator* ConstructCounterConstIterator(std.CounterConstIterator* self) { ConstructCounterUncheckedIterator((std.CounterNodeIterator*)(self)); return (self); }
 internal unsafe static std.CounterConstIterator* CounterConstIteratorDecrement(std.CounterConstIterator* self) { CounterUncheckedIteratorDecrement((std.CounterNodeIterator*)(self)); return (self); }
 internal unsafe static uint CounterTreeMaxSize(std.CounterTree* self) { return (CounterAllocatorMaxSize((std.CounterPairAllocator*)((byte *)self + 13))); }
@@ -210,7 +210,7 @@ internal unsafe static std.CounterIterator* ForwardCounterIterator(std.CounterIt
 /// </summary>
 internal unsafe static std.CounterTreeNodes._Node* BuyCounterHeadNode(std.CounterTreeVal* self) { std.CounterTreeNodes._Node* node; node = (AllocateCounterNode((std.CounterNodeAllocator*)((byte *)self + 12), 1u)); *CounterNodeLeft(node) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterNodeParent(node) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterNodeRight(node) = *(std.CounterTreeNodes._Node**)((byte *)self + 4); *CounterNodeColor(node) = 0; *CounterNodeIsNil(node) = 0; return (node); }
 internal unsafe static void AllocatorConstructCounterPair(std.CounterPairAllocator* _Alval, std.CounterPair* _Pdest, std.CounterPair* _Src) { CopyCounterPair(_Pdest, ForwardCounterPair(_Src)); }
-internal unsafe static CLogData** LogDataValueTypeTag(CLogData** first) { CLogData** _P = null; return (_P); }
+internal unsafe static CLogData** LogDataValueTypeTag(CLogData** first) { return (null); }
 /// <summary>
 /// Same 4-byte-per-pointer copy as CopyLogData. The returned end is the destination plus the byte
 /// count, so 5 pointers give _Dest + 20 bytes, which is _Dest + 5 elements.
@@ -237,12 +237,12 @@ internal unsafe static int DeleteFile(char* lpFileName) { return (DeleteFileW((l
 /// Returns the module-system status unchanged. Install and uninstall below pass their device id and
 /// names straight through.
 /// </summary>
-internal static ushort InitializeModuleSystem() { ushort status = CSSYSTEM_Initialize(); return (status); }
-internal unsafe static ushort InstallModule(uint w32DeviceId, sbyte* pszMifFilename, sbyte* pszModDir) { ushort status = CSSYSTEM_InstallModule(w32DeviceId, pszMifFilename, pszModDir); return (status); }
-internal unsafe static ushort UninstallModule(uint w32DeviceId, sbyte* pszModuleName) { ushort status = CSSYSTEM_UninstallModule(w32DeviceId, pszModuleName); return (status); }
+internal static ushort InitializeModuleSystem() { return (CSSYSTEM_Initialize()); }
+internal unsafe static ushort InstallModule(uint w32DeviceId, sbyte* pszMifFilename, sbyte* pszModDir) { return (CSSYSTEM_InstallModule(w32DeviceId, pszMifFilename, pszModDir)); }
+internal unsafe static ushort UninstallModule(uint w32DeviceId, sbyte* pszModuleName) { return (CSSYSTEM_UninstallModule(w32DeviceId, pszModuleName)); }
 internal static void TerminateModuleSystem() { CSSYSTEM_Terminate(); }
-internal unsafe static tm* ToLocalTime(long* _Time) { tm* time = _localtime64(_Time); return (time); }
-internal unsafe static long GetCurrentTime(long* _Time) { long time = _time64(_Time); return (time); }
+internal unsafe static tm* ToLocalTime(long* _Time) { return (_localtime64(_Time)); }
+internal unsafe static long GetCurrentTime(long* _Time) { return (_time64(_Time)); }
 /// <summary>
 /// All four library queries return the same fixed status without writing any output argument.
 /// Callers must not read count, size, bModExist or sverNo after them.
@@ -255,8 +255,8 @@ internal unsafe static int GetModuleVersion(CModuleBTILManager* self, uint nTarg
 /// Compares all 16 bytes of the GUID structure bytewise. It returns 1 on equal and 0 otherwise, not
 /// a bool.
 /// </summary>
-internal unsafe static int IsEqualGUID(_GUID* rguid1, _GUID* rguid2) { int equal = (memcmp((void*)(rguid1), (void*)(rguid2), 16u) == 0) ? 1 : 0; return (equal); }
-internal unsafe static int GuidsEqual(_GUID* guidOne, _GUID* guidOther) { int equal = IsEqualGUID(guidOne, guidOther); return (equal); }
+internal unsafe static int IsEqualGUID(_GUID* rguid1, _GUID* rguid2) { return ((memcmp((void*)(rguid1), (void*)(rguid2), 16u) == 0) ? 1 : 0); }
+internal unsafe static int GuidsEqual(_GUID* guidOne, _GUID* guidOther) { return (IsEqualGUID(guidOne, guidOther)); }
 internal unsafe static IUnknown* AddressOfUnknown(IUnknown* self) { return (self); }
 /// <summary>
 /// Bit 0 of flags decides whether the memory is freed after cleanup. Without it only the cleanup
@@ -282,7 +282,7 @@ internal unsafe static void* DeleteStream(CPSLSICPStream* self, uint flags) { De
 /// reset twice does not free twice.
 /// </summary>
 internal unsafe static void StreamReset(CPSLSICPStream* self) { if (*(int *)((byte *)self + 32) != 0) free(*(void**)((byte *)self + 32)); *(int *)((byte *)self + 44) = 0; *(int *)((byte *)self + 40) = 0; *(int *)((byte *)self + 32) = 0; *(int *)((byte *)self + 48) = 0; *(int *)((byte *)self + 68) = 0; }
-internal unsafe static int GetFrameCount(CPSLSICPStream* self) { int count = (int)FrameVectorSize((std.FrameVector*)((byte *)self + 52)); return (count); }
+internal unsafe static int GetFrameCount(CPSLSICPStream* self) { return ((int)FrameVectorSize((std.FrameVector*)((byte *)self + 52))); }
 /// <summary>
 /// Each output pointer may be null and is then skipped. nBaseFrame is not read, and the status is
 /// always 0.
