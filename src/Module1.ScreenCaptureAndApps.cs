@@ -737,8 +737,6 @@ internal partial class Module1
 	
 	internal static unsafe uint ConnectorRelease(CSICPConnector* p)
 	{
-		CSICPConnector* ps;
-		
 		// The count is decremented without an interlocked operation. Once it reaches zero the
 		// connector destroys and deletes itself, so p must not be used after a zero return.
 		p -> m_iInterlockedRef = p -> m_iInterlockedRef - 1;
@@ -746,14 +744,11 @@ internal partial class Module1
 		{
 			return (uint)(p -> m_iInterlockedRef);
 		}
-		ps = p;
+		if (( p != null ))
 		{
-			if (( ps != null ))
-			{
-				DeleteConnector(ps, 1);
-			}
-			return 0;
+			DeleteConnector(p, 1);
 		}
+		return 0;
 	}
 	
 
@@ -902,17 +897,15 @@ internal partial class Module1
 	
 	internal static unsafe uint CBDataRelease(CBData* p)
 	{
-		int dwRef = (int)(p -> dwRef - 1);
-		p -> dwRef = (int)(dwRef);
-		CBData* pCBData;
+		int dwRef = p -> dwRef - 1;
+		p -> dwRef = dwRef;
 		
 		// The object closes its event and deletes itself when the last reference is dropped.
 		if (( dwRef == 0 ))
 		{
-			pCBData = p;
-			if (( pCBData != null ))
+			if (( p != null ))
 			{
-				DeleteCBData(pCBData, 1);
+				DeleteCBData(p, 1);
 			}
 		}
 		return (uint)(dwRef);
